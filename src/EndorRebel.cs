@@ -1,0 +1,13 @@
+public class EndorRebel : GenericTrooper {
+  /// <summary>
+  /// Only the muzzle offsets and sound root differ from GenericTrooper.
+  /// </summary>
+  public EndorRebel() {
+    _blasterOffsetX = 0.95f / 1.3f;
+    _blasterOffsetY = -0.1f / 0.65f;
+  }
+
+  protected override void SetupSounds() {
+    soundFileRoot = "enemy_rebeltrpr";
+  }
+}

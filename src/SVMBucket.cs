@@ -1,0 +1,113 @@
+using BestHTTP;
+using System.Text;
+using System;
+using System.Net.Http;
+
+using UnityEngine;
+using System.Security.Cryptography;
+
+[Serializable]
+public struct SVMBucketOwner
+{
+    public string DisplayName;
+    public string ID;
+    public SVMBucketOwner(string name, string id) { DisplayName = name; ID = id; }
+}
+
+/// <summary>
+/// Text file held in memory and uploaded under its Key.
+/// </summary>
+[Serializable]
+public struct SVMBucketItem
+{
+    public string txt;
+
+
+    public string Key;
+    public string LastModified;
+    public string ETag;
+    public int Size;
+    public string StorageClass;
+
+    public BucketOwner Owner;
+    public SVMBucketItem(string key, string modified, string etag, int size, string storage, BucketOwner owner) { Key = key;  LastModified = modified; ETag = etag; Size = size; StorageClass = storage; Owner = owner; txt = string.Empty; }
+    /// <summary>
+    /// For content made locally: stamped with the current local time, with zero size and no ETag.
+    /// </summary>
+    public SVMBucketItem(string fileName, string txt) {
+        Key = fileName;
+        this.txt = txt;
+        LastModified = System.DateTime.Now.ToString();
+        ETag = string.Empty;
+        Size = 0;
+        StorageClass = "STANDARD";
+        Owner = new BucketOwner("Scapes", "0");
+        this.txt = txt;
+    }
+    public void ReplaceOnS3() {
+        string url = SVMBucket.Endpoints[SVMBucket.InterfaceEndpoint.VTData];
+        // Runs asynchronously. Send returns before this callback, and 200 or 201 counts as
+        // success, which is only logged.
+        var request = new BestHTTP.HTTPRequest(new System.Uri(url),BestHTTP.HTTPMethods.Put,  (req, resp) => {
+            bool didUploadItem = resp.StatusCode == 201||resp.StatusCode == 200;
+            Debug.Log("Did Upload = <color=cyan>" + didUploadItem + "</color>");
+
+        });
+        // Multipart upload whose field name and file name are both the Key. The text is sent as
+        // UTF-8.
+        request.AddBinaryData(Key, System.Text.Encoding.UTF8.GetBytes(txt), Key, "text/plain");
+
+        request.Send();
+        Debug.Log("<color=red>" + request.Response + "</color>");
+    }
+}
+
+/// <summary>
+/// Image counterpart of SVMBucketItem, sent as PNG to the same endpoint.
+/// </summary>
+public struct SVMPNGBucketItem
+{
+    public string Key;
+    public string LastModified;
+    public string ETag;
+    public int Size;
+    public string StorageClass;
+    public BucketOwner Owner;
+    public Texture2D png;
+    public SVMPNGBucketItem(string key, string modified, string etag, int size, string storage, BucketOwner owner) {
+        Key = key;
+        LastModified = modified;
+        ETag = etag;
+        Size = size;
+        StorageClass = storage;
+        Owner = owner;
+      
+        // Blank 169x169 texture without mipmaps. Point filtering and clamping keep pixels sharp
+        // and stop edges wrapping.
+        png = new Texture2D(169, 169, TextureFormat.ARGB32, false);
+        png.filterMode = FilterMode.Point;
+        png.wrapMode = TextureWrapMode.Clamp;
+    }
+    public SVMPNGBucketItem(string key, Texture2D png) {
+        Key = key;
+        LastModified = System.DateTime.Now.ToString();
+        ETag = string.Empty;
+        Size = 0;
+        StorageClass = "STANDARD";
+        Owner = new BucketOwner("Scapes", "0");
+        this.png = png;
+    }
+    public void ReplaceOnS3() {
+        // An empty Key would give the upload no name, so nothing is sent.
+        if (string.IsNullOrEmpty(Key)) { Debug.LogError("No current game selected. Won't save."); return; }
+        string url = SVMBucket.Endpoints[SVMBucket.InterfaceEndpoint.VTData];
+        var request = new BestHTTP.HTTPRequest(new System.Uri(url),BestHTTP.HTTPMethods.Put,  (req, resp) => {
+            bool didUploadItem = resp.StatusCode == 201||resp.StatusCode == 200;
+            Debug.Log("Did Upload = <color=cyan>" + didUploadItem + "</color>");
+
+        });
+        request.AddBinaryData(Key, png.EncodeToPNG(), Key, "image/png");
+
+        request.Send();
+    }
+}

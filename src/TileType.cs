@@ -1,0 +1,30 @@
+public enum TileType : byte {
+	Hazard,
+	Destructible,
+	Explosive,
+	AirJetUp, 	//Moves character x 1 tile
+	AirJetLeft,
+	AirJetDown,
+	AirJetRight,
+	KeyedDoor,
+	Coin,
+	Terrain,
+	Water,
+	Ice,
+	Quicksand,
+	Sludge,
+	EnemyT1,
+	EnemyT2,
+	EnemyT3,
+	PowerupHealth,
+	PowerupKey,
+	PowerupDetonator,
+	PowerupInvincibility,
+	PlayerStart,
+	Story,
+	PlayerEnd,
+	/// <summary>
+	/// Empty is 24, not 0; an unset TileType field reads as Hazard.
+	/// </summary>
+	Empty
+}
