@@ -392,7 +392,8 @@ public class AssetManager : MonoBehaviour, ISaveDelete, IProjectAccessor
 	public Dictionary<int, Project> GetProjectLookup(Locale locale, Project.Side side)
 	{
 		var theme = GameThemes.lookup[(int)locale];
-		var lookup = side == Project.Side.Dark ? theme.darkSideProjects : theme.lightSideProjects;
+		// A side's games are decorated from the other side's tables, as Theme.Get*ForSide give them.
+		var lookup = side == Project.Side.Dark ? theme.lightSideProjects : theme.darkSideProjects;
 		return lookup;
 	}
 

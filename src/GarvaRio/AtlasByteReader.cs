@@ -10,9 +10,9 @@ namespace GarvaRio
         /// projectBytes. projectBytes must hold at least projectWidth * projectHeight bytes.
         /// </summary>
         public static void GetBytesNonAlloc(int xCoordinate, int yCoordinate, int atlasWidth, int projectWidth, int projectHeight, byte[] atlasBytes, byte[] projectBytes) {
-            // Turns the top-based row into a bottom-based one, using atlasWidth as the atlas
-            // height.
-            yCoordinate = atlasWidth - yCoordinate - projectHeight;
+            // Turns the top-based row into a bottom-based one; the atlas height is its byte count
+            // over its width.
+            yCoordinate = atlasBytes.Length / atlasWidth - yCoordinate - projectHeight;
 
             
 
@@ -42,7 +42,7 @@ namespace GarvaRio
         }
 
         public static void GetBytesNonAllocMirroredX(int xCoordinate, int yCoordinate, int atlasWidth, int projectWidth, int projectHeight, byte[] atlasBytes, byte[] projectBytes) {
-            yCoordinate = atlasWidth - yCoordinate - projectHeight;
+            yCoordinate = atlasBytes.Length / atlasWidth - yCoordinate - projectHeight;
 
             
 

@@ -19,67 +19,67 @@ namespace GarvaRio
             {
                 new Dictionary<Locale,CharacterVariant>
                 { //Luke
-                    { Locale.TatooineA, CharacterVariant.Luke_L4 },
-                    { Locale.TatooineB, CharacterVariant.Luke_L1 },
-                    { Locale.HothA, CharacterVariant.Luke_L3 },
-                    { Locale.EndorA, CharacterVariant.Luke_L4 },
-                    { Locale.DeathStarA, CharacterVariant.Luke_L1 },
+                    { Locale.TatooineA, CharacterVariant.JediLuke },
+                    { Locale.TatooineB, CharacterVariant.TatooineLuke },
+                    { Locale.HothA, CharacterVariant.PilotLuke },
+                    { Locale.EndorA, CharacterVariant.JediLuke },
+                    { Locale.DeathStarA, CharacterVariant.TatooineLuke },
                 },
                 new Dictionary<Locale, CharacterVariant>
                 { //Leia
-                    { Locale.TatooineA, CharacterVariant.Leia_L5 },
-                    { Locale.TatooineB, CharacterVariant.Leia_L6 },
-                    { Locale.HothA, CharacterVariant.Leia_L7 },
-                    { Locale.EndorA, CharacterVariant.Leia_L8 },
-                    { Locale.DeathStarA, CharacterVariant.Leia_L6 },
+                    { Locale.TatooineA, CharacterVariant.BoushhLeia },
+                    { Locale.TatooineB, CharacterVariant.BunsLeia },
+                    { Locale.HothA, CharacterVariant.HothLeia },
+                    { Locale.EndorA, CharacterVariant.EndorLeia },
+                    { Locale.DeathStarA, CharacterVariant.BunsLeia },
                 },
                 new Dictionary<Locale, CharacterVariant>
                   {//Han
-                    { Locale.TatooineA, CharacterVariant.Han_L9 },
-                    { Locale.TatooineB, CharacterVariant.Han_L9 },
-                    { Locale.HothA, CharacterVariant.Han_L10 },
-                    { Locale.EndorA, CharacterVariant.Han_L9 },
-                    { Locale.DeathStarA, CharacterVariant.Han_L11 },
+                    { Locale.TatooineA, CharacterVariant.VestHan },
+                    { Locale.TatooineB, CharacterVariant.VestHan },
+                    { Locale.HothA, CharacterVariant.HothHan },
+                    { Locale.EndorA, CharacterVariant.VestHan },
+                    { Locale.DeathStarA, CharacterVariant.StormtrooperHan },
                 },
                 new Dictionary<Locale, CharacterVariant>
                 { //Chewie
-                    { Locale.TatooineA, CharacterVariant.Chewie_L12 },
-                    { Locale.TatooineB, CharacterVariant.Chewie_L12 },
-                    { Locale.HothA, CharacterVariant.Chewie_L12 },
-                    { Locale.EndorA, CharacterVariant.Chewie_L12 },
-                    { Locale.DeathStarA, CharacterVariant.Chewie_L12 },
+                    { Locale.TatooineA, CharacterVariant.Chewie },
+                    { Locale.TatooineB, CharacterVariant.Chewie },
+                    { Locale.HothA, CharacterVariant.Chewie },
+                    { Locale.EndorA, CharacterVariant.Chewie },
+                    { Locale.DeathStarA, CharacterVariant.Chewie },
                 },
                 new Dictionary<Locale, CharacterVariant>
                 { //Vader
-                    { Locale.TatooineA, CharacterVariant.Vader_L13 },
-                    { Locale.TatooineB, CharacterVariant.Vader_L13 },
-                    { Locale.HothA, CharacterVariant.Vader_L13 },
-                    { Locale.EndorA, CharacterVariant.Vader_L13 },
-                    { Locale.DeathStarA, CharacterVariant.Vader_L13 },
-                },
-                new Dictionary<Locale, CharacterVariant>
-                { //Greedo
-                    { Locale.TatooineA, CharacterVariant.Greedo_L14 },
-                    { Locale.TatooineB, CharacterVariant.Greedo_L14 },
-                    { Locale.HothA, CharacterVariant.Greedo_L14 },
-                    { Locale.EndorA, CharacterVariant.Greedo_L14 },
-                    { Locale.DeathStarA, CharacterVariant.Greedo_L14 },
+                    { Locale.TatooineA, CharacterVariant.Vader },
+                    { Locale.TatooineB, CharacterVariant.Vader },
+                    { Locale.HothA, CharacterVariant.Vader },
+                    { Locale.EndorA, CharacterVariant.Vader },
+                    { Locale.DeathStarA, CharacterVariant.Vader },
                 },
                 new Dictionary<Locale, CharacterVariant>
                 { //Boba
-                    { Locale.TatooineA, CharacterVariant.Boba_L15 },
-                    { Locale.TatooineB, CharacterVariant.Boba_L15 },
-                    { Locale.HothA, CharacterVariant.Boba_L15 },
-                    { Locale.EndorA, CharacterVariant.Boba_L15 },
-                    { Locale.DeathStarA, CharacterVariant.Boba_L15 },
+                    { Locale.TatooineA, CharacterVariant.Boba },
+                    { Locale.TatooineB, CharacterVariant.Boba },
+                    { Locale.HothA, CharacterVariant.Boba },
+                    { Locale.EndorA, CharacterVariant.Boba },
+                    { Locale.DeathStarA, CharacterVariant.Boba },
+                },
+                new Dictionary<Locale, CharacterVariant>
+                { //Greedo
+                    { Locale.TatooineA, CharacterVariant.Greedo },
+                    { Locale.TatooineB, CharacterVariant.Greedo },
+                    { Locale.HothA, CharacterVariant.Greedo },
+                    { Locale.EndorA, CharacterVariant.Greedo },
+                    { Locale.DeathStarA, CharacterVariant.Greedo },
                 },
                 new Dictionary<Locale, CharacterVariant>
                 { //Palpatine
-                    { Locale.TatooineA, CharacterVariant.Palpatine_L16 },
-                    { Locale.TatooineB, CharacterVariant.Palpatine_L16 },
-                    { Locale.HothA, CharacterVariant.Palpatine_L16 },
-                    { Locale.EndorA, CharacterVariant.Palpatine_L16 },
-                    { Locale.DeathStarA, CharacterVariant.Palpatine_L16 },
+                    { Locale.TatooineA, CharacterVariant.Emperor },
+                    { Locale.TatooineB, CharacterVariant.Emperor },
+                    { Locale.HothA, CharacterVariant.Emperor },
+                    { Locale.EndorA, CharacterVariant.Emperor },
+                    { Locale.DeathStarA, CharacterVariant.Emperor },
                 },
             };
             

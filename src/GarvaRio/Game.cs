@@ -235,9 +235,8 @@ namespace GarvaRio {
 			// settings.
 			lastModifiedDate = DateTime.Now.ToShortDateString ();
 			if(meta == null) {
-				// A freshly created meta is not given levelCount here, unlike the update branch
-				// below.
 				meta = new GameMeta (id, title, locale, heroChoice, heroStartPosition, gameEndFlag);
+				meta.levelCount = levels.Count;
 				meta.lastModifiedDate = lastModifiedDate;
 			}
 			else {
@@ -470,8 +469,8 @@ namespace GarvaRio {
 			var lightEnemies = theme.lightSideEnemies;
 			var darkEnemies = theme.darkSideEnemies;
 			Enemy[] original = null, converted = null;
-			// original holds enemies of the side being left: when the new side is Dark the old
-			// enemies were light, and the mapping turns them into dark ones.
+			// original holds the enemies the old hero met, from the table opposite its side: when
+			// the new side is Dark the old enemies were dark, and the mapping turns them light.
 			if (side == Side.Dark) {
 				original = darkEnemies;
 				converted = lightEnemies;

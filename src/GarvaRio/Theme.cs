@@ -364,14 +364,15 @@ namespace GarvaRio
                         Project.Side animSide = slice.side;
                         BlockColor animColorType = slice.color;
                         // The scan rereads the whole decal list from index 0. It gathers frames of
-                        // the same animGroup and colour whose animIndex is above the starting
-                        // slice's, and records each taken index in hasAdded.
+                        // the same animGroup and colour from the starting slice's animIndex on, and
+                        // records each taken index in hasAdded.
                         int j = 0;
+                        slice = _decalSlices[0];
                         while(true){
                             if(slice.animGroup == startIndex &&
                                 slice.color == animColorType &&
                                 !hasAdded.Contains(j)
-                                && slice.animIndex > firstAnimIndex
+                                && slice.animIndex >= firstAnimIndex
                             ){
                                 byte[] data = getBytesForSlice(slice);
                                 SpritePivot pivot = slice.frame.pivot;

@@ -1,0 +1,16 @@
+using System;
+
+namespace GarvaRio
+{
+    [Serializable]
+    public class PinkData : ConfigData
+    {
+        public PowerUp powerUp;
+
+        public PinkData(GridLocation loc, PowerUp power)
+        {
+            location = loc;
+            powerUp = power;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace GarvaRio
+{
+    [Serializable]
+    public struct SpriteSize
+    {
+        public int w, h;
+    }
+}
