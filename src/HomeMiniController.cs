@@ -60,7 +60,7 @@ public class HomeMiniController : MonoBehaviour {
     LoadGame(AssetManager.HomeGame);
 
     // Coming from any scene but Boot skips the intro animation and drops straight into play.
-    if (SceneController.PreviousScene != SceneName.Boot) {
+    if (SceneController.PreviousScene != SceneName.Preload) {
       SoundManager.Instance.PlayTheme();
 
       _loadIntroDelay = 0f;

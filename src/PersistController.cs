@@ -45,7 +45,7 @@ public class PersistController : MonoBehaviour {
         userStateManager = GetComponent<UserStateManager>();
         this.gameObject.AddComponent<FetchCameraParams>();
         CustomAnalytics.ReportOnDevice();
-        CustomAnalytics.SendEvent(CustomAnalytics.Event.AppOpened, new Dictionary<string, object>() {
+        CustomAnalytics.SendEvent(CustomAnalytics.Event.Startup, new Dictionary<string, object>() {
 			{ "Game Version", versionNumber },
 			{ "Is Alpha Mode?", Alpha }
 		});

@@ -38,7 +38,9 @@ public class SceneController : MonoBehaviour
 
     void Awake()
     {
-        Instance = this;
+        // A duplicate persistent prefab (after CrashRecovery) destroys itself; the first stays the instance.
+        if (Instance == null)
+            Instance = this;
     }
 
     public void GoTo(SceneName scene)

@@ -10,7 +10,7 @@ public class SplashScreenManager : MonoBehaviour {
   public Image cyteraLogo;
   public Image calvirelLogo;
   public Image disclaimerCover;
-  public UIInteractable bg;
+  public UIButton bg;
   Sequence _splashSequence;
   AsyncOperation _homeLoadOperation;
   bool _homeLoaded;

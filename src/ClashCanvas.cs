@@ -1,0 +1,68 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The persistent scene-transition curtain: its two panels slide together over the screen, the scene
+/// loads behind them, and the new scene's controller opens them again with TryOpen.
+/// </summary>
+public class ClashCanvas : MonoBehaviour
+{
+    public static ClashCanvas Instance;
+
+    public RectTransform leftPanel;
+    public RectTransform rightPanel;
+    /// <summary>
+    /// How far each panel sits off its side of the screen when open; closed they are at 0.
+    /// </summary>
+    public float openOffset = 1500f;
+    public float duration = 0.4f;
+
+    bool _closed;
+
+    void Awake()
+    {
+        if (Instance != null && Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        Instance = this;
+        DontDestroyOnLoad(gameObject);
+        // Starts open: the first scenes play without a transition.
+        leftPanel.anchoredPosition = new Vector2(-openOffset, 0f);
+        rightPanel.anchoredPosition = new Vector2(openOffset, 0f);
+    }
+
+    public void ClashToScene(SceneName scene)
+    {
+        move(0f).OnComplete(() =>
+        {
+            _closed = true;
+            SceneManager.LoadScene(SceneController.SceneLookup[scene]);
+        });
+    }
+
+    /// <summary>
+    /// Opens the curtain if a transition closed it.
+    /// </summary>
+    public void TryOpen()
+    {
+        if (_closed)
+        {
+            _closed = false;
+            move(1f);
+        }
+    }
+
+    /// <summary>
+    /// 0 closes, 1 opens; a move stops the one before it.
+    /// </summary>
+    Tween move(float open)
+    {
+        leftPanel.DOKill();
+        rightPanel.DOKill();
+        rightPanel.DOAnchorPos(new Vector2(openOffset * open, 0f), duration).Play();
+        return leftPanel.DOAnchorPos(new Vector2(-openOffset * open, 0f), duration).Play();
+    }
+}
