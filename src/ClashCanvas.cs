@@ -22,13 +22,10 @@ public class ClashCanvas : MonoBehaviour
 
     void Awake()
     {
-        if (Instance != null && Instance != this)
-        {
-            Destroy(gameObject);
+        // On the persistent prefab, which keeps itself across scenes and destroys a duplicate.
+        if (Instance != null)
             return;
-        }
         Instance = this;
-        DontDestroyOnLoad(gameObject);
         // Starts open: the first scenes play without a transition.
         leftPanel.anchoredPosition = new Vector2(-openOffset, 0f);
         rightPanel.anchoredPosition = new Vector2(openOffset, 0f);

@@ -9,6 +9,7 @@ public class HeaderBar : MonoBehaviour
 
     void Awake()
     {
-        Instance = this;
+        if (Instance == null)
+            Instance = this;
     }
 }

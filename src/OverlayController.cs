@@ -15,13 +15,10 @@ public class OverlayController : MonoBehaviour
 
     void Awake()
     {
-        if (Instance != null && Instance != this)
-        {
-            Destroy(gameObject);
+        // On the persistent prefab, which keeps itself across scenes and destroys a duplicate.
+        if (Instance != null)
             return;
-        }
         Instance = this;
-        DontDestroyOnLoad(gameObject);
     }
 
     public void SetUICamera(Camera uiCamera)

@@ -11,7 +11,8 @@ public class PopupMaster : MonoBehaviour
 
     void Awake()
     {
-        Instance = this;
+        if (Instance == null)
+            Instance = this;
     }
 
     public void ShowLoadingIndicator()

@@ -39,7 +39,7 @@ public class BootTests : GameDataTest
         SceneManager.LoadScene("CrashRecovery");
         Assert.True(Player.RunUntil(() => Active == "Home", 3));
         Assert.Single(Object.FindObjectsOfType<PersistController>());
-        Assert.NotNull(UserStateManager.Instance);
+        Assert.All(new Object[] { UserStateManager.Instance, SceneController.Instance, ClashCanvas.Instance, OverlayController.Instance, PopupMaster.Instance, HeaderBar.Instance }, o => Assert.True(o != null));
     }
 
     [Fact]
