@@ -64,10 +64,10 @@ public sealed class AstromechDroid : EnemyController {
     _edgeBrain.Init(
       this,
       this.enemyTile.controller,
-      _width: 1.25f,
-      _snapToPreference: 0.25f,
-      _groundMask: LayerMask.GetMask(LayerManager.GroundLayerName, LayerManager.DestructibleLayerName),
-      _edgeMask: LayerMask.GetMask(
+      checkEdgesDistance: 1.25f,
+      acceptablePenetrationDepth: 0.25f,
+      safeLayers: LayerMask.GetMask(LayerManager.GroundLayerName, LayerManager.DestructibleLayerName),
+      avoidLayers: LayerMask.GetMask(
         LayerManager.HazardLayerName,
         LayerManager.LiquidLayerName,
         LayerManager.EnemyLayerName
