@@ -21,6 +21,13 @@ public class GameplayController : MonoBehaviour {
         Standalone,
         Editor
     }
+    /// <summary>
+    /// A key's state in the map state.
+    /// </summary>
+    public enum KeyStates : byte {
+        Off,
+        On
+    }
 
     public static GameplayController Instance;
     public static List <GameObject> PersistentRuntimeObjects = new List<GameObject> ();
@@ -39,7 +46,7 @@ public class GameplayController : MonoBehaviour {
     public CameraController cameraController;
     Transform _gameplayCameraTransform;
 
-    static BucketItem _CurrentGameOnS3;
+    static SVMPNGBucketItem _CurrentGameOnS3;
 	public bool playerExists { get { return player != null; } }
 	public bool gameEnded { get; private set;} 
     public DateTime timeStarted;

@@ -1,3 +1,5 @@
+using GameBuilder;
+using GarvaRio;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +14,19 @@ public class OverlayController : MonoBehaviour
     /// The dimmer that is on while a popup is up.
     /// </summary>
     public UIOverlay ui;
+    /// <summary>
+    /// The story text panel, always in the overlay and moved in and out of view.
+    /// </summary>
+    public StoryBlockPanel storyPanel;
+    /// <summary>
+    /// The pause menu while the game is paused (or the hero is dead), else null.
+    /// </summary>
+    public UIPauseMenu pauseMenu;
+
+    public GameObject pauseMenuPrefab;
+    public GameObject gameMapPrefab;
+    public GameObject endGamePrefab;
+    private UIPopupGameMap _gameMap;
 
     void Awake()
     {
@@ -29,5 +44,49 @@ public class OverlayController : MonoBehaviour
     public GameObject InstantiatePrefab(GameObject prefab)
     {
         return Instantiate(prefab, transform);
+    }
+
+    public void TogglePauseMenu(ActiveState state)
+    {
+        if (pauseMenu != null)
+            pauseMenu.DestroyMe();
+        pauseMenu = null;
+        if (state == ActiveState.ON)
+        {
+            pauseMenu = InstantiatePrefab(pauseMenuPrefab).GetComponent<UIPauseMenu>();
+            pauseMenu.Init();
+        }
+    }
+
+    public void ToggleGameplayMap(ActiveState state)
+    {
+        if (_gameMap != null)
+            _gameMap.DestroyMe();
+        _gameMap = null;
+        if (state == ActiveState.ON)
+        {
+            _gameMap = InstantiatePrefab(gameMapPrefab).GetComponent<UIPopupGameMap>();
+            _gameMap.Init();
+        }
+    }
+
+    public void ToggleStoryPanel(ActiveState state, StoryTile tile = null)
+    {
+        if (state == ActiveState.ON)
+            storyPanel.Init(tile);
+        storyPanel.ToggleState(state);
+    }
+
+    /// <summary>
+    /// The level end popup; Locale.None and CharacterOption.Luke mean nothing was unlocked. In the
+    /// builder's play-test it goes back to the builder's map mode.
+    /// </summary>
+    public void ShowEndGameSequence(Locale locale, CharacterOption hero, BuildStateController controller = null, Mode mapMode = null)
+    {
+        var popup = InstantiatePrefab(endGamePrefab).GetComponent<UIPopupEndGame>();
+        popup.unlockedLocale = locale;
+        popup.unlockedHero = hero;
+        popup.buildStateController = controller;
+        popup.mapMode = mapMode;
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Each required component is fetched once in Awake and cached.
 /// </summary>
-[RequireComponent(typeof(CharacterController2D), typeof(CharacterSwapController), typeof(IInventory))]
+[RequireComponent(typeof(CharacterController2D), typeof(CharacterSwapController), typeof(Inventory))]
 public class PlayerController : MonoBehaviour
 {
     public enum AttackType : byte

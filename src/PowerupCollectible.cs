@@ -79,7 +79,7 @@ public class PowerupCollectible : PoolableComponent
 					
 					// The key's map state is set before the key is added, keyed by
 					// powerupStateIdentifier.
-					GameplayController.Instance.SetMapState(powerupStateIdentifier, (int)GameplayController.KeyStates.On);
+					GameplayController.Instance.SetMapState(powerupStateIdentifier, (byte)GameplayController.KeyStates.On);
 					
 					keyInventory.AddKeys(keyAmount);
 					

@@ -29,8 +29,8 @@ public struct SVMBucketItem
     public int Size;
     public string StorageClass;
 
-    public BucketOwner Owner;
-    public SVMBucketItem(string key, string modified, string etag, int size, string storage, BucketOwner owner) { Key = key;  LastModified = modified; ETag = etag; Size = size; StorageClass = storage; Owner = owner; txt = string.Empty; }
+    public SVMBucketOwner Owner;
+    public SVMBucketItem(string key, string modified, string etag, int size, string storage, SVMBucketOwner owner) { Key = key;  LastModified = modified; ETag = etag; Size = size; StorageClass = storage; Owner = owner; txt = string.Empty; }
     /// <summary>
     /// For content made locally: stamped with the current local time, with zero size and no ETag.
     /// </summary>
@@ -41,7 +41,7 @@ public struct SVMBucketItem
         ETag = string.Empty;
         Size = 0;
         StorageClass = "STANDARD";
-        Owner = new BucketOwner("Scapes", "0");
+        Owner = new SVMBucketOwner("Scapes", "0");
         this.txt = txt;
     }
     public void ReplaceOnS3() {
@@ -72,9 +72,9 @@ public struct SVMPNGBucketItem
     public string ETag;
     public int Size;
     public string StorageClass;
-    public BucketOwner Owner;
+    public SVMBucketOwner Owner;
     public Texture2D png;
-    public SVMPNGBucketItem(string key, string modified, string etag, int size, string storage, BucketOwner owner) {
+    public SVMPNGBucketItem(string key, string modified, string etag, int size, string storage, SVMBucketOwner owner) {
         Key = key;
         LastModified = modified;
         ETag = etag;
@@ -94,7 +94,7 @@ public struct SVMPNGBucketItem
         ETag = string.Empty;
         Size = 0;
         StorageClass = "STANDARD";
-        Owner = new BucketOwner("Scapes", "0");
+        Owner = new SVMBucketOwner("Scapes", "0");
         this.png = png;
     }
     public void ReplaceOnS3() {

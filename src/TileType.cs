@@ -26,5 +26,9 @@ public enum TileType : byte {
 	/// <summary>
 	/// Empty is 24, not 0; an unset TileType field reads as Hazard.
 	/// </summary>
-	Empty
+	Empty,
+	// The pixel colours of SaveGame's world picture (GameplayController.ColorMappings).
+	BrickMedium, BrickLight, StoneMedium, StoneLight, StoneDark, StoneLight2, DirtMedium, Gold, Grass,
+	VolcanicRockMedium, VolcanicRockLight, VolcanicRockDark, CopperMedium, CopperLight, CopperDark, CopperDarkest,
+	MetalMedium, MetalDark, MetalLight
 }

@@ -77,7 +77,7 @@ public class UIPopupEndGame : UIPopupMenu
         SetUnlockDetails(GameDepsController.Instance.gameplayController.currentGame);
         
         // If the player unlocked something new (even if they dont start a new game), auto-populate the "Unlock Screen" and give it focus
-        if (unlockedHero != CharacterOption.Nothing || unlockedLocale != Locale.None)
+        if (unlockedHero != CharacterOption.Luke || unlockedLocale != Locale.None)
         {
             seeUnlockedAssetsButton.gameObject.SetActive(true);
             noContentPanel.SetActive(false);

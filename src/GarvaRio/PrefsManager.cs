@@ -84,6 +84,32 @@ namespace GarvaRio
             set { setString("tempPassword", value); }
         }
 
+        static int CurrentGameId
+        {
+            get { return GameplayController.Instance.currentGame.id; }
+        }
+
+        /// <summary>
+        /// The playing game's saved checkpoint, inventory and map state: each read gives what was last saved.
+        /// </summary>
+        public Vector2 currentCheckpoint
+        {
+            get { return GetGameCheckpoint(CurrentGameId); }
+            set { setString(CheckpointKey + CurrentGameId, JsonUtility.ToJson(value)); }
+        }
+
+        public InventoryModel currentInventory
+        {
+            get { return GetGameInventory(CurrentGameId); }
+            set { setString(InventoryKey + CurrentGameId, value == null ? null : JsonUtility.ToJson(value)); }
+        }
+
+        public string currentMapState
+        {
+            get { return PlayerPrefs.GetString(MapStateKey + CurrentGameId, null); }
+            set { setString(MapStateKey + CurrentGameId, value); }
+        }
+
         /// <summary>
         /// Forgets the game's checkpoint, inventory and map state.
         /// </summary>

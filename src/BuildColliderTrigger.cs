@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// A trigger around a tile: when a body comes near, the tile's precise collider is built and this
+/// trigger turns off until the tile lets the collider go.
+/// </summary>
+public class BuildColliderTrigger : MonoBehaviour
+{
+    [SerializeField]
+    private TileRenderer _tileRenderer;
+
+    [SerializeField]
+    private BoxCollider2D _trigger;
+
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        if (_tileRenderer.ActivateCollider())
+            _trigger.enabled = false;
+    }
+
+    public void EnableTriggerCollider()
+    {
+        _trigger.enabled = true;
+    }
+
+    /// <returns> false while a body still overlaps the trigger's area, else re-enables it </returns>
+    public bool TryEnable()
+    {
+        Vector2 half = Vector2.Scale(_trigger.size, transform.lossyScale) * 0.5f;
+        Vector2 centre = transform.TransformPoint(_trigger.offset);
+        int mask = Physics2D.GetLayerCollisionMask(gameObject.layer);
+        if (Physics2D.OverlapArea(centre - half, centre + half, mask) != null)
+            return false;
+        EnableTriggerCollider();
+        return true;
+    }
+}
