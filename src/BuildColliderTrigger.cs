@@ -28,8 +28,7 @@ public class BuildColliderTrigger : MonoBehaviour
     {
         Vector2 half = Vector2.Scale(_trigger.size, transform.lossyScale) * 0.5f;
         Vector2 centre = transform.TransformPoint(_trigger.offset);
-        int mask = Physics2D.GetLayerCollisionMask(gameObject.layer);
-        if (Physics2D.OverlapArea(centre - half, centre + half, mask) != null)
+        if (Physics2D.OverlapArea(centre - half, centre + half, 1 << LayerManager.Player | 1 << LayerManager.Enemy) != null)
             return false;
         EnableTriggerCollider();
         return true;
