@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GarvaRio.Extensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

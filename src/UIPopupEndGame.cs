@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using GameBuilder;
+using DG.Tweening;
 
 
 /// <summary>

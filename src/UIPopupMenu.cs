@@ -1,3 +1,4 @@
+using GarvaRio;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;

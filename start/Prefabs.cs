@@ -10,7 +10,7 @@ using UnityEngine.Audio;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
-public static class Prefabs
+public static partial class Prefabs
 {
     public const string Persistent = "PersistentPrefab";
 
@@ -24,6 +24,8 @@ public static class Prefabs
         MixChannels = new[] { "EditorSFX", "GameSFX", "Music", "MusicCrossFade" }.Select(n => new AudioMixerGroup(n, mixer)).ToArray();
         blank = new Texture2D(2, 2) { name = "Blank" };
         Player.RegisterPrefab(Persistent, PersistentPrefab);
+        Player.RegisterPrefab(HeroPath, HeroPrefab);
+        RegisterGameplay();
     }
 
     // The managers on one root (PersistController's RequireComponents add the others before it), and the persistent canvases.

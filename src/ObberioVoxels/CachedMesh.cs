@@ -44,11 +44,7 @@ namespace ObberioVoxels
                 colors.AddRange(new[] { color, color, color, color });
                 triangles.AddRange(new[] { v, v + 1, v + 2, v, v + 2, v + 3 });
             }
-            sharedMesh = new Mesh { name = "Board" + board.id };
-            sharedMesh.SetVertices(vertices);
-            sharedMesh.SetColors(colors);
-            sharedMesh.SetTriangles(triangles, 0);
-            sharedMesh.RecalculateBounds();
+            sharedMesh = new Mesh { name = "Board" + board.id, vertices = vertices.ToArray(), colors = colors.ToArray(), triangles = triangles.ToArray() };
         }
 
         /// <summary>

@@ -83,12 +83,16 @@ namespace UnityEngine
             components.Add(c);
         }
 
+        readonly HashSet<Type> adding = new HashSet<Type>();
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type componentType)
         {
+            // A type being added already is skipped, so components that require each other are both added once.
+            adding.Add(componentType);
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (r != null && !r.IsAbstract && !r.IsInterface && GetComponent(r) == null) AddComponent(r);
+                    if (r != null && !r.IsAbstract && !r.IsInterface && !adding.Contains(r) && GetComponent(r) == null) AddComponent(r);
+            adding.Remove(componentType);
             if (componentType == typeof(Transform)) return t;
             if (componentType == typeof(RectTransform))
             {

@@ -3,7 +3,20 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
+        Material instance;
+
         public bool enabled { get; set; } = true;
+        public Material sharedMaterial { get; set; }
+        // The renderer's own copy of the shared material, made on first use (as Unity's).
+        public Material material
+        {
+            get
+            {
+                if (instance == null || instance != sharedMaterial) sharedMaterial = instance = sharedMaterial != null ? new Material(sharedMaterial) : new Material(Shader.Find("Standard"));
+                return instance;
+            }
+            set => sharedMaterial = value;
+        }
     }
 
     public class MeshRenderer : Renderer { }
