@@ -26,6 +26,7 @@ public static partial class Prefabs
         Player.RegisterPrefab(Persistent, PersistentPrefab);
         Player.RegisterPrefab(HeroPath, HeroPrefab);
         RegisterGameplay();
+        RegisterHome();
     }
 
     // The managers on one root (PersistController's RequireComponents add the others before it), and the persistent canvases.
@@ -77,6 +78,9 @@ public static partial class Prefabs
         GameObject loading = Scenes.Image("LoadingIndicator", popups.transform, 1f);
         loading.SetActive(false);
         popups.GetComponent<PopupMaster>().loadingIndicator = loading;
+        GameObject navMenu = Scenes.UI("NavMenu", overlay.transform, typeof(UINavMenu));
+        navMenu.GetComponent<UINavMenu>().settingsButton = Scenes.Image("Settings", navMenu.transform, 1f).AddComponent<UIButton>();
+        navMenu.GetComponent<UINavMenu>().helpButton = Scenes.Image("Help", navMenu.transform, 1f).AddComponent<UIButton>();
         return root;
     }
 

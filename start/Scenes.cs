@@ -18,6 +18,7 @@ public static class Scenes
         Player.RegisterScene("Init", () => new GameObject("InitController", typeof(InitController)));
         Player.RegisterScene("Home", Splash);
         Player.RegisterScene("HomeMiniGame", HomeMiniGame);
+        Player.RegisterScene("Gameplay", Gameplay);
         Player.RegisterScene("CrashRecovery", () => new GameObject("CrashRecovery", typeof(CrashRecovery)));
     }
 
@@ -33,10 +34,25 @@ public static class Scenes
         new GameObject("EventSystem", typeof(EventSystem));
     }
 
+    // The playable home level: HomeMiniController with its UI camera and the prefabs it spawns (the nav button, the home
+    // menu, the menu zone right of the hero's start, the intro).
     static void HomeMiniGame()
     {
-        GameObject canvas = UI("Canvas", null, typeof(Canvas));
-        UI("Title", canvas.transform, typeof(Text)).GetComponent<Text>().text = "Home";
+        var home = new GameObject("HomeMiniController").AddComponent<HomeMiniController>();
+        home.uiCamera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
+        home.gameBackgroundMaterial = new Material(Shader.Find("GameBackground"));
+        home.navButtonPrefab = Player.Prefab("NavButton");
+        home.menuPrefab = Player.Prefab("HomeMenu");
+        home.homeMenuCollider = Player.Prefab("HomeMenuCollider");
+        home.introAnimationPrefab = Player.Prefab("Intro");
+        (home.zoomedOut, home.zoomSpeed) = (new Vector3(58f, 34f, -20f), 1f);
+        new GameObject("EventSystem", typeof(EventSystem));
+    }
+
+    // A level of a game that PersistController hands over (story mission, arcade or play-test).
+    static void Gameplay()
+    {
+        new GameObject("GameSceneController").AddComponent<GameSceneController>().uiCamera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
         new GameObject("EventSystem", typeof(EventSystem));
     }
 

@@ -11,6 +11,8 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
     public class AnimatorControllerParameter
     {
         public string name { get; internal set; }
@@ -60,6 +62,7 @@ namespace UnityEngine
             set { if (!ReferenceEquals(value, controller)) { controller = value; live = null; } }
         }
         public float speed { get; set; } = 1f;
+        public AnimatorUpdateMode updateMode { get; set; }
         public AnimatorControllerParameter[] parameters => controller != null ? controller.parameters.ToArray() : new AnimatorControllerParameter[0];
 
         // A CRC-32 of the name, as Unity's.
@@ -188,7 +191,7 @@ namespace UnityEngine
             Go(l, t.target, 0f);
             Settle(l);
         }
-        void Update() => Update(Time.deltaTime);
+        void Update() => Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
 
         bool Passes(Live l, RuntimeAnimatorController.Transition t, State s, float prev)
         {
