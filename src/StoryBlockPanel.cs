@@ -47,7 +47,7 @@ public class StoryBlockPanel : MonoBehaviour
     {
         // Cancel routes through the dismiss button's click handler, so the keyboard and mouse take
         // the same path.
-        if (GameplayInput.Instance.CancelPressedThisFrame)
+        if (GameplayInput.Instance != null && GameplayInput.Instance.CancelPressedThisFrame)
         {
             PointerEventData pointer = new PointerEventData(EventSystem.current);
             ExecuteEvents.Execute(uiButtonDismiss.gameObject, pointer, ExecuteEvents.pointerClickHandler);

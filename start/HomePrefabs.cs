@@ -45,7 +45,9 @@ public static partial class Prefabs
 
     static GameObject HomeMenu()
     {
-        GameObject menu = Scenes.UI("HomeMenu", null, typeof(CanvasGroup), typeof(Animator), typeof(UIHomeMenu));
+        GameObject menu = Scenes.UI("HomeMenu", null, typeof(CanvasGroup), typeof(Animator), typeof(UIHomeMenu), typeof(HomeMenuFade));
+        menu.GetComponent<CanvasGroup>().blocksRaycasts = false;
+        menu.GetComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("HomeMenu");
         var home = menu.GetComponent<UIHomeMenu>();
         home.uiButtonStory = MenuButton("Story", menu.transform);
         home.uiButtonGameBuilder = MenuButton("Builder", menu.transform);

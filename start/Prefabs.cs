@@ -23,6 +23,7 @@ public static partial class Prefabs
         var mixer = new AudioMixer { name = "Mixer" };
         MixChannels = new[] { "EditorSFX", "GameSFX", "Music", "MusicCrossFade" }.Select(n => new AudioMixerGroup(n, mixer)).ToArray();
         blank = new Texture2D(2, 2) { name = "Blank" };
+        RegisterPopups();
         Player.RegisterPrefab(Persistent, PersistentPrefab);
         Player.RegisterPrefab(HeroPath, HeroPrefab);
         RegisterGameplay();
@@ -81,6 +82,7 @@ public static partial class Prefabs
         GameObject navMenu = Scenes.UI("NavMenu", overlay.transform, typeof(UINavMenu));
         navMenu.GetComponent<UINavMenu>().settingsButton = Scenes.Image("Settings", navMenu.transform, 1f).AddComponent<UIButton>();
         navMenu.GetComponent<UINavMenu>().helpButton = Scenes.Image("Help", navMenu.transform, 1f).AddComponent<UIButton>();
+        OverlayParts(overlayController, popups.transform);
         return root;
     }
 

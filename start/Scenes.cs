@@ -19,6 +19,7 @@ public static class Scenes
         Player.RegisterScene("Home", Splash);
         Player.RegisterScene("HomeMiniGame", HomeMiniGame);
         Player.RegisterScene("Gameplay", Gameplay);
+        Player.RegisterScene(StoryScene.Name, StoryScene.Build);
         Player.RegisterScene("CrashRecovery", () => new GameObject("CrashRecovery", typeof(CrashRecovery)));
     }
 
