@@ -47,6 +47,10 @@ public class GameplayInput : MonoBehaviour {
 	}
 
 	void Update () {
+		DetectJoystick();
+		if (_joyInputController != null) {
+			_joyInputController.Update();
+		}
 		PollForInput();
 	}
 
@@ -70,6 +74,21 @@ public class GameplayInput : MonoBehaviour {
 		AttackDragReleasedThisFrame = _attackInputController.buttonDragReleasedThisFrame;
         TalkPressedThisFrame = _talkInputController.buttonPressedThisFrame;
         TalkReleasedThisFrame = _talkInputController.buttonReleasedThisFrame;
+
+		// A connected gamepad adds to the touch controls; its bomb button throws as a drag of the attack button does.
+		if (_joyInputController != null) {
+			Left |= _joyInputController.left;
+			Right |= _joyInputController.right;
+			JumpPressedThisFrame |= _joyInputController.jumpPressed;
+			JumpReleasedThisFrame |= _joyInputController.jumpReleased;
+			JumpHeld |= _joyInputController.jumpHeld || _joyInputController.jumpPressed;
+			AttackPressedThisFrame |= _joyInputController.attackPressed;
+			AttackReleasedThisFrame |= _joyInputController.attackReleased;
+			AttackDragReleasedThisFrame |= _joyInputController.bombPressed;
+			TalkPressedThisFrame |= _joyInputController.talkPressed;
+			TalkReleasedThisFrame |= _joyInputController.talkReleased;
+		}
+		CancelPressedThisFrame = _joyInputController != null && _joyInputController.backPressed;
     }
 
 	/// <summary>

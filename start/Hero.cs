@@ -35,6 +35,10 @@ public static partial class Prefabs
                 jump = Clip("Jump", 1), doubleJump = Clip("DoubleJump", 1), land = Clip("Land", 1), meleeAttack1 = Clip("Melee1", 1),
                 meleeAttack2 = Clip("Melee2", 1), hurt = Clip("Hurt", 1), death = Clip("Death", 1), mixChannel = MixChannels[1]
             };
+            bool ranged = t == typeof(LeiaController) || t == typeof(HanController) || t == typeof(ChewieController) || t == typeof(BobaController)
+                || t == typeof(GreedoController) || t == typeof(DroopyController);
+            movement.attackAttributes.type = ranged ? AttackAttributes.AttackType.Ranged : AttackAttributes.AttackType.Melee;
+            movement.attackAttributes.blasterSpawnOffset = new Vector3(0.5f, 0.1f, 0f);
             movement.enabled = t == typeof(LukeController);
         }
         root.AddComponent<CharacterSwapController>();

@@ -18,9 +18,9 @@ public static partial class Prefabs
     static GameObject HomeMenuZone()
     {
         var zone = new GameObject("HomeMenuCollider", typeof(HomeMenuCollider));
-        zone.transform.position = new Vector3(58f, 30f, 0f);
+        zone.transform.position = new Vector3(60f, 31f, 0f);
         zone.GetComponent<BoxCollider2D>().isTrigger = true;
-        zone.GetComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
+        zone.GetComponent<BoxCollider2D>().size = new Vector2(10f, 6f);
         return zone;
     }
 

@@ -19,6 +19,7 @@ static class Program
     const double FrameTime = 1.0 / 60.0;
     const string Usage = "usage: dotnet run --project start   (settings GAME_DATA_DIR, GAME_SERVER_URL; commands on standard input)\n"
         + "commands: tree | scene | click NAME | hold NAME SECONDS | drag NAME DX DY [SECONDS] | key KEYCODE SECONDS | type TEXT\n"
+        + "          | pad [NAME] (a gamepad by its driver name; none to unplug)\n"
         + "          | wait SECONDS | quit      NAME: a path A/B/C from a root, or the first active object so named\n";
     static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
     static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -102,6 +103,10 @@ static class Program
                     break;
                 case "type":
                     Console.WriteLine(Keyboard.Type(line.Substring(4).TrimStart().Replace("\\n", "\n")) ? "ok" : "no input field has the focus");
+                    break;
+                case "pad":
+                    Keyboard.Joystick(line.Substring(3).Trim());
+                    Console.WriteLine("ok");
                     break;
                 case "wait":
                     if (a.Length == 2 && Number(a[1], out float s)) Wait(s, () => Console.WriteLine("ok"));

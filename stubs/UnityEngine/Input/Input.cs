@@ -98,6 +98,9 @@ namespace UnityEngine
                 case "Jump": return (none, new[] { KeyCode.Space });
                 case "Submit": return (none, new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.JoystickButton0 });
                 case "Cancel": return (none, new[] { KeyCode.Escape, KeyCode.JoystickButton1 });
+                // The game's stick axes, with the arrow keys as their alternative buttons.
+                case "Joy_X_Axis": return (new[] { KeyCode.LeftArrow }, new[] { KeyCode.RightArrow });
+                case "Joy_Y_Axis": return (new[] { KeyCode.DownArrow }, new[] { KeyCode.UpArrow });
             }
             Match m = Regex.Match(name ?? "", @"^Joy_Btn(Axis)?((?:_\d+)+)$");
             if (m.Success)
