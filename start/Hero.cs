@@ -69,7 +69,7 @@ public static partial class Prefabs
             Set(hero, "_meleeController", player.meleeController);
         }
         var emperor = root.GetComponent<EmperorController>();
-        var lightning = new GameObject("EmperorCollision", typeof(BoxCollider2D), typeof(CapsuleCollider2D), typeof(EmperorAttackCollision));
+        var lightning = new GameObject("EmperorCollision", typeof(BoxCollider2D), typeof(CapsuleCollider2D), typeof(EmperorAttackCollision)) { layer = AttackLayer };
         var attack = lightning.GetComponent<EmperorAttackCollision>();
         Set(attack, "_lightningCollider", lightning.GetComponent<BoxCollider2D>());
         Set(attack, "_dashCollider", lightning.GetComponent<CapsuleCollider2D>());
@@ -118,7 +118,7 @@ public static partial class Prefabs
         Array entries = Array.CreateInstance(entry, ids.Length);
         for (int i = 0; i < ids.Length; i++)
         {
-            BoxCollider2D box = Trigger("Frame" + ids[i], go.transform, LayerManager.Player, new Vector2(1.2f, 1f), new Vector2(0.6f, 0f));
+            BoxCollider2D box = Trigger("Frame" + ids[i], go.transform, AttackLayer, new Vector2(1.2f, 1f), new Vector2(0.6f, 0f));
             box.enabled = false;
             object e = Activator.CreateInstance(entry);
             entry.GetField("id").SetValue(e, Enum.ToObject(entry.GetField("id").FieldType, ids[i]));

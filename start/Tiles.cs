@@ -16,6 +16,8 @@ public static partial class Prefabs
         pool.airJetPrefab = TilePrefab<AirJetTile>("AirJet", LayerManager.Ground, false);
         Trigger("Jet", pool.airJetPrefab.transform, LayerManager.AirJet, new Vector2(1f, 3f), new Vector2(0f, 1.5f));
         pool.keyedDoorPrefab = TilePrefab<KeyedDoorTile>("KeyedDoor", LayerManager.Ground, false);
+        var doorLock = pool.keyedDoorPrefab.AddComponent<BoxCollider2D>();
+        (doorLock.isTrigger, doorLock.size) = (true, new Vector2(1.5f, 1f));
         pool.coinPrefab = PickupPrefab<CoinTile>("Coin");
         pool.terrainPrefab = TilePrefab<TerrainTile>("Terrain", LayerManager.Ground, false);
         pool.waterPrefab = LiquidPrefab<WaterTile>("Water");
@@ -23,7 +25,7 @@ public static partial class Prefabs
         pool.sludgePrefab = LiquidPrefab<SludgeTile>("Sludge");
         pool.icePrefab = TilePrefab<IceTile>("Ice", LayerManager.Ground, false);
         Trigger("IceSurface", pool.icePrefab.transform, IceLayer, new Vector2(1f, 1.1f), Vector2.zero);
-        pool.enemyPrefabT1 = TilePrefab<EnemyTileT1>("EnemyT1", LayerManager.Enemy, true);
+        pool.enemyPrefabT1 = EnemyTilePrefab();
         pool.enemyPrefabT2 = TilePrefab<EnemyTileT2>("EnemyT2", LayerManager.Enemy, true);
         pool.enemyPrefabT3 = TilePrefab<EnemyTileT3>("EnemyT3", LayerManager.Enemy, true);
         pool.powerupHealthPrefab = PickupPrefab<PowerupHealthTile>("PowerupHealth");
@@ -37,6 +39,7 @@ public static partial class Prefabs
 
     // The layer of the ice surfaces and the hero's ice detector (Unity's built-in Water layer), which touch only each other.
     const int IceLayer = 4;
+    const int AttackLayer = 2;
 
     static GameObject TilePrefab<T>(string name, int layer, bool damageable, Type rendererType = null) where T : Tile
     {
@@ -62,6 +65,27 @@ public static partial class Prefabs
     }
 
     // A tile the hero passes through: its precise collider and a unit box on the root are triggers.
+    // An enemy: its own character controller and movement on the root, the voxel renderer, and the animator with the
+    // receiver of its animation events.
+    static GameObject EnemyTilePrefab()
+    {
+        var root = new GameObject("EnemyT1", typeof(CharacterController2D), typeof(EnemyMovementController)) { layer = LayerManager.Enemy };
+        var tile = root.AddComponent<EnemyTileT1>();
+        tile.controller = root.GetComponent<CharacterController2D>();
+        tile.controller.platformMask = LayerManager.InanimateSolidTileMask;
+        tile.sound = SoundOf(root, "EnemyHit");
+        Set(tile, "_movementController", root.GetComponent<EnemyMovementController>());
+        var renderer = new GameObject("Renderer", typeof(MeshFilter), typeof(MeshRenderer), typeof(EnemyRenderer)).GetComponent<EnemyRenderer>();
+        renderer.transform.SetParent(root.transform, false);
+        Set(renderer, "_meshFilter", renderer.GetComponent<MeshFilter>());
+        var animator = new GameObject("Animator", typeof(Animator), typeof(EnemyAnimationEventReceiver));
+        animator.transform.SetParent(root.transform, false);
+        Set(renderer, "_animator", animator.GetComponent<Animator>());
+        Set(tile, "_animEventReceiver", animator.GetComponent<EnemyAnimationEventReceiver>());
+        tile.renderer = renderer;
+        return root;
+    }
+
     static GameObject PickupPrefab<T>(string name) where T : Tile
     {
         GameObject root = TilePrefab<T>(name, 0, false);
@@ -96,7 +120,9 @@ public static partial class Prefabs
 
     static GameObject StoryTilePrefab()
     {
-        GameObject root = TilePrefab<StoryTile>("Story", LayerManager.Ground, false, typeof(StoryTileRenderer));
+        GameObject root = TilePrefab<StoryTile>("Story", 0, false, typeof(StoryTileRenderer));
+        root.GetComponent<PolygonCollider2D>().isTrigger = true;
+        root.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         var renderer = root.GetComponentInChildren<StoryTileRenderer>();
         renderer.particles = renderer.gameObject.AddComponent<ParticleSystem>();
         return root;

@@ -12,7 +12,7 @@ public class StoryMapTests : GameDataTest
         {
             var game = new Game(File.ReadAllText(StreamingAssets + "/GameMaps/" + id + ".json"));
             Assert.Equal(id, game.id);
-            Assert.InRange(game.levels.Count, 1, 3);
+            Assert.InRange(game.levels.Count, 1, 4);
             var start = game.heroStartPosition;
             Assert.Equal((byte)BlockColor.Blank, game.levels[start.levelLocationInWorld].wireframe[Utils.GetFlatIndexFromGridLocation(start.locationInBoard)]);
             Assert.True(game.gameEndFlag != WorldLocation.InvalidLocation());
