@@ -48,6 +48,8 @@ public static partial class Prefabs
         root.AddComponent<ThermalDetonatorController>();
         root.AddComponent<TalkController>();
         root.AddComponent<DamageFeedbackController>().spriteRenderer = animator.GetComponent<SpriteRenderer>();
+        Set(animator.GetComponent<PlayerAnimationEventReceiver>(), "_meleeController", player.meleeController);
+        Set(animator.GetComponent<PlayerAnimationEventReceiver>(), "_rangedController", player.RangedController);
         Set(player.meleeController, "_lightsaberContactFilter", Filter(LayerManager.PlayerBoltDamageMask));
         Set(player.RangedController, "shotBufferInfo", new[] { CharacterOption.Leia, CharacterOption.Han, CharacterOption.Chewie, CharacterOption.Boba, CharacterOption.Greedo }
             .Select(c => new RangedController.ShotBufferInfo(c, 12, 6, 2)).ToArray());

@@ -167,9 +167,10 @@ public static partial class Prefabs
         Set(pool.droopPrefab.GetComponent<DroopySerenade>(), "_notes", new[] { Clip("Note1", 1), Clip("Note2", 1) });
         Set(pool.droopPrefab.GetComponent<DroopySerenade>(), "_collider2D", pool.droopPrefab.GetComponent<Collider2D>());
         pool.detonatorPrefab = Projectile<ThermalDetonator>("ThermalDetonator");
-        pool.detonatorPrefab.AddComponent<Rigidbody2D>();
-        pool.detonatorPrefab.AddComponent<Animator>();
         var detonator = pool.detonatorPrefab.GetComponent<ThermalDetonator>();
+        Set(detonator, "_rigidbody", pool.detonatorPrefab.AddComponent<Rigidbody2D>());
+        Set(detonator, "_animator", pool.detonatorPrefab.AddComponent<Animator>());
+        pool.detonatorPrefab.GetComponent<CircleCollider2D>().isTrigger = false;
         (detonator.charge, detonator.explode, detonator.tink, detonator.mixChannel) = (Clip("Charge", 2), Clip("Explode", 1), Clip("Tink", 1), MixChannels[1]);
         pool.lightningPrefab = new GameObject("EmperorLightning", typeof(Animator), typeof(EmperorLightningFadeOut));
         pool.lightningPrefab.GetComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("HeroControllers/EmperorLightning");

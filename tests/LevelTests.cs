@@ -1,0 +1,71 @@
+using System.Linq;
+using GarvaRio;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class LevelTests : PlayTest
+{
+    static T Tile<T>(float x) where T : Component => Object.FindObjectsOfType<T>().Single(t => t.transform.localPosition.x == x);
+
+    [Fact]
+    public void TheLightMissionPlaysThroughItsBlocksToTheEndPopupAndBackToStory()
+    {
+        BootHome();
+        PlayLightMission();
+        Assert.Equal("Mos Eisley: Light Side", GameplayController.Instance.currentGame.title);
+        Assert.Equal(79f, At.x, 1);
+        Assert.Equal(80f, At.y, 1);
+        Assert.Equal("0/9", Object.FindObjectOfType<UICoinCounter>().uiText.text);
+
+        // The story block beside the start: the talk key shows its text.
+        Press(KeyCode.Space);
+        Assert.Equal("Find the flag at the end of the next room.", OverlayController.Instance.storyPanel.uiText.text);
+        WalkTo(90f);
+        Assert.Equal(new Vector2(89f, 80f), GameplayController.Instance.lastCheckpoint);
+
+        // Pink blocks: a key and five bombs. Orange ones: the hero's attack breaks one, a bomb blows up the next.
+        WalkTo(107f);
+        Assert.Equal((1, 5), (Hero.inventory.Items.Keys, Hero.inventory.Items.Bombs));
+        Press(KeyCode.JoystickButton18);
+        Assert.Equal(1, Tile<DestructibleTile>(108f).GetState());
+        WalkTo(109f);
+        Press(KeyCode.Z);
+        Player.Run(2.5f);
+        Assert.Equal(1, Tile<ExplosiveTile>(110f).GetState());
+
+        // A jump onto the air jet launches the hero past its jump height (3); the door in the wall opens with the key.
+        WalkTo(111f);
+        Keyboard.Press(KeyCode.RightArrow);
+        Press(KeyCode.JoystickButton16);
+        Assert.True(Player.RunUntil(() => At.y > 84.5f, 1.5f));
+        Keyboard.Release(KeyCode.RightArrow);
+        WalkTo(117f);
+        Assert.Equal((0, 1), (Hero.inventory.Items.Keys, Tile<KeyedDoorTile>(115f).GetState()));
+
+        // The hero sinks into the pool and swims out with a stroke; the coins beyond it, the hazard in the floor, the end flag.
+        WalkTo(122f);
+        Assert.True(At.y < 79.5f);
+        Keyboard.Press(KeyCode.RightArrow);
+        Press(KeyCode.JoystickButton16);
+        Assert.True(Player.RunUntil(() => At.x > 124f, 2));
+        Keyboard.Release(KeyCode.RightArrow);
+        WalkTo(125.5f);
+        Assert.Equal(2, Hero.inventory.Items.Coins);
+        Assert.Equal(4, Hero.swapController.playerMovement.health);
+        WalkTo(128f);
+        var end = Object.FindObjectOfType<UIPopupEndGame>();
+        Assert.NotNull(end);
+        Player.Run(1f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("2", end.coinStats.text);
+        var unlocks = new Unlocks();
+        unlocks.Load(PrefsManager.Instance.unlocks);
+        Game game = GameplayController.Instance.currentGame;
+        Assert.True(unlocks.IsComplete(AssetManager.GetMission(game.locale, game.heroChoice)));
+
+        Click("BackButton");
+        Assert.True(Player.RunUntil(() => Active == "Story", 3));
+    }
+}
