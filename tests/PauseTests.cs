@@ -1,0 +1,49 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class PauseTests : PlayTest
+{
+    [Fact]
+    public void RestartAtTheCheckpointBringsBackItsPlaceAndCoinsAndTheMapComesAndGoes()
+    {
+        BootHome();
+        PlayLightMission();
+        // Up onto the ledge of coins before the checkpoint.
+        WalkTo(80.5f);
+        Keyboard.Press(KeyCode.RightArrow);
+        Keyboard.Hold(KeyCode.JoystickButton16, 0.4f);
+        Assert.True(Player.RunUntil(() => Hero.inventory.Items.Coins == 3, 3));
+        WalkTo(90f);
+        WalkTo(106f);
+        Assert.Equal(1, Hero.inventory.Items.Keys);
+
+        Click("MapButton");
+        Assert.NotNull(Object.FindObjectOfType<UIPopupGameMap>());
+        Assert.Equal(0f, Time.timeScale);
+        Click("CloseMapButton");
+        Assert.Null(Object.FindObjectOfType<UIPopupGameMap>());
+        Assert.Equal(1f, Time.timeScale);
+
+        Click("PauseButton");
+        Assert.Equal(0f, Time.timeScale);
+        Click("CheckpointButton");
+        Player.Run(1f);
+        Assert.Equal(89f, At.x, 1);
+        Assert.Equal((3, 0), (Hero.inventory.Items.Coins, Hero.inventory.Items.Keys));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void FallingOffTheWorldShowsYouLoseWithoutResume()
+    {
+        BootHome();
+        PlayLightMission();
+        WalkTo(70f);
+        Assert.True(Player.RunUntil(() => Hero.isDead, 3));
+        UIPauseMenu menu = OverlayController.Instance.pauseMenu;
+        Assert.Equal("YOU LOSE!", menu.titleRect.GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal(Vector3.zero, menu.uiButtonResume.transform.localScale);
+    }
+}
