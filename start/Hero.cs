@@ -25,11 +25,15 @@ public static partial class Prefabs
         var controller = root.AddComponent<CharacterController2D>();
         controller.boxCollider.size = new Vector2(0.6f, 0.9f);
         controller.platformMask = LayerManager.InanimateSolidTileMask | 1 << LayerManager.Hazard;
+        // The sheet's rows tune the eight heroes at start; the Anakin and Droopy forms keep Vader's and Luke's.
+        var sheet = GoogleSheetsConnector.Instance.LoadFromSavedSheet(Resources.Load<TextAsset>("character-sheet").text);
         foreach (Type t in HeroControllers)
         {
             var movement = (CharacterMovementController2D)root.AddComponent(t);
-            (movement.movement, movement.waterMovement, movement.attributes) = (new MovementConfig(), new WaterMovementConfig(), new CharacterAttrubites(3, 1));
-            (movement.attackAttributes, movement.cameraAttributes) = (new AttackAttributes(), new CameraController.CameraAttributes());
+            int row = t == typeof(AnakinController) ? (int)CharacterOption.Vader : t == typeof(DroopyController) ? (int)CharacterOption.Luke : Array.IndexOf(HeroControllers, t);
+            (movement.movement, movement.waterMovement) = (sheet.movementAttributes[row], sheet.waterMovementAttributes[row]);
+            (movement.attributes, movement.cameraAttributes) = (sheet.otherCharacterAttributes[row], sheet.cameraAttributes[row]);
+            movement.attackAttributes = new AttackAttributes();
             movement.soundInfo = new CharacterSoundGroup
             {
                 jump = Clip("Jump", 1), doubleJump = Clip("DoubleJump", 1), land = Clip("Land", 1), meleeAttack1 = Clip("Melee1", 1),

@@ -40,6 +40,7 @@ public static partial class Prefabs
     // The layer of the ice surfaces and the hero's ice detector (Unity's built-in Water layer), which touch only each other.
     const int IceLayer = 4;
     const int AttackLayer = 2;
+    const int HeroBoltLayer = 1;
 
     static GameObject TilePrefab<T>(string name, int layer, bool damageable, Type rendererType = null) where T : Tile
     {
@@ -158,12 +159,16 @@ public static partial class Prefabs
         pool.lightningHitPrefab = Effect<EmperorLightningHit>("LightningHit");
         pool.boltPrefab = Projectile<BlasterBolt>("BlasterBolt");
         pool.playerBoltPrefab = Projectile<PlayerBlasterBolt>("PlayerBlasterBolt");
-        pool.playerBoltPrefab.GetComponent<PlayerBlasterBolt>().spriteRenderer = pool.playerBoltPrefab.AddComponent<SpriteRenderer>();
-        pool.playerBoltPrefab.GetComponent<PlayerBlasterBolt>().sound = pool.playerBoltPrefab.GetComponent<Sound>();
+        pool.playerBoltPrefab.layer = HeroBoltLayer;
+        var bolt = pool.playerBoltPrefab.GetComponent<PlayerBlasterBolt>();
+        (bolt.spriteRenderer, bolt.sound) = (pool.playerBoltPrefab.GetComponent<SpriteRenderer>(), pool.playerBoltPrefab.GetComponent<Sound>());
+        Set(bolt, "_collider2D", pool.playerBoltPrefab.GetComponent<Collider2D>());
+        Set(bolt, "_lightsaberDeflectSound", bolt.sound);
         pool.arrowPrefab = Projectile<EwokArrow>("EwokArrow");
         pool.rockPrefab = Projectile<EwokRock>("EwokRock");
         pool.rockPrefab.AddComponent<Rigidbody2D>();
         pool.droopPrefab = Projectile<DroopySerenade>("DroopySerenade");
+        pool.droopPrefab.layer = HeroBoltLayer;
         Set(pool.droopPrefab.GetComponent<DroopySerenade>(), "_notes", new[] { Clip("Note1", 1), Clip("Note2", 1) });
         Set(pool.droopPrefab.GetComponent<DroopySerenade>(), "_collider2D", pool.droopPrefab.GetComponent<Collider2D>());
         pool.detonatorPrefab = Projectile<ThermalDetonator>("ThermalDetonator");
