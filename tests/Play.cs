@@ -21,6 +21,7 @@ public abstract class PlayTest : GameDataTest
         GameDepsController.InitComplete = TilePool.InitComplete = GameplayPool.InitComplete = false;
         SpeechIndicatorPool.InitComplete = SpeechBubblePool.InitComplete = false;
         StoryTile.StoryTilesInRange.Clear();
+        SceneController.CurrentScene = SceneController.CurrentScene = SceneName.Preload;
         Scenes.RegisterAll();
         SceneManager.LoadScene(Scenes.First);
         Assert.True(Player.RunUntil(() => Active == "Home", 5));
