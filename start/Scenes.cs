@@ -19,6 +19,7 @@ public static class Scenes
         Player.RegisterScene("Home", Splash);
         Player.RegisterScene("HomeMiniGame", HomeMiniGame);
         Player.RegisterScene("Gameplay", Gameplay);
+        foreach (string pending in new[] { "GameBuilder", "StarCade" }) Player.RegisterScene(pending, () => Placeholder(pending));
         Player.RegisterScene(StoryScene.Name, StoryScene.Build);
         Player.RegisterScene("CrashRecovery", () => new GameObject("CrashRecovery", typeof(CrashRecovery)));
     }
@@ -54,6 +55,14 @@ public static class Scenes
     static void Gameplay()
     {
         new GameObject("GameSceneController").AddComponent<GameSceneController>().uiCamera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
+        new GameObject("EventSystem", typeof(EventSystem));
+    }
+
+    // A scene whose issue has not landed yet: its name on a canvas.
+    static void Placeholder(string name)
+    {
+        GameObject canvas = UI("Canvas", null, typeof(Canvas));
+        UI("Title", canvas.transform, typeof(Text)).GetComponent<Text>().text = name;
         new GameObject("EventSystem", typeof(EventSystem));
     }
 

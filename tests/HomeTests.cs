@@ -21,4 +21,23 @@ public class HomeTests : PlayTest
         Click("Story");
         Assert.True(Player.RunUntil(() => Active == "Story", 3));
     }
+
+    [Fact]
+    public void OfflineTheArcadeButtonSaysNoWiFiAndTheBuilderButtonGoesToTheBuilder()
+    {
+        BootHome();
+        System.Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+        try
+        {
+            Keyboard.Joystick("Microsoft Xbox One Wired Controller");
+            WalkTo(57f);
+            Player.Run(2f);
+            Click("Arcade");
+            Assert.Equal("No WiFi", GameObject.Find("Arcade").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("HomeMiniGame", Active);
+            Click("Builder");
+            Assert.True(Player.RunUntil(() => Active == "GameBuilder", 3));
+        }
+        finally { System.Environment.SetEnvironmentVariable("GAME_OFFLINE", null); }
+    }
 }
