@@ -32,6 +32,10 @@ public class PauseTests : PlayTest
         Player.Run(1f);
         Assert.Equal(89f, At.x, 1);
         Assert.Equal((3, 0), (Hero.inventory.Items.Coins, Hero.inventory.Items.Keys));
+        // The map state saved at the checkpoint: its coins stay taken, the key taken after it is back.
+        Assert.Equal(1, System.Array.Find(Object.FindObjectsOfType<CoinTile>(), c => c.transform.localPosition.x == 84f).GetState());
+        WalkTo(104f);
+        Assert.Equal(0, System.Array.Find(Object.FindObjectsOfType<PowerupKeyTile>(), k => k.transform.localPosition.x == 105f).GetState());
         Assert.Equal(1f, Time.timeScale);
     }
 
