@@ -10,10 +10,11 @@ public class PauseTests : PlayTest
     {
         BootHome();
         PlayLightMission();
-        // Up onto the ledge of coins before the checkpoint.
+        // A double jump up onto the ledge of coins before the checkpoint.
         WalkTo(80.5f);
         Keyboard.Press(KeyCode.RightArrow);
-        Keyboard.Hold(KeyCode.JoystickButton16, 0.4f);
+        Keyboard.Hold(KeyCode.JoystickButton16, 0.3f);
+        Keyboard.Hold(KeyCode.JoystickButton16, 0.3f);
         Assert.True(Player.RunUntil(() => Hero.inventory.Items.Coins == 3, 3));
         WalkTo(90f);
         WalkTo(106f);
