@@ -68,4 +68,29 @@ public class LevelTests : PlayTest
         Click("BackButton");
         Assert.True(Player.RunUntil(() => Active == "Story", 3));
     }
+
+    // Runs right until x, lets go, and gives how far the hero goes on in a second, and whether it was on ice.
+    static (float slid, bool onIce) SlideAfterRunningTo(float x)
+    {
+        Keyboard.Press(KeyCode.RightArrow);
+        Assert.True(Player.RunUntil(() => At.x > x, 3));
+        Keyboard.Release(KeyCode.RightArrow);
+        (float letGo, bool onIce) = (At.x, Hero.swapController.playerMovement.onIce);
+        Player.Run(1f);
+        return (At.x - letGo, onIce);
+    }
+
+    [Fact]
+    public void OnEchoBasesIceTheHeroSlidesFurtherAfterLettingGo()
+    {
+        BootHome();
+        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
+        PersistController.Instance.SetGame(System.Array.Find(AssetManager.StoryGames, g => g.id == 1499718437));
+        Open("Gameplay");
+        var ground = SlideAfterRunningTo(84f);
+        WalkTo(89f);
+        var ice = SlideAfterRunningTo(91f);
+        Assert.Equal((false, true), (ground.onIce, ice.onIce));
+        Assert.True(ice.slid > 2 * ground.slid, ice.slid + " on ice, " + ground.slid + " on ground");
+    }
 }
