@@ -67,6 +67,8 @@ public class LevelTests : PlayTest
 
         Click("BackButton");
         Assert.True(Player.RunUntil(() => Active == "Story", 3));
+        Player.Run(1f);
+        Assert.Equal("22% Complete", Object.FindObjectOfType<PlanetScrollController>().lSCompletionText.text);
     }
 
     // Runs right until x, lets go, and gives how far the hero goes on in a second, and whether it was on ice.
