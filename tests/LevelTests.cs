@@ -19,10 +19,11 @@ public class LevelTests : PlayTest
         Assert.Equal(80f, At.y, 1);
         Assert.Equal("0/9", Object.FindObjectOfType<UICoinCounter>().uiText.text);
 
-        // The story block beside the start: the talk key shows its text.
+        // The story block beside the start: the talk key shows its text. A health crate and the checkpoint follow.
         Press(KeyCode.Space);
         Assert.Equal("Find the flag at the end of the next room.", OverlayController.Instance.storyPanel.uiText.text);
         WalkTo(90f);
+        Assert.Equal(1, Tile<PowerupHealthTile>(84f).GetState());
         Assert.Equal(new Vector2(89f, 80f), GameplayController.Instance.lastCheckpoint);
 
         // Pink blocks: a key and five bombs. Orange ones: the hero's attack breaks one, a bomb blows up the next.
@@ -52,7 +53,7 @@ public class LevelTests : PlayTest
         Assert.True(Player.RunUntil(() => At.x > 124f, 2));
         Keyboard.Release(KeyCode.RightArrow);
         WalkTo(125.5f);
-        Assert.Equal(2, Hero.inventory.Items.Coins);
+        Assert.Equal("2/9", Object.FindObjectOfType<UICoinCounter>().uiText.text);
         Assert.Equal(4, Hero.swapController.playerMovement.health);
         WalkTo(128f);
         var end = Object.FindObjectOfType<UIPopupEndGame>();
