@@ -71,8 +71,8 @@ public sealed class CoinTile : Tile, ICollectible, IHaveState
     private void SetUncollectedState()
     {
         _state = 0;
-        // Re-enables the mesh and trigger but does not turn the collider back on.
-        _meshRenderer.enabled = true;
+        // Re-enables the mesh, collider and trigger, so a pooled coin taken before can be taken again.
+        _meshRenderer.enabled = _collider.enabled = true;
         _collisionTrigger.gameObject.SetActive(true);
         if (onStateChanged != null) { onStateChanged(this); }
     }

@@ -60,4 +60,17 @@ public class RulesTests : PlayTest
         hero.HandleHit(100);
         Assert.True(Hero.isDead);
     }
+
+    [Fact]
+    public void APooledCoinTakenBeforeCanBeTakenAgainWhereverItIsReused()
+    {
+        BootHome();
+        PlayLightMission();
+        var coin = (CoinTile)TilePool.Instance.Spawn(TileType.Coin);
+        coin.SetState(1);
+        coin.Despawn();
+        Assert.Same(coin, TilePool.Instance.Spawn(TileType.Coin));
+        coin.SetState(0);
+        Assert.True(coin.GetComponents<BoxCollider2D>()[0].enabled);
+    }
 }
