@@ -79,11 +79,10 @@ public class CharacterController2D : MonoBehaviour
         hits.Clear();
         Bounds b = boxCollider.bounds;
         Vector2 min = (Vector2)b.min + new Vector2(_skinWidth, _skinWidth), max = (Vector2)b.max - new Vector2(_skinWidth, _skinWidth);
-        bool startInColliders = Physics2D.queriesStartInColliders;
-        Physics2D.queriesStartInColliders = false;
+        // A ray that starts inside a collider hits it at once, so a body that starts a little inside the ground (as an
+        // enemy tile does, its box sunk below its cell) stands on it and rises out by the skin width.
         if (deltaMovement.x != 0f) MoveHorizontally(ref deltaMovement, min, max);
         if (deltaMovement.y != 0f) MoveVertically(ref deltaMovement, min, max);
-        Physics2D.queriesStartInColliders = startInColliders;
         deltaMovement.z = 0f;
         transform.Translate(deltaMovement, Space.World);
         if (Time.deltaTime > 0f) velocity = deltaMovement / Time.deltaTime;
