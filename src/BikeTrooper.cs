@@ -73,6 +73,9 @@ public class BikeTrooper : EnemyController {
 
   public override void Update() {
     base.Update();
+    if (_player == null) {
+      return;
+    }
 
     // Squared horizontal gap only; height difference does not count.
     _horizontalDistanceToPlayer = Mathf.Pow(enemyTile.transform.position.x - _player.transform.position.x, 2);
@@ -303,7 +306,7 @@ public class BikeTrooper : EnemyController {
 
     bolt.FireStraight(
       bolt.transform.localPosition,
-      IsFacingRight() ? transform.position + Vector3.left * 50f : transform.position + Vector3.right * 50f,
+      IsFacingRight() ? transform.position + Vector3.right * 50f : transform.position + Vector3.left * 50f,
       this,
       _fireSpeed
     );

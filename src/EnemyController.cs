@@ -135,8 +135,7 @@ public abstract class EnemyController
     }
 
     /// <summary>
-    /// On the last hit: death sound and effect, then the tile unloads; the streaming respawns it
-    /// once the camera has moved away.
+    /// On the last hit: death sound and effect, then the tile's map state turns to dead.
     /// </summary>
     public void HandleHit(int damageAmount)
     {
@@ -152,6 +151,6 @@ public abstract class EnemyController
         PlayDeathRattle();
         EnemyDeathExplosion explosion = GameplayPool.Instance.SpawnDeathEffect();
         explosion.transform.localPosition = enemyTile.transform.localPosition;
-        GameDepsController.Instance.streamingController.UnloadTile(enemyTile, true);
+        enemyTile.SetState(1);
     }
 }

@@ -2,7 +2,7 @@ using DG.Tweening;
 using UnityEngine;
 using GarvaRio;
 
-public sealed class EnemyTileT1 : Tile, ITakeDamage
+public sealed class EnemyTileT1 : Tile, ITakeDamage, IHaveState
 {
     [SerializeField] private EnemyAnimationEventReceiver _animEventReceiver;
     [SerializeField] public CharacterController2D controller;
@@ -19,6 +19,10 @@ public sealed class EnemyTileT1 : Tile, ITakeDamage
     private EnemyController _behaviorContoller;
 
     public float timeOfLastHit { get; private set; }
+
+    public int stateIdentifier { get; set; }
+    public event NotifyStateChange onStateChanged;
+    private byte _state;
 
     public override void EarlyAwake()
     {
@@ -98,5 +102,21 @@ public sealed class EnemyTileT1 : Tile, ITakeDamage
         this.sound.Play(false);
 
         _behaviorContoller.HandleHit(damageAmount);
+    }
+
+    /// <summary>
+    /// State 1 in the map state means dead: the tile stays loaded but inactive, so neither the
+    /// streaming nor a restart at the checkpoint brings the enemy back.
+    /// </summary>
+    public void SetState(byte state)
+    {
+        _state = state;
+        gameObject.SetActive(state == 0);
+        if (onStateChanged != null) { onStateChanged(this); }
+    }
+
+    public byte GetState()
+    {
+        return _state;
     }
 }

@@ -264,7 +264,8 @@ public sealed class Wampa : EnemyController {
             GameplayController.Instance.player.swapController.playerMovement.HandleHit(1);
             // The knock direction is taken from the sign of the facing scale, pushing the hero
             // away from the beast.
-            GameplayController.Instance.player.swapController.playerMovement.Knock(new Vector2(Mathf.Sign(enemyTile.transform.localScale.x) * -.5f, .1f), .05f);
+            GameplayController.Instance.player.swapController.playerMovement.Knock(new Vector2(Mathf.Sign(enemyTile.transform.localScale.x) * .5f, .1f), .05f);
+            _misses = 0;
         } else {
             _misses += 1;
         }

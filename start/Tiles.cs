@@ -158,6 +158,9 @@ public static partial class Prefabs
         pool.deathPrefab = Effect<EnemyDeathExplosion>("EnemyDeathExplosion");
         pool.lightningHitPrefab = Effect<EmperorLightningHit>("LightningHit");
         pool.boltPrefab = Projectile<BlasterBolt>("BlasterBolt");
+        // The enemy bolt's deflect collider: on the Enemy layer, where the hero's melee finds it.
+        Set(Trigger("Deflection", pool.boltPrefab.transform, LayerManager.Enemy, new Vector2(0.8f, 0.8f), Vector2.zero).gameObject.AddComponent<BlasterBoltDeflection>(),
+            "_bolt", pool.boltPrefab.GetComponent<BlasterBolt>());
         pool.playerBoltPrefab = Projectile<PlayerBlasterBolt>("PlayerBlasterBolt");
         pool.playerBoltPrefab.layer = HeroBoltLayer;
         var bolt = pool.playerBoltPrefab.GetComponent<PlayerBlasterBolt>();
