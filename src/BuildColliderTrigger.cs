@@ -14,6 +14,10 @@ public class BuildColliderTrigger : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
+        // A tile that has not drawn yet (a body was near as it appeared) draws first, as the
+        // streaming does under the hero's feet.
+        if (_tileRenderer.enabled)
+            _tileRenderer.Refresh();
         if (_tileRenderer.ActivateCollider())
             _trigger.enabled = false;
     }

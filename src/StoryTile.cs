@@ -141,6 +141,9 @@ public sealed class StoryTile : Tile
 
     public void OnTriggerEnter2D(Collider2D col)
     {
+        // Only the hero reaches a checkpoint or the end flag, as it alone takes coins and power-ups.
+        if (col.gameObject.layer != LayerManager.Player)
+            return;
         conf = (WhiteData)data.config;
         if(conf != null){
             if(conf.behavior == StoryBehavior.Checkpoint){
