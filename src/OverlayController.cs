@@ -26,6 +26,11 @@ public class OverlayController : MonoBehaviour
     public GameObject pauseMenuPrefab;
     public GameObject gameMapPrefab;
     public GameObject endGamePrefab;
+    /// <summary>
+    /// The on-screen keyboard, made from keyboardPrefab at Awake and kept hidden until opened.
+    /// </summary>
+    public KeyboardController keyboard;
+    public GameObject keyboardPrefab;
     private UIPopupGameMap _gameMap;
 
     void Awake()
@@ -34,6 +39,11 @@ public class OverlayController : MonoBehaviour
         if (Instance != null)
             return;
         Instance = this;
+        if (keyboardPrefab != null)
+        {
+            keyboard = InstantiatePrefab(keyboardPrefab).GetComponent<KeyboardController>();
+            keyboard.gameObject.SetActive(false);
+        }
     }
 
     public void SetUICamera(Camera uiCamera)
@@ -56,6 +66,12 @@ public class OverlayController : MonoBehaviour
             pauseMenu = InstantiatePrefab(pauseMenuPrefab).GetComponent<UIPauseMenu>();
             pauseMenu.Init();
         }
+    }
+
+    public KeyboardController ToggleKeyboard(ActiveState state)
+    {
+        keyboard.gameObject.SetActive(state == ActiveState.ON);
+        return keyboard;
     }
 
     public void ToggleGameplayMap(ActiveState state)

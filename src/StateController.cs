@@ -8,6 +8,16 @@ public abstract class StateController : MonoBehaviour
     public Mode[] modes;
     [HideInInspector]
     public Mode currentMode;
+    /// <summary>
+    /// The mode left by the last switch, where Back returns.
+    /// </summary>
+    [HideInInspector]
+    public Mode previousMode;
+    /// <summary>
+    /// Set while a new game steps through each screen in turn, instead of each going Back.
+    /// </summary>
+    [HideInInspector]
+    public bool shouldForceFlow;
 
     public virtual void Start()
     {
@@ -30,11 +40,19 @@ public abstract class StateController : MonoBehaviour
     {
         if (currentMode != null)
             currentMode.Exit();
+        previousMode = currentMode;
         currentMode = mode;
         mode.Enter();
     }
 
+    public virtual void Back()
+    {
+        if (previousMode != null)
+            SwitchMode(previousMode);
+    }
+
     public virtual void ForceFlowComplete()
     {
+        shouldForceFlow = false;
     }
 }

@@ -1,17 +1,63 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows a board's colours (palette indices, bottom row first) as a texture on its RawImage.
+/// Shows a board's colours (palette indices, bottom row first) as a texture on its RawImage, or an
+/// animation's boards in a loop, or a sprite.
 /// </summary>
 [RequireComponent(typeof(RawImage))]
 public class UIBoard : MonoBehaviour
 {
+    private Texture2D _texture;
+    private Texture2D[] _frames;
+    private float _frameRate, _frameTime;
+
     public void Init(byte[] colors)
     {
-        RawImage image = GetComponent<RawImage>();
-        Destroy(image.texture);
-        image.texture = ToTexture(colors);
+        Reset();
+        _texture = ToTexture(colors);
+        GetComponent<RawImage>().texture = _texture;
+    }
+
+    /// <summary>
+    /// Loops the frames at the animation's frame rate; at rate 0 the first frame stays.
+    /// </summary>
+    public void Init(GarvaRio.Animation animation)
+    {
+        Reset();
+        _frames = animation.boards.Select(b => ToTexture(b.colors)).ToArray();
+        _frameRate = animation.GetFrameRate();
+        GetComponent<RawImage>().texture = _frames[0];
+    }
+
+    public void Init(Sprite sprite)
+    {
+        Reset();
+        GetComponent<RawImage>().texture = sprite.texture;
+    }
+
+    /// <summary>
+    /// Clears the image, destroying the textures made here (not a sprite's).
+    /// </summary>
+    public void Reset()
+    {
+        Destroy(_texture);
+        if (_frames != null)
+            foreach (Texture2D frame in _frames)
+                Destroy(frame);
+        _texture = null;
+        _frames = null;
+        _frameTime = 0f;
+        GetComponent<RawImage>().texture = null;
+    }
+
+    void Update()
+    {
+        if (_frames == null || _frameRate <= 0f)
+            return;
+        _frameTime += Time.deltaTime;
+        GetComponent<RawImage>().texture = _frames[(int)(_frameTime * _frameRate) % _frames.Length];
     }
 
     /// <summary>

@@ -392,8 +392,8 @@ public class UILibraryGameMenu : UIPopupMenu
         else
         {
             SetArcadeButtonsInteractable(true);
-            // Passes this menu along with the scene switch to the builder.
-            ClashCanvas.Instance.ClashToScene(SceneName.GameBuilder, this);
+            // The downloaded game is saved among the local games, where the builder lists it.
+            ClashCanvas.Instance.ClashToScene(SceneName.GameBuilder);
         }
     }
     private void HandleReportFlagButtonPressed() 
@@ -443,9 +443,8 @@ public class UILibraryGameMenu : UIPopupMenu
 
     private void displayLightOrDarkSideOutline(Game game)
     {
-        // Relies on the order of HeroType: every value up to Princess gets the first colour, every
-        // value after it the second.
-        if (game.heroChoice <= HeroType.Princess)
+        // Light-side heroes get the first colour, the others the second.
+        if (CharacterUtilities.GetHeroSide(game.heroChoice) == Project.Side.Light)
         {
             outline.color = new Color(54f / 255, 191f / 255, 227f / 255, 1f);
             plusButton.color = new Color(54f / 255, 191f / 255, 227f / 255, 1f);

@@ -189,7 +189,7 @@ public class UIPopupEndGame : UIPopupMenu
       /// </summary>
       private void DecoBoard(Game game)
       {
-          Theme theme = game.GetTheme();
+          var theme = game.GetTheme();
           // The jagged array must have at least 8 rows, and rows 0, 3, 6 and 7 must reach the
           // indexes used below.
           Project[][] projects = theme.GetAutoSkinsForSide(game.side);

@@ -91,7 +91,7 @@ public class BuildManager : MonoBehaviour {
     }
 
     void AutoSkinLevel (Level level) {
-        Theme theme = game.GetTheme ();
+        var theme = game.GetTheme ();
 
         if (theme == null) {
             Debug.LogWarning (string.Format ("No theme for locale \"{0}\", can't autoskin LEVEL.", game.locale));
@@ -103,9 +103,9 @@ public class BuildManager : MonoBehaviour {
 
     public void SetTheme (Locale choice) {
         bool refreshPreviousMap = false;
-        // The locale can only be set once, while it is still Default. After that the choice is
+        // The locale can only be set once, while it is still None. After that the choice is
         // ignored, but the visuals below are still refreshed.
-        if (game.locale != GarvaRio.Locale.Default) {
+        if (game.locale != GarvaRio.Locale.None) {
             // it's being changed deep in the flow, this probably means that someone has an outdated editing session. Needa refresh
             Debug.LogError ("Game already has a theme. Can't reset it now, broh. We cut scope, broh.");
         } else {
@@ -236,7 +236,7 @@ public class BuildManager : MonoBehaviour {
         WorldPos2D wp = new WorldPos2D (currentRoom.c * 13 + loc.c, 
                                         currentRoom.r * 13 + loc.r);
 
-        _gameplayController.SetTileAtLocation (t, p, wp);
+        _gameplayController.SetTileAtLocation (t, p, wp, 0, null);
 
         IsDirty = true; // Force Save
         PrepareSave ();
@@ -308,11 +308,11 @@ public class BuildManager : MonoBehaviour {
         mapVisualizer.SetDetailTexture (currentRoom);
         mapVisualizer.storyBlockContainer.RemoveAtLocation (loc);
 
-        TileType t = GarvaRio.ConfigData.GetDefaultTileType ((int)BlockColor.None, game.locale);
+        TileType t = GarvaRio.ConfigData.GetDefaultTileType ((int)BlockColor.Blank, game.locale);
         WorldPos2D wp = new WorldPos2D (currentRoom.c * 13 + loc.c, 
                                         currentRoom.r * 13 + loc.r);
 
-        _gameplayController.SetTileAtLocation (t, null, wp);
+        _gameplayController.SetTileAtLocation (t, null, wp, 0, null);
 
         IsDirty = true; // Force Save
         PrepareSave ();

@@ -21,7 +21,7 @@ namespace GameBuilder
 		public EnemyContainer enemyContainer;
 		public StoryBlockIndicators storyBlockContainer;
 		public ColorSelectController colorSelectController;
-		public Capture captureMode;
+		public Mode captureMode; // The Capture mode; typed Mode while Capture.cs is off the build.
 		public RectTransform gridRect;
 		public static Color Black = new Color(0f, 0f, 0f, 0.9f);
 		public static Color Gray = new Color(35f / 255f, 35f / 255f, 35f / 255f, 255f / 255f);
@@ -54,6 +54,10 @@ namespace GameBuilder
 		public Slider uiSliderZoom;
 		public UIButton zoomToggle;
 		public Image zoomIconVerticalStem;
+		/// <summary>
+		/// Indices into zoomLevels, as OnZoom raises them: the whole map, the default view, the active room.
+		/// </summary>
+		public const int ZOOM_NONE = 0, ZOOM_DEFAULT = 1, ZOOM_ACTIVE = 2;
 		public float[] zoomLevels;
 
 		[NonSerialized]

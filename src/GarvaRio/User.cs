@@ -23,5 +23,22 @@ namespace GarvaRio
         public bool loggedIn;
         public bool completed;
         public bool isOfAge;
+
+        /// <summary>
+        /// Adds the game to the user's likes and saves the user on the server; a failed save takes
+        /// the like back.
+        /// </summary>
+        public void likeGame(string gameId, Action<bool> callback)
+        {
+            if (likes == null)
+                likes = new List<string>();
+            likes.Add(gameId);
+            ServerInterface.PutUrl("v2/users/" + _id, UnityEngine.JsonUtility.ToJson(this), true, (didPut, response) =>
+            {
+                if (!didPut)
+                    likes.Remove(gameId);
+                callback(didPut);
+            });
+        }
     }
 }
