@@ -188,5 +188,11 @@ public class EdgeDetect
                 State &= ~EDGE_FLAG_SAFE;
             }
         }
+        else
+        {
+            // Nothing below at all (the world's edge) is the steepest drop.
+            State |= EDGE_FLAG_STEEP;
+            State &= ~EDGE_FLAG_SAFE;
+        }
     }
 }

@@ -76,6 +76,8 @@ public static partial class Prefabs
         tile.controller.platformMask = LayerManager.InanimateSolidTileMask;
         tile.sound = SoundOf(root, "EnemyHit");
         Set(tile, "_movementController", root.GetComponent<EnemyMovementController>());
+        // A walk slow enough for the patrols' edge checks, made once a second, to see a drop before reaching it.
+        root.GetComponent<EnemyMovementController>().movement.runSpeed = 1.2f;
         var renderer = new GameObject("Renderer", typeof(MeshFilter), typeof(MeshRenderer), typeof(EnemyRenderer)).GetComponent<EnemyRenderer>();
         renderer.transform.SetParent(root.transform, false);
         Set(renderer, "_meshFilter", renderer.GetComponent<MeshFilter>());

@@ -29,7 +29,7 @@ public class EnemyTests : PlayTest
         float full = Hearts;
         WalkTo(88f);
         EnemyTileT1 wampa = Enemies.Single();
-        Assert.True(Player.RunUntil(() => Hearts < full, 5), "the wampa comes and strikes");
+        Assert.True(Player.RunUntil(() => Hearts < full, 10), "the wampa comes and strikes");
         for (int i = 0; i < 10 && wampa.GetState() == 0; i++)
         {
             Press(KeyCode.JoystickButton18);
@@ -50,5 +50,48 @@ public class EnemyTests : PlayTest
         Player.Run(3f);
         Assert.Empty(Enemies);
         Assert.Equal(full, Hearts);
+    }
+
+    static EnemyTileT1 Nearest(float x) => Enemies.OrderBy(e => Math.Abs(e.transform.localPosition.x - x)).First();
+
+    [Fact]
+    public void TheEmperorsLightningKillsTheAstromechAndABombThePilotWhoShootsHim()
+    {
+        PlayStory(1495126540);
+        float full = Hearts;
+        WalkTo(94f);
+        EnemyTileT1 droid = Nearest(96f), pilot = Nearest(99f);
+        Keyboard.Press(KeyCode.JoystickButton18);
+        Assert.True(Player.RunUntil(() => droid.GetState() == 1, 4));
+        Keyboard.Release(KeyCode.JoystickButton18);
+
+        Assert.True(Player.RunUntil(() => Hearts < full, 5), "the pilot's bolt");
+        Hero.inventory.AddBombs(1);
+        WalkTo(pilot.transform.localPosition.x - 1f);
+        Press(KeyCode.Z);
+        Assert.True(Player.RunUntil(() => pilot.GetState() == 1, 3));
+    }
+
+    [Fact]
+    public void HansShotsKillTheWompRat()
+    {
+        PlayStory(1495125859);
+        WalkTo(91f);
+        EnemyTileT1 rat = Nearest(96f);
+        for (int i = 0; i < 12 && rat.GetState() == 0; i++)
+            Press(KeyCode.JoystickButton18);
+        Assert.Equal(1, rat.GetState());
+    }
+
+    [Fact]
+    public void ThePatrollingGuardTurnsAtTheWorldsEdgeAndPassingTheEndFlagDoesNotEndTheLevel()
+    {
+        PlayStory(1495126539);
+        WalkTo(86f);
+        EnemyTileT1 guard = Nearest(99f);
+        Player.Run(4f);
+        Assert.InRange(guard.transform.localPosition.y, 79.9f, 80.3f);
+        Assert.True(guard.transform.localPosition.x < 103.5f);
+        Assert.False(GameplayController.Instance.gameEnded);
     }
 }
