@@ -26,7 +26,10 @@ public abstract class EnemyController
     protected PlayerController _player;
     protected bool _aggro;
     protected float _playerCheckInterval = 0.5f;
-    protected float _playerCheckRangeSquared;
+    /// <summary>
+    /// Within 1.5 units by default (a bite's reach); ranged enemies set their own.
+    /// </summary>
+    protected float _playerCheckRangeSquared = 2.25f;
 
     private float _nextPlayerCheckTime;
     private bool _playerInRange;

@@ -94,4 +94,42 @@ public class EnemyTests : PlayTest
         Assert.True(guard.transform.localPosition.x < 103.5f);
         Assert.False(GameplayController.Instance.gameEnded);
     }
+
+    [Fact]
+    public void VadersSaberSendsTheRebelsBoltsBackAndTheyKillHim()
+    {
+        PlayStory(1502491087);
+        WalkTo(91f);
+        EnemyTileT1 rebel = Nearest(97f);
+        // A swing as a bolt comes within reach: the saber meets it at the swing's hit frame, out of reach of the rebel.
+        for (int i = 0; i < 900 && rebel.GetState() == 0; i++)
+        {
+            Player.Step(1);
+            if (UnityEngine.Object.FindObjectsOfType<BlasterBolt>().Any(b => b.spawned && b.transform.localPosition.x - At.x is > 2.2f and < 2.8f))
+                Press(KeyCode.JoystickButton18);
+        }
+        Assert.Equal(1, rebel.GetState());
+        Assert.True(rebel.transform.localPosition.x - At.x > 3f);
+    }
+
+    [Fact]
+    public void TheDetentionBlocksEnemiesCanKillTheHero()
+    {
+        PlayStory(1495126540);
+        WalkTo(93f);
+        Assert.True(Player.RunUntil(() => Hero.isDead, 30));
+        Assert.NotNull(OverlayController.Instance.pauseMenu);
+    }
+
+    [Fact]
+    public void TheWompRatBitesOnlyWithinReachFacingTheHero()
+    {
+        PlayStory(1495125860);
+        float full = Hearts;
+        WalkTo(90f);
+        EnemyTileT1 rat = Nearest(96f);
+        Assert.True(Player.RunUntil(() => Hearts < full, 8));
+        Assert.InRange(rat.transform.localPosition.x - At.x, 0f, 1.5f);
+        Assert.True(rat.transform.localScale.x < 0f, "faces left, toward the hero");
+    }
 }
