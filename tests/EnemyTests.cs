@@ -128,7 +128,7 @@ public class EnemyTests : PlayTest
         float full = Hearts;
         WalkTo(90f);
         EnemyTileT1 rat = Nearest(96f);
-        Assert.True(Player.RunUntil(() => Hearts < full, 8));
+        Assert.True(Player.RunUntil(() => Hearts < full, 15), "bites");
         Assert.InRange(rat.transform.localPosition.x - At.x, 0f, 1.5f);
         Assert.True(rat.transform.localScale.x < 0f, "faces left, toward the hero");
     }

@@ -22,6 +22,8 @@ public abstract class PlayTest : GameDataTest
         SpeechIndicatorPool.InitComplete = SpeechBubblePool.InitComplete = false;
         StoryTile.StoryTilesInRange.Clear();
         SceneController.CurrentScene = SceneController.CurrentScene = SceneName.Preload;
+        // The enemies' and effects' chance rolls repeat from run to run.
+        UnityEngine.Random.InitState(1);
         Scenes.RegisterAll();
         SceneManager.LoadScene(Scenes.First);
         Assert.True(Player.RunUntil(() => Active == "Home", 5));
