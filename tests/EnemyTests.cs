@@ -132,4 +132,19 @@ public class EnemyTests : PlayTest
         Assert.InRange(rat.transform.localPosition.x - At.x, 0f, 1.5f);
         Assert.True(rat.transform.localScale.x < 0f, "faces left, toward the hero");
     }
+
+    [Fact]
+    public void TheGamorreanTurnsBackBeforeTheWall()
+    {
+        PlayStory(1502490643);
+        WalkTo(86f);
+        EnemyTileT1 gamorrean = Nearest(99f);
+        float furthest = 0f;
+        Assert.True(Player.RunUntil(() =>
+        {
+            furthest = Math.Max(furthest, gamorrean.transform.localPosition.x);
+            return furthest > 100f && gamorrean.transform.localScale.x < 0f;
+        }, 20));
+        Assert.True(furthest < 101f, "the wall's face is at 101.5: " + furthest);
+    }
 }
