@@ -24,6 +24,7 @@ public static partial class Prefabs
         MixChannels = new[] { "EditorSFX", "GameSFX", "Music", "MusicCrossFade" }.Select(n => new AudioMixerGroup(n, mixer)).ToArray();
         blank = new Texture2D(2, 2) { name = "Blank" };
         RegisterPopups();
+        BuilderScene.RegisterPrefabs();
         Player.RegisterPrefab(Persistent, PersistentPrefab);
         Player.RegisterPrefab(HeroPath, HeroPrefab);
         RegisterGameplay();
@@ -82,6 +83,7 @@ public static partial class Prefabs
         GameObject navMenu = Scenes.UI("NavMenu", overlay.transform, typeof(UINavMenu));
         navMenu.GetComponent<UINavMenu>().settingsButton = Scenes.Image("Settings", navMenu.transform, 1f).AddComponent<UIButton>();
         navMenu.GetComponent<UINavMenu>().helpButton = Scenes.Image("Help", navMenu.transform, 1f).AddComponent<UIButton>();
+        overlayController.keyboardPrefab = Player.Prefab(BuilderScene.KeyboardPath);
         OverlayParts(overlayController, popups.transform);
         return root;
     }

@@ -19,7 +19,8 @@ public static class Scenes
         Player.RegisterScene("Home", Splash);
         Player.RegisterScene("HomeMiniGame", HomeMiniGame);
         Player.RegisterScene("Gameplay", Gameplay);
-        foreach (string pending in new[] { "GameBuilder", "StarCade" }) Player.RegisterScene(pending, () => Placeholder(pending));
+        Player.RegisterScene(BuilderScene.Name, BuilderScene.Build);
+        Player.RegisterScene("StarCade", () => Placeholder("StarCade"));
         Player.RegisterScene(StoryScene.Name, StoryScene.Build);
         Player.RegisterScene("CrashRecovery", () => new GameObject("CrashRecovery", typeof(CrashRecovery)));
     }

@@ -22,14 +22,14 @@ namespace GameBuilder {
         public override void Init()
         {
             base.Init();
-            // Detached once here; clicks are handled by handleChoiceSelect while the screen is
-            // open.
-            modeSwitchAction.DeInit();
         }
 
         public override void Enter()
         {
             base.Enter();
+            // Detached on each entry (after the action's own Start has subscribed); clicks are
+            // handled by handleChoiceSelect while the screen is open.
+            modeSwitchAction.DeInit();
             autoType.Run();
             keyboardTrigger.uiButton.OnClick += handleKeyboardTrigger;
             modeSwitchAction.uiButton.OnClick += handleChoiceSelect;

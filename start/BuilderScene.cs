@@ -1,0 +1,280 @@
+// The "GameBuilder" scene: the builder's screens (home, the "my games" library, new game's planet, hero and title, the map)
+// under BuildStateController, with BuildManager and the map's visualizer; and the prefabs they make (library rows, map tiles,
+// the room overlays' cells, the overlay's keyboard). Only what the scripts read is built.
+using System.Collections.Generic;
+using System.Linq;
+using EnhancedUI.EnhancedScroller;
+using GameBuilder;
+using GarvaRio;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+public static class BuilderScene
+{
+    public const string Name = "GameBuilder", KeyboardPath = "UI/Keyboard", RowPath = "Builder/LibraryRow", MapTilePath = "Builder/MapTile",
+        DimPath = "Builder/DimmingTile", EnemyPath = "Builder/EnemyTile", StoryPath = "Builder/StoryTile";
+    static readonly string[] Keys = "QWERTYUIOPASDFGHJKLZXCVBNM".Select(c => c.ToString()).ToArray();
+
+    public static void RegisterPrefabs()
+    {
+        Player.RegisterPrefab(KeyboardPath, Keyboard);
+        Player.RegisterPrefab(RowPath, Row);
+        Player.RegisterPrefab(MapTilePath, () =>
+        {
+            GameObject tile = Scenes.UI("MapTile", null, typeof(MapTile));
+            tile.GetComponent<MapTile>().uiDetailedImage = Scenes.Image("Detail", tile.transform, 1f).GetComponent<Image>();
+            return tile;
+        });
+        Player.RegisterPrefab(DimPath, () => Scenes.UI("DimmingTile", null, typeof(DimmingTile)));
+        Player.RegisterPrefab(EnemyPath, () => Scenes.UI("EnemyTile", null, typeof(Image), typeof(UIEnemyTile)));
+        Player.RegisterPrefab(StoryPath, () => Scenes.UI("StoryTile", null, typeof(Image), typeof(UIStoryTile)));
+    }
+
+    public static void Build()
+    {
+        var uiCamera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
+        uiCamera.orthographic = true;
+        GameObject canvas = Scenes.UI("Canvas", null, typeof(Canvas));
+        canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+        canvas.GetComponent<Canvas>().worldCamera = uiCamera;
+        var root = new GameObject("GameBuilder", typeof(BuildStateController), typeof(BuildManager), typeof(GameBuilderSceneController));
+        var state = root.GetComponent<BuildStateController>();
+        var manager = root.GetComponent<BuildManager>();
+        var scene = root.GetComponent<GameBuilderSceneController>();
+        scene.uiCamera = uiCamera;
+        manager.interactionSound = root.AddComponent<Sound>();
+
+        // Home: my games, or leave (home again).
+        Settings home = Screen<Settings>("Home", canvas.transform, state);
+        home.transform.localScale = Vector3.one;
+        Map map = Screen<Map>("Map", canvas.transform, state);
+        GameBuilder.Theme theme = Screen<GameBuilder.Theme>("Theme", canvas.transform, state);
+        CharacterSelect heroes = Screen<CharacterSelect>("CharacterSelect", canvas.transform, state);
+        Title title = Screen<Title>("Title", canvas.transform, state);
+        Splash splash = Screen<Splash>("Splash", canvas.transform, state);
+        state.modes = new Mode[] { home, splash, theme, heroes, title, map };
+        (state.mapMode, scene.mapMode) = (map, map);
+        Switch("MyGamesButton", home.transform, state, splash);
+        Switch("ExitButton", home.transform, state, home, -300f);
+
+        // The library: rows of three games, newest first; a pick opens the map.
+        (splash.manager, splash.myGamesAuto) = (manager, Typed("MyGamesTitle", splash.transform, "My Games"));
+        splash.uiButtonCreate = Switch("CreateButton", splash.transform, state, theme, 0f, 300f);
+        GameObject library = Scenes.UI("Library", splash.transform, typeof(ScrollRect), typeof(EnhancedScroller), typeof(GameLibrary));
+        library.GetComponent<ScrollRect>().content = (RectTransform)Scenes.UI("Content", library.transform).transform;
+        state.myGamesLibrary = splash.gameLibrary = library.GetComponent<GameLibrary>();
+        splash.gameLibrary.scroller = library.GetComponent<EnhancedScroller>();
+        splash.gameLibrary.cellViewPrefab = Player.Prefab(RowPath).GetComponent<CellViewRow>();
+        splash.gameLibrary.transitionMode = map;
+
+        // Planets as in Story; the next button takes the queued planet, a locked one shows its hint instead.
+        (theme.manager, theme.autoTypeTitle) = (manager, Typed("ThemeTitle", theme.transform, "Choose a Planet"));
+        GameObject carousel = Prefabs.Box("Carousel", theme.transform, 0f, 60f, 1280f, 400f, typeof(CarouselScroller), typeof(PlanetScrollController));
+        var scroller = carousel.GetComponent<CarouselScroller>();
+        scroller.centerToCompare = (RectTransform)Prefabs.Box("Center", carousel.transform, 0f, 0f, 10f, 10f).transform;
+        scroller.scrollPanel = (RectTransform)Prefabs.Box("ScrollPanel", carousel.transform, 0f, 0f, 0f, 400f).transform;
+        scroller.bttn = new List<CarouselScrollItem>
+        {
+            Planet(scroller, "MosEisley", "Tatooine", "Mos Eisley", p => p.isMosEisley = true),
+            Planet(scroller, "DetentionBlock", "Death Star", "Detention Block", p => p.isDeathStarHangar = true),
+            Planet(scroller, "EchoBase", "Hoth", "Echo Base", p => p.isEchoBase = true),
+            Planet(scroller, "JabbasPalace", "Tatooine", "Jabba's Palace", p => p.isJabbasPalace = true),
+            Planet(scroller, "TreetopVillage", "Endor", "Treetop Village", p => p.isBrightTreeVillage = true),
+        };
+        var planets = theme.planetScrollController = carousel.GetComponent<PlanetScrollController>();
+        planets.planetTitle = Prefabs.Label("PlanetTitle", Prefabs.Box("Titles", theme.transform, 0f, 310f, 800f, 100f).transform, "");
+        planets.levelTitle = Prefabs.Label("LevelTitle", planets.planetTitle.transform.parent, "");
+        ModeSwitchAction next = Switch("NextButton", theme.transform, state, heroes, 500f);
+        planets.queuedThemeButton = next.gameObject.AddComponent<ThemeChoice>();
+        planets.queuedThemeButton.modeSwitchAction = next;
+        theme.nextButton = next.gameObject;
+        GameObject info = Prefabs.Box("PlanetInfo", theme.transform, 0f, -250f, 400f, 200f, typeof(Image), typeof(PlanetInfo));
+        (info.GetComponent<Sound>().clip, info.GetComponent<Sound>().mixChannel) = (Prefabs.Clip("PlanetLocked", 1), Prefabs.MixChannels[1]);
+        Prefabs.Label("LockedText", info.transform, "Locked");
+        theme.unlockPlanetInfo = info.GetComponent<PlanetInfo>();
+        theme.unlockPlanetInfo.uiButtonUnlock = Prefabs.Button<UIButton>("UnlockButton", info.transform);
+
+        // Heroes in CharacterOption order, each button on to the title.
+        (heroes.manager, heroes.autoType) = (manager, Typed("HeroTitle", heroes.transform, "Choose a Hero"));
+        heroes.titleRect = (RectTransform)heroes.autoType.transform;
+        heroes.clashRectLeft = (RectTransform)Scenes.UI("ClashLeft", heroes.transform).transform;
+        heroes.clashRectRight = (RectTransform)Scenes.UI("ClashRight", heroes.transform).transform;
+        heroes.hiddenLeftPostion = new Vector2(-1000f, 0f);
+        heroes.hiddenRightPostion = new Vector2(1000f, 0f);
+        GameObject buttons = Scenes.UI("HeroButtons", heroes.transform, typeof(ScaleForAspect));
+        buttons.GetComponent<ScaleForAspect>().characterButtonContainers = new[] { (RectTransform)buttons.transform };
+        heroes.characterButtons = System.Enum.GetValues(typeof(CharacterOption)).Cast<CharacterOption>().Select(hero =>
+        {
+            ModeSwitchAction button = Switch(hero + "Button", buttons.transform, state, title, ((int)hero - 3.5f) * 150f, 0f);
+            var choice = button.gameObject.AddComponent<CharacterChoice>();
+            (choice.choice, choice.modeSwitch) = (hero, button);
+            choice.thumb = Scenes.UI("Thumb", button.transform, typeof(Image), typeof(HeroThumbnail)).GetComponent<HeroThumbnail>();
+            return choice;
+        }).ToList();
+
+        // The title: the keyboard trigger opens the overlay's keyboard on the field; confirm goes on to the map.
+        (title.manager, title.autoType) = (manager, Typed("TitleTitle", title.transform, "Name your Game"));
+        title.uiInput = Scenes.UI("TitleInput", title.transform, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+        title.keyboardTrigger = Button<UIButton>("KeyboardTrigger", title.transform, 0f, 0f).gameObject.AddComponent<KeyboardTrigger>();
+        title.modeSwitchAction = Switch("ConfirmTitleButton", title.transform, state, map, 300f);
+
+        MapScreen(map, manager, uiCamera, canvas.transform);
+        new GameObject("EventSystem", typeof(EventSystem));
+    }
+
+    // The map: the visualizer's 13×13 tiles (with their placeholder detail sprites), the room overlays, the hero marker,
+    // zoom and arrows; the colour picker and room editor that the zoom and theme reach; the game's settings panel.
+    static void MapScreen(Map map, BuildManager manager, Camera uiCamera, Transform canvas)
+    {
+        map.manager = manager;
+        GameObject tray = Scenes.UI("MapVisualizer", map.transform, typeof(Image), typeof(MapVisualizer));
+        var visual = map.visualizer = tray.GetComponent<MapVisualizer>();
+        visual.buildManager = manager;
+        visual.worldSpaceCamera = new GameObject("WorldCamera", typeof(Camera)).GetComponent<Camera>();
+        visual.tileContainer = (RectTransform)Scenes.UI("Tiles", tray.transform).transform;
+        visual.bgTray = (RectTransform)Scenes.UI("BgTray", tray.transform).transform;
+        visual.gridRect = (RectTransform)Scenes.UI("Grid", tray.transform).transform;
+        visual.tilePrefab = Player.Prefab(MapTilePath);
+        visual.inputReceiver = Scenes.UI("MapInput", tray.transform, typeof(InputReceiver)).GetComponent<InputReceiver>();
+        var room = visual.multiSelectController = Scenes.UI("RoomInput", visual.tileContainer, typeof(RoomInputReceiver)).GetComponent<RoomInputReceiver>();
+        visual.enemyContainer = Scenes.UI("Enemies", visual.tileContainer, typeof(EnemyContainer)).GetComponent<EnemyContainer>();
+        visual.storyBlockContainer = Scenes.UI("StoryBlocks", visual.tileContainer, typeof(StoryBlockIndicators)).GetComponent<StoryBlockIndicators>();
+        GameObject shine = Scenes.UI("ShineContainer", visual.tileContainer);
+        visual.shine = Scenes.Image("Shine", shine.transform, 1f).AddComponent<Shine>();
+        (visual.shine.container, visual.shine.image) = (shine.transform, visual.shine.GetComponent<Image>());
+        visual.uiSliderZoom = Scenes.UI("ZoomSlider", tray.transform, typeof(Slider)).GetComponent<Slider>();
+        visual.zoomToggle = Prefabs.Button<UIButton>("ZoomToggle", tray.transform);
+        visual.zoomIconVerticalStem = Scenes.Image("ZoomStem", visual.zoomToggle.transform, 1f).GetComponent<Image>();
+        visual.mapArrows = Scenes.UI("Arrows", tray.transform);
+        (visual.upArrow, visual.downArrow, visual.leftArrow, visual.rightArrow) = (Prefabs.Button<UIButtonOutline>("UpArrow", visual.mapArrows.transform),
+            Prefabs.Button<UIButtonOutline>("DownArrow", visual.mapArrows.transform), Prefabs.Button<UIButtonOutline>("LeftArrow", visual.mapArrows.transform),
+            Prefabs.Button<UIButtonOutline>("RightArrow", visual.mapArrows.transform));
+        // Resources' "ReusableSprites/": 169 blank detail sprites of a room's 169 pixels a side, one atlas each.
+        Texture2D[] atlases = Enumerable.Range(0, 169).Select(i => new Texture2D(169, 169) { name = "ReusableSprite" + i }).ToArray();
+        Prefabs.Set(visual, "_mapTileSprites", atlases.Select(t => Sprite.Create(t, new Rect(0f, 0f, 169f, 169f), new Vector2(0.5f, 0.5f))).ToArray());
+        Prefabs.Set(visual, "_mapTileAtlases", atlases);
+
+        GameObject hero = Scenes.UI("HeroPlacement", visual.tileContainer, typeof(CanvasGroup), typeof(UIHeroPlacement), typeof(Sound));
+        var placement = visual.uiHero = hero.GetComponent<UIHeroPlacement>();
+        (placement.mapVisualizer, placement.containerRect, placement.inputCamera) = (visual, (RectTransform)room.transform, uiCamera);
+        (placement.canvasGroup, placement.sound) = (hero.GetComponent<CanvasGroup>(), hero.GetComponent<Sound>());
+        placement.heroThumb = Scenes.UI("HeroThumb", hero.transform, typeof(Image), typeof(HeroThumbnail)).GetComponent<HeroThumbnail>();
+        placement.carets = new[] { "Top", "Right", "Bottom", "Left" }.Select(c => (RectTransform)Scenes.UI(c + "Caret", hero.transform).transform).ToArray();
+
+        GameObject colors = Scenes.UI("ColorSelect", map.transform, typeof(ColorSelectController));
+        var picker = visual.colorSelectController = colors.GetComponent<ColorSelectController>();
+        picker.mapVisualizer = visual;
+        var empty = Prefabs.Button<UIButtonToggle>("EmptyColor", colors.transform);
+        empty.children = new Graphic[0];
+        picker.emptyMode = empty.gameObject.AddComponent<BlockColorMode>();
+        (picker.emptyMode.blockColor, picker.emptyMode.isEmptyMode) = (BlockColor.Blank, true);
+        picker.modes = new Mode[] { picker.emptyMode };
+        picker.blockLabel = Prefabs.Label("BlockLabel", colors.transform, "").gameObject.AddComponent<BlockLabel>();
+
+        GameObject editor = Scenes.UI("RoomEdit", map.transform, typeof(RoomEditController));
+        var edit = manager.roomEditController = map.roomEditController = editor.GetComponent<RoomEditController>();
+        (edit.roomInputReceiver, edit.colorSelectController, edit.mapVisualizer, edit.buildManager) = (room, picker, visual, manager);
+        var decorate = edit.decorateMode = Scenes.UI("Decorate", editor.transform, typeof(Decorate)).GetComponent<Decorate>();
+        (decorate.buildManager, decorate.colorSelectController, decorate.mapVisualizer, decorate.inputReceiver) = (manager, picker, visual, room);
+        (decorate.enemyContainer, decorate.autoType) = (visual.enemyContainer, Typed("DecorateHint", decorate.transform, ""));
+        decorate.scrollRect = Scenes.UI("Options", decorate.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+        decorate.scrollRect.content = (RectTransform)Scenes.UI("Content", decorate.scrollRect.transform, typeof(GridLayoutGroup)).transform;
+        decorate.options = new List<UIBuilderOption>();
+        decorate.outlines = new Image[0];
+        decorate.tab = Prefabs.Button<UIButton>("DecorateTab", editor.transform).gameObject.AddComponent<RoomEditTab>();
+        (decorate.tab.controller, decorate.tab.overlay) = (edit, Scenes.Image("Overlay", decorate.tab.transform, 0f).GetComponent<Image>());
+        (edit.tabs, edit.modes) = (new[] { decorate.tab }, new Mode[] { decorate });
+
+        (room.mapVisualizer, room.roomEditController, room.colorSelectController, room.inputCamera) = (visual, edit, picker, uiCamera);
+        room.tilePrefab = Player.Prefab(DimPath);
+        (visual.enemyContainer.mapVisualizer, visual.enemyContainer.roomEditController) = (visual, edit);
+        visual.enemyContainer.tilePrefab = Player.Prefab(EnemyPath);
+        (visual.storyBlockContainer.mapVisualizer, visual.storyBlockContainer.tilePrefab) = (visual, Player.Prefab(StoryPath));
+
+        GameObject settings = Scenes.UI("GameSettings", map.transform, typeof(GameSettings));
+        map.gameSettings = settings.GetComponent<GameSettings>();
+        map.gameSettings.uiTitle = Prefabs.Label("GameTitle", settings.transform, "");
+        map.gameSettings.heroThumb = Scenes.UI("GameHero", settings.transform, typeof(Image), typeof(HeroThumbnail)).GetComponent<HeroThumbnail>();
+    }
+
+    // A screen, hidden (zero scale) until its controller enters it.
+    static T Screen<T>(string name, Transform canvas, StateController state) where T : Mode
+    {
+        GameObject go = Scenes.UI(name, canvas, typeof(T));
+        go.transform.localScale = Vector3.zero;
+        return go.GetComponent<T>();
+    }
+
+    // A small button at (x, y) from its parent's centre.
+    static T Button<T>(string name, Transform parent, float x, float y) where T : UIButton
+        => Prefabs.Box(name, parent, x, y, 120f, 80f, typeof(Image)).AddComponent<T>();
+
+    static ModeSwitchAction Switch(string name, Transform parent, StateController state, Mode mode, float x = 0f, float y = -300f)
+    {
+        var action = Button<UIButton>(name, parent, x, y).gameObject.AddComponent<ModeSwitchAction>();
+        (action.stateController, action.mode) = (state, mode);
+        return action;
+    }
+
+    static AutoType Typed(string name, Transform parent, string text) => Prefabs.Label(name, parent, text).gameObject.AddComponent<AutoType>();
+
+    static CarouselScrollItem Planet(CarouselScroller scroller, string name, string planetName, string levelName, System.Action<PlanetScrollItem> flag)
+    {
+        GameObject go = Prefabs.Box(name, scroller.scrollPanel, scroller.scrollPanel.childCount * 360f, 0f, 300f, 300f, typeof(Image), typeof(UIButton), typeof(PlanetScrollItem));
+        var item = go.GetComponent<PlanetScrollItem>();
+        (item.planetName, item.levelName) = (planetName, levelName);
+        flag(item);
+        return item;
+    }
+
+    // A row of three games: each its outline, title, locale background and hero.
+    static GameObject Row()
+    {
+        GameObject row = Prefabs.Box("LibraryRow", null, 0f, 0f, 1200f, 300f, typeof(CellViewRow));
+        var cells = row.GetComponent<CellViewRow>();
+        cells.cellIdentifier = "LibraryRow";
+        cells.rowCellViews = Enumerable.Range(0, 3).Select(i =>
+        {
+            GameObject cell = Prefabs.Box("Game" + i, row.transform, (i - 1) * 400f, 0f, 380f, 300f, typeof(UILibraryItem), typeof(GameLibraryItem), typeof(AudioSource));
+            var ui = cell.GetComponent<UILibraryItem>();
+            ui.outline = Scenes.Image("Outline", cell.transform, 1f).GetComponent<Image>();
+            ui.uiBackground = Scenes.UI("Background", cell.transform, typeof(UIBackground)).GetComponent<UIBackground>();
+            ui.uiBackground.rendererRect = (RectTransform)Scenes.UI("Renderer", ui.uiBackground.transform, typeof(RawImage)).transform;
+            ui.infoContainer = (RectTransform)Scenes.UI("Info", cell.transform).transform;
+            ui.uiTextTitle = Prefabs.Label("Title", ui.infoContainer, "");
+            Scenes.UI("Hero", cell.transform, typeof(Image), typeof(HeroThumbnail));
+            cell.GetComponent<GameLibraryItem>().openGameSound = cell.GetComponent<AudioSource>();
+            return cell.GetComponent<GameLibraryItem>();
+        }).ToArray();
+        return row;
+    }
+
+    // The overlay's keyboard: a key a letter (its label the letter), space, backspace, done, and the story block's options.
+    static GameObject Keyboard()
+    {
+        GameObject root = Scenes.UI("Keyboard", null, typeof(KeyboardController));
+        root.GetComponent<RectTransform>().anchorMax = new Vector2(1f, 0.5f);
+        var keyboard = root.GetComponent<KeyboardController>();
+        keyboard.uiText = Prefabs.Label("KeyboardText", root.transform, "");
+        keyboard.characterKeys = Keys.Select((k, i) => Key("Key" + k, root.transform, k, (i % 10 - 4.5f) * 100f, -100f * (i / 10))).ToArray();
+        keyboard.spaceKey = Key("SpaceKey", root.transform, " ", 0f, -300f);
+        keyboard.backspaceKey = Key("BackspaceKey", root.transform, "<", 500f, -300f);
+        keyboard.doneKey = Key("DoneKey", root.transform, "Done", 600f, -300f);
+        keyboard.storyOptions = Scenes.UI("StoryOptions", root.transform);
+        keyboard.checkpointKey = Key("CheckpointKey", keyboard.storyOptions.transform, "Checkpoint", -500f, 200f);
+        keyboard.endFlagKey = Key("EndFlagKey", keyboard.storyOptions.transform, "End", 500f, 200f);
+        return root;
+    }
+
+    static UIButtonKey Key(string name, Transform parent, string label, float x, float y)
+    {
+        GameObject key = Prefabs.Box(name, parent, x, y, 90f, 90f, typeof(Image));
+        key.AddComponent<Outline>();
+        key.AddComponent<Shadow>();
+        Prefabs.Label("Label", key.transform, label);
+        return key.AddComponent<UIButtonKey>();
+    }
+}

@@ -1,0 +1,66 @@
+using System.IO;
+using GameBuilder;
+using GarvaRio;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+public class BuilderTests : PlayTest
+{
+    static Mode Current => BuildStateController.Instance.currentMode;
+
+    static Color Thumb(string hero) => GameObject.Find(hero + "Button").GetComponentInChildren<HeroThumbnail>().GetComponent<Image>().color;
+
+    [Fact]
+    public void LibraryListsASavedGameAndANewGameGoesThroughPlanetHeroAndTitleToTheMapSaved()
+    {
+        BootHome();
+        var old = new Game();
+        old.SetLocale(Locale.HothA);
+        old.SetTitle("Old Game");
+        Assert.True(old.Save());
+        Open("GameBuilder");
+        Click("MyGamesButton");
+        var oldCell = GameObject.Find("Old Game").GetComponent<GameLibraryItem>();
+        Assert.Equal(Locale.HothA, oldCell.gameMeta.locale);
+        Assert.NotNull(oldCell.ui.uiBackground.rendererRect.GetComponent<RawImage>().texture);
+
+        // A locked planet hides the next button and shows its hint; Mos Eisley is open.
+        Click("CreateButton");
+        Assert.IsType<GameBuilder.Theme>(Current);
+        Click("EchoBase");
+        Player.Run(1f);
+        Assert.False(GameObject.Find("NextButton")?.activeInHierarchy ?? false);
+        Assert.NotEqual(Vector3.zero, GameObject.Find("PlanetInfo").transform.localScale);
+        Click("MosEisley");
+        Player.Run(1f);
+        Click("NextButton");
+        Assert.IsType<CharacterSelect>(Current);
+
+        // Han is locked: greyed, and his button does nothing.
+        Assert.Equal(Color.white, Thumb("Luke"));
+        Assert.NotEqual(Color.white, Thumb("Han"));
+        Click("HanButton");
+        Assert.IsType<CharacterSelect>(Current);
+        Click("LukeButton");
+        Assert.IsType<Title>(Current);
+
+        Click("KeyboardTrigger");
+        // The field starts from the default title.
+        for (int i = 0; i < Game.DefaultTitle.Length; i++) Click("BackspaceKey");
+        foreach (string key in new[] { "KeyH", "KeyO", "KeyT", "KeyH" }) Click(key);
+        Click("DoneKey");
+        Click("ConfirmTitleButton");
+        Assert.IsType<Map>(Current);
+        Player.Run(2f);
+
+        Game game = Object.FindObjectOfType<BuildManager>().game;
+        string saved = File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename);
+        Game back = new Game(saved);
+        (string title, Locale locale, CharacterOption hero) = (back.title, back.locale, back.heroChoice);
+        Assert.Equal(("HOTH", Locale.TatooineB, CharacterOption.Luke), (title, locale, hero));
+        Assert.True(back.levels.ContainsKey(Level.DefaultLocation));
+    }
+}
+
