@@ -114,8 +114,6 @@ public class UILibraryGameMenu : UIPopupMenu
                 publishAfterWarningButton.buttonText.text = "Republish";
             }
 
-            deleteGameButton.OnClick += HandleDeleteButtonPressed;
-
             heroThumb.DisplayHeroAvatar(game.heroChoice, game.locale);
             displayPlanetArt();
             minimap.SetupForGame(game);
@@ -123,8 +121,7 @@ public class UILibraryGameMenu : UIPopupMenu
         }
 
         DismissButton.Instance.OnClick += HandleDismissButtonPressed;
-        // In the builder branch this handler is already added above, and Init adds it again, so
-        // one press can run the delete transition more than once.
+        // Added once here, for both scenes (the arcade hides the button).
         deleteGameButton.OnClick += HandleDeleteButtonPressed;
 
         if (!UserStateManager.Instance.HasActiveUser())
@@ -237,10 +234,6 @@ public class UILibraryGameMenu : UIPopupMenu
                 likeIndicator.sprite = inactiveLike;
             }
         }
-
-        // This adds a delete subscription each time Init is called, on top of the one added in
-        // Start.
-        deleteGameButton.OnClick += HandleDeleteButtonPressed;
 
         heroThumb.DisplayHeroAvatar(game.heroChoice, game.locale);
         displayPlanetArt();

@@ -15,13 +15,14 @@ using UnityEngine.UI;
 public static class BuilderScene
 {
     public const string Name = "GameBuilder", KeyboardPath = "UI/Keyboard", RowPath = "Builder/LibraryRow", MapTilePath = "Builder/MapTile",
-        DimPath = "Builder/DimmingTile", EnemyPath = "Builder/EnemyTile", StoryPath = "Builder/StoryTile";
+        DimPath = "Builder/DimmingTile", EnemyPath = "Builder/EnemyTile", StoryPath = "Builder/StoryTile", GameMenuPath = "Builder/GameMenu";
     static readonly string[] Keys = "QWERTYUIOPASDFGHJKLZXCVBNM".Select(c => c.ToString()).ToArray();
 
     public static void RegisterPrefabs()
     {
         Player.RegisterPrefab(KeyboardPath, Keyboard);
         Player.RegisterPrefab(RowPath, Row);
+        Player.RegisterPrefab(GameMenuPath, GameMenu);
         Player.RegisterPrefab(MapTilePath, () =>
         {
             GameObject tile = Scenes.UI("MapTile", null, typeof(MapTile));
@@ -186,7 +187,14 @@ public static class BuilderScene
         decorate.outlines = new Image[0];
         decorate.tab = Prefabs.Button<UIButton>("DecorateTab", editor.transform).gameObject.AddComponent<RoomEditTab>();
         (decorate.tab.controller, decorate.tab.overlay) = (edit, Scenes.Image("Overlay", decorate.tab.transform, 0f).GetComponent<Image>());
-        (edit.tabs, edit.modes) = (new[] { decorate.tab }, new Mode[] { decorate });
+        var backgrounds = edit.roomBackgroundMode = Scenes.UI("RoomBackground", editor.transform, typeof(RoomBackground)).GetComponent<RoomBackground>();
+        (backgrounds.buildManager, backgrounds.colorSelectController, backgrounds.mapVisualizer, backgrounds.inputReceiver) = (manager, picker, visual, room);
+        backgrounds.scrollRect = Scenes.UI("BackgroundOptions", backgrounds.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+        backgrounds.scrollRect.content = (RectTransform)Scenes.UI("Content", backgrounds.scrollRect.transform, typeof(GridLayoutGroup)).transform;
+        (backgrounds.options, backgrounds.outlines) = (new List<UIBuilderOption>(), new Image[0]);
+        var backgroundTab = Prefabs.Button<UIButton>("BackgroundTab", editor.transform).gameObject.AddComponent<RoomEditTab>();
+        (backgroundTab.controller, backgroundTab.overlay) = (edit, Scenes.Image("Overlay", backgroundTab.transform, 0f).GetComponent<Image>());
+        (edit.tabs, edit.modes) = (new[] { decorate.tab, backgroundTab }, new Mode[] { decorate, backgrounds });
 
         (room.mapVisualizer, room.roomEditController, room.colorSelectController, room.inputCamera) = (visual, edit, picker, uiCamera);
         room.tilePrefab = Player.Prefab(DimPath);
@@ -246,10 +254,49 @@ public static class BuilderScene
             ui.infoContainer = (RectTransform)Scenes.UI("Info", cell.transform).transform;
             ui.uiTextTitle = Prefabs.Label("Title", ui.infoContainer, "");
             Scenes.UI("Hero", cell.transform, typeof(Image), typeof(HeroThumbnail));
+            ui.gameDetailsMenu = Player.Prefab(GameMenuPath).GetComponent<UILibraryGameMenu>();
             cell.GetComponent<GameLibraryItem>().openGameSound = cell.GetComponent<AudioSource>();
             return cell.GetComponent<GameLibraryItem>();
         }).ToArray();
         return row;
+    }
+
+    // The game-details menu: the overview (titles, counts, date, outline, hero, planet, minimap; edit, delete and publish; the
+    // arcade's play, download, report, like and admin buttons, which the builder hides), publish's warning and delete's confirmation.
+    static GameObject GameMenu()
+    {
+        GameObject root = Scenes.UI("GameMenu", null, typeof(UILibraryGameMenu));
+        var menu = root.GetComponent<UILibraryGameMenu>();
+        menu.menuPanels = new List<UIMenuPanel>();
+        Transform overview = Prefabs.Panel("OverviewPanel", root.transform, menu, false).transform;
+        menu.overviewPanel = overview.GetComponent<UIMenuPanel>();
+        TextMeshProUGUI Text(string name) => Prefabs.Label(name, overview, "");
+        (menu.gameTitle, menu.gameTitleB, menu.builderName, menu.playCount) = (Text("MenuTitle"), Text("MenuTitleB"), Text("BuilderName"), Text("PlayCount"));
+        (menu.roomCount, menu.publishDate, menu.adminTitle, menu.adminFeedback) = (Text("RoomCount"), Text("PublishDate"), Text("AdminTitle"), Text("AdminFeedback"));
+        Image Art(string name) => Scenes.Image(name, overview, 1f).GetComponent<Image>();
+        (menu.outline, menu.plusButton, menu.levelPlanet, menu.likeIndicator) = (Art("MenuOutline"), Art("PlusButton"), Art("LevelPlanet"), Art("LikeIndicator"));
+        Scenes.UI("MenuHero", overview, typeof(Image), typeof(HeroThumbnail));
+        Scenes.UI("Minimap", overview, typeof(RawImage), typeof(Minimap));
+        UIButton Button(string name) => Prefabs.Button<UIButton>(name, overview);
+        (menu.editGameButton, menu.deleteGameButton, menu.publishGameButton) = (Button("EditGameButton"), Button("DeleteGameButton"), Button("PublishGameButton"));
+        (menu.playGameButton, menu.downloadButton, menu.reportFlagButton) = (Button("PlayGameButton"), Button("DownloadButton"), Button("ReportFlagButton"));
+        (menu.addToFavoritesButton, menu.adminFeedbackButton) = (Button("FavoriteButton"), Button("AdminFeedbackButton"));
+        menu.favoritesSection = Scenes.UI("FavoritesSection", overview);
+        menu.favoritesButtonUnderLayer = Art("FavoriteUnderLayer");
+        menu.loadingIndicator = (RectTransform)Scenes.UI("MenuLoading", overview).transform;
+        menu.hideWhileLoading = new HideWhileLoading[0];
+        (menu.jabbasPalacePlanet, menu.mosEisleyPlanet, menu.hothPlanet, menu.endorPlanet, menu.deathStarPlanet) =
+            (Prefabs.Art("jabbasPalacePlanet"), Prefabs.Art("mosEisleyPlanet"), Prefabs.Art("hothPlanet"), Prefabs.Art("endorPlanet"), Prefabs.Art("deathStarPlanet"));
+
+        GameObject publish = Prefabs.Panel("PublishPanel", root.transform, menu, true);
+        menu.publishGamePanel = publish.GetComponent<UIMenuPanel>();
+        menu.publishAfterWarningButton = Prefabs.Button<PublishButton>("PublishAfterWarningButton", publish.transform);
+        Prefabs.Label("Label", menu.publishAfterWarningButton.transform, "Publish");
+        var delete = Prefabs.Panel("DeletePanel", root.transform, menu, true, typeof(DeleteGamePanel)).GetComponent<DeleteGamePanel>();
+        menu.deleteGamePanel = delete;
+        delete.cancelButton = Prefabs.Button<UIButton>("CancelDeleteButton", delete.transform);
+        delete.deleteGameButton = Prefabs.Button<UIButton>("ConfirmDeleteButton", delete.transform);
+        return root;
     }
 
     // The overlay's keyboard: a key a letter (its label the letter), space, backspace, done, and the story block's options.

@@ -158,10 +158,10 @@ public static partial class Prefabs
         return root;
     }
 
-    // A popup's menu panel; a later panel waits hidden (zero scale) until the popup activates it.
-    static GameObject Panel(string name, Transform parent, UIPopupMenu popup, bool hidden)
+    // A popup's menu panel (a UIMenuPanel or the type given); a later panel waits hidden (zero scale) until the popup activates it.
+    public static GameObject Panel(string name, Transform parent, UIPopupMenu popup, bool hidden, Type type = null)
     {
-        GameObject panel = Movable(name, parent, new Vector2(0f, 1000f), false, typeof(Image), typeof(UIMenuPanel));
+        GameObject panel = Movable(name, parent, new Vector2(0f, 1000f), false, typeof(Image), type ?? typeof(UIMenuPanel));
         panel.GetComponent<UIMenuPanel>().controller = popup;
         if (hidden) panel.transform.localScale = Vector3.zero;
         return panel;

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using GameBuilder;
 using GarvaRio;
 using UnityEngine;
@@ -11,6 +12,42 @@ public class BuilderTests : PlayTest
     static Mode Current => BuildStateController.Instance.currentMode;
 
     static Color Thumb(string hero) => GameObject.Find(hero + "Button").GetComponentInChildren<HeroThumbnail>().GetComponent<Image>().color;
+
+    static Game Saved(string title)
+    {
+        var game = new Game();
+        game.SetLocale(Locale.HothA);
+        game.SetTitle(title);
+        Assert.True(game.Save());
+        return game;
+    }
+
+    // The titles that the library's cells show.
+    static string[] Listed => Object.FindObjectsOfType<UILibraryItem>().Where(c => c.infoContainer.localScale == Vector3.one).Select(c => c.uiTextTitle.text).ToArray();
+
+    [Fact]
+    public void ASavedGameIsDeletedFromTheLibraryAndAnotherOpensToTheMap()
+    {
+        BootHome();
+        Game kept = Saved("Kept Game"), gone = Saved("Gone Game");
+        Open("GameBuilder");
+        Click("MyGamesButton");
+        Click("Gone Game");
+        Assert.Equal("Gone Game", Object.FindObjectOfType<UILibraryGameMenu>().gameTitle.text);
+        Click("DeleteGameButton");
+        Click("ConfirmDeleteButton");
+        Player.Run(1f);
+        Assert.Null(Object.FindObjectOfType<UILibraryGameMenu>());
+        Assert.Equal(new[] { "Kept Game" }, Listed);
+        Assert.False(Directory.Exists(Game.MyProjectPath() + "/" + gone.id));
+
+        Click("Kept Game");
+        Click("EditGameButton");
+        Player.Run(1f);
+        Assert.IsType<Map>(Current);
+        Assert.Equal(kept.id, Object.FindObjectOfType<BuildManager>().game.id);
+        Assert.Equal("Kept Game", Object.FindObjectOfType<GameSettings>().uiTitle.text);
+    }
 
     [Fact]
     public void LibraryListsASavedGameAndANewGameGoesThroughPlanetHeroAndTitleToTheMapSaved()
@@ -61,6 +98,11 @@ public class BuilderTests : PlayTest
         (string title, Locale locale, CharacterOption hero) = (back.title, back.locale, back.heroChoice);
         Assert.Equal(("HOTH", Locale.TatooineB, CharacterOption.Luke), (title, locale, hero));
         Assert.True(back.levels.ContainsKey(Level.DefaultLocation));
+
+        // Back in the library (the map's way back is not built), the new game is listed first.
+        BuildStateController.Instance.SwitchMode(BuildStateController.Instance.modes[(int)MenuMode.Splash]);
+        Player.Run(0.5f);
+        Assert.Equal(new[] { "HOTH", "Old Game" }, Object.FindObjectOfType<CellViewRow>().rowCellViews.Take(2).Select(c => c.ui.uiTextTitle.text));
     }
 }
 

@@ -64,9 +64,11 @@ public class GameLibrary : Library
 
 	public void CreateLibraryItem(Game g)
 	{
-        // New games go at index 0, so the newest shows first.
+        // New games go at index 0, so the newest shows first. The meta is built now (a new game has none
+        // until its first save) and later saves update it in place; the cells show it when the library is
+        // shown again, by when the game has its planet.
+        g.ToJSON();
         _data.Insert(g.meta, 0);
-        scroller.ReloadData();
     }
 
 	public bool TryDeleteGame (Game game)
