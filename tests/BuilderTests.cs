@@ -26,7 +26,7 @@ public class BuilderTests : PlayTest
     static string[] Listed => Object.FindObjectsOfType<UILibraryItem>().Where(c => c.infoContainer.localScale == Vector3.one).Select(c => c.uiTextTitle.text).ToArray();
 
     [Fact]
-    public void ASavedGameIsDeletedFromTheLibraryAndAnotherOpensToTheMap()
+    public void ASavedGameIsDeletedFromTheLibraryAndAnotherOpensToTheMapWhoseArrowsMoveBetweenRooms()
     {
         BootHome();
         Game kept = Saved("Kept Game"), gone = Saved("Gone Game");
@@ -47,6 +47,16 @@ public class BuilderTests : PlayTest
         Assert.IsType<Map>(Current);
         Assert.Equal(kept.id, Object.FindObjectOfType<BuildManager>().game.id);
         Assert.Equal("Kept Game", Object.FindObjectOfType<GameSettings>().uiTitle.text);
+
+        // The arrow keys and buttons move between rooms, and the hero's start room follows.
+        Game game = Object.FindObjectOfType<BuildManager>().game;
+        Assert.Equal(new GridLocation(6, 6), game.heroStartPosition.levelLocationInWorld);
+        Press(KeyCode.RightArrow);
+        Assert.Equal(new GridLocation(7, 6), game.heroStartPosition.levelLocationInWorld);
+        Press(KeyCode.UpArrow);
+        Assert.Equal(new GridLocation(7, 7), game.heroStartPosition.levelLocationInWorld);
+        Click("LeftArrow");
+        Assert.Equal(new GridLocation(6, 7), game.heroStartPosition.levelLocationInWorld);
     }
 
     [Fact]
