@@ -15,7 +15,8 @@ using UnityEngine.UI;
 public static class BuilderScene
 {
     public const string Name = "GameBuilder", KeyboardPath = "UI/Keyboard", RowPath = "Builder/LibraryRow", MapTilePath = "Builder/MapTile",
-        DimPath = "Builder/DimmingTile", EnemyPath = "Builder/EnemyTile", StoryPath = "Builder/StoryTile", GameMenuPath = "Builder/GameMenu";
+        DimPath = "Builder/DimmingTile", EnemyPath = "Builder/EnemyTile", StoryPath = "Builder/StoryTile", GameMenuPath = "Builder/GameMenu",
+        OptionPath = "Builder/DecoOption", BackgroundOptionPath = "Builder/BackgroundOption";
     static readonly string[] Keys = "QWERTYUIOPASDFGHJKLZXCVBNM".Select(c => c.ToString()).ToArray();
 
     public static void RegisterPrefabs()
@@ -32,6 +33,20 @@ public static class BuilderScene
         Player.RegisterPrefab(DimPath, () => Scenes.UI("DimmingTile", null, typeof(DimmingTile)));
         Player.RegisterPrefab(EnemyPath, () => Scenes.UI("EnemyTile", null, typeof(Image), typeof(UIEnemyTile)));
         Player.RegisterPrefab(StoryPath, () => Scenes.UI("StoryTile", null, typeof(Image), typeof(UIStoryTile)));
+        // The room editor's pooled options: a board picture (and a title) for decorations, a room background (or "none").
+        Player.RegisterPrefab(OptionPath, () =>
+        {
+            GameObject option = Scenes.UI("DecoOption", null, typeof(RawImage), typeof(UIBoard), typeof(BuilderOption), typeof(UIDecoOption));
+            option.GetComponent<UIDecoOption>().titleRect = (RectTransform)Prefabs.Label("OptionTitle", option.transform, "").transform;
+            return option;
+        });
+        Player.RegisterPrefab(BackgroundOptionPath, () =>
+        {
+            GameObject option = Scenes.UI("BackgroundOption", null, typeof(RawImage), typeof(UIBoard), typeof(UIBackground), typeof(BuilderBackground), typeof(UIBackgroundOption));
+            option.GetComponent<UIBackground>().rendererRect = (RectTransform)Scenes.UI("Renderer", option.transform, typeof(RawImage)).transform;
+            option.GetComponent<UIBackgroundOption>().emptyTextRect = (RectTransform)Prefabs.Label("NoneText", option.transform, "None").transform;
+            return option;
+        });
     }
 
     public static void Build()
@@ -123,6 +138,13 @@ public static class BuilderScene
         title.modeSwitchAction = Switch("ConfirmTitleButton", title.transform, state, map, 300f);
 
         MapScreen(map, manager, uiCamera, canvas.transform);
+        new GameObject("BuilderOptionPool", typeof(BuilderOptionPool)).GetComponent<BuilderOptionPool>().prefab = Player.Prefab(OptionPath);
+        new GameObject("BuilderBackgroundPool", typeof(BuilderBackgroundPool)).GetComponent<BuilderBackgroundPool>().prefab = Player.Prefab(BackgroundOptionPath);
+        // The enemies' stills that the purple options and the room's enemy overlay show, one placeholder each.
+        EnemyStill[] stills = System.Enum.GetValues(typeof(EnemyOption)).Cast<EnemyOption>().Where(EnemyUtilities.InfoLookup.ContainsKey)
+            .Select(o => new EnemyStill(Prefabs.Art(o.ToString()), o)).ToArray();
+        var enemyStills = new GameObject("EnemyStills", typeof(EnemyStills)).GetComponent<EnemyStills>();
+        (enemyStills.tatooineStills, enemyStills.hothStills, enemyStills.endorStills, enemyStills.deathstarStills) = (stills, new EnemyStill[0], new EnemyStill[0], new EnemyStill[0]);
         new GameObject("EventSystem", typeof(EventSystem));
     }
 
@@ -140,7 +162,8 @@ public static class BuilderScene
         visual.gridRect = (RectTransform)Scenes.UI("Grid", tray.transform).transform;
         visual.tilePrefab = Player.Prefab(MapTilePath);
         visual.inputReceiver = Scenes.UI("MapInput", tray.transform, typeof(InputReceiver)).GetComponent<InputReceiver>();
-        var room = visual.multiSelectController = Scenes.UI("RoomInput", visual.tileContainer, typeof(RoomInputReceiver)).GetComponent<RoomInputReceiver>();
+        // The room's input is a room's size (13 units, a unit a cell) over the room zoomed into.
+        var room = visual.multiSelectController = Prefabs.Box("RoomInput", visual.tileContainer, 0f, 0f, 13f, 13f, typeof(RoomInputReceiver)).GetComponent<RoomInputReceiver>();
         visual.enemyContainer = Scenes.UI("Enemies", visual.tileContainer, typeof(EnemyContainer)).GetComponent<EnemyContainer>();
         visual.storyBlockContainer = Scenes.UI("StoryBlocks", visual.tileContainer, typeof(StoryBlockIndicators)).GetComponent<StoryBlockIndicators>();
         GameObject shine = Scenes.UI("ShineContainer", visual.tileContainer);
@@ -172,7 +195,6 @@ public static class BuilderScene
         empty.children = new Graphic[0];
         picker.emptyMode = empty.gameObject.AddComponent<BlockColorMode>();
         (picker.emptyMode.blockColor, picker.emptyMode.isEmptyMode) = (BlockColor.Blank, true);
-        picker.modes = new Mode[] { picker.emptyMode };
         picker.blockLabel = Prefabs.Label("BlockLabel", colors.transform, "").gameObject.AddComponent<BlockLabel>();
 
         GameObject editor = Scenes.UI("RoomEdit", map.transform, typeof(RoomEditController));
@@ -185,19 +207,24 @@ public static class BuilderScene
         decorate.scrollRect.content = (RectTransform)Scenes.UI("Content", decorate.scrollRect.transform, typeof(GridLayoutGroup)).transform;
         decorate.options = new List<UIBuilderOption>();
         decorate.outlines = new Image[0];
-        decorate.tab = Prefabs.Button<UIButton>("DecorateTab", editor.transform).gameObject.AddComponent<RoomEditTab>();
+        decorate.tab = Switch("DecorateTab", editor.transform, edit, decorate).gameObject.AddComponent<RoomEditTab>();
         (decorate.tab.controller, decorate.tab.overlay) = (edit, Scenes.Image("Overlay", decorate.tab.transform, 0f).GetComponent<Image>());
         var backgrounds = edit.roomBackgroundMode = Scenes.UI("RoomBackground", editor.transform, typeof(RoomBackground)).GetComponent<RoomBackground>();
         (backgrounds.buildManager, backgrounds.colorSelectController, backgrounds.mapVisualizer, backgrounds.inputReceiver) = (manager, picker, visual, room);
         backgrounds.scrollRect = Scenes.UI("BackgroundOptions", backgrounds.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
         backgrounds.scrollRect.content = (RectTransform)Scenes.UI("Content", backgrounds.scrollRect.transform, typeof(GridLayoutGroup)).transform;
         (backgrounds.options, backgrounds.outlines) = (new List<UIBuilderOption>(), new Image[0]);
-        var backgroundTab = Prefabs.Button<UIButton>("BackgroundTab", editor.transform).gameObject.AddComponent<RoomEditTab>();
+        backgrounds.autoType = Typed("BackgroundHint", backgrounds.transform, "");
+        var backgroundTab = Switch("BackgroundTab", editor.transform, edit, backgrounds, 200f).gameObject.AddComponent<RoomEditTab>();
         (backgroundTab.controller, backgroundTab.overlay) = (edit, Scenes.Image("Overlay", backgroundTab.transform, 0f).GetComponent<Image>());
         (edit.tabs, edit.modes) = (new[] { decorate.tab, backgroundTab }, new Mode[] { decorate, backgrounds });
+        // The colour tools (each to the decorate tab), as PurpleColor ... and the eraser, BlankColor.
+        picker.modes = new Mode[] { picker.emptyMode, Tool<RedDeco>(BlockColor.Red, picker, decorate), Tool<GreenDeco>(BlockColor.Green, picker, decorate),
+            Tool<PurpleDeco>(BlockColor.Purple, picker, decorate), Tool<BlankDeco>(BlockColor.Blank, picker, decorate) };
 
         (room.mapVisualizer, room.roomEditController, room.colorSelectController, room.inputCamera) = (visual, edit, picker, uiCamera);
         room.tilePrefab = Player.Prefab(DimPath);
+        (room.paintclip, room.eraseclip, room.mixchannel) = (Prefabs.Clip("Paint", 1), Prefabs.Clip("Erase", 1), Prefabs.MixChannels[0]);
         (visual.enemyContainer.mapVisualizer, visual.enemyContainer.roomEditController) = (visual, edit);
         visual.enemyContainer.tilePrefab = Player.Prefab(EnemyPath);
         (visual.storyBlockContainer.mapVisualizer, visual.storyBlockContainer.tilePrefab) = (visual, Player.Prefab(StoryPath));
@@ -225,6 +252,15 @@ public static class BuilderScene
         var action = Button<UIButton>(name, parent, x, y).gameObject.AddComponent<ModeSwitchAction>();
         (action.stateController, action.mode) = (state, mode);
         return action;
+    }
+
+    static T Tool<T>(BlockColor color, ColorSelectController picker, Decorate decorate) where T : BlockColorMode
+    {
+        var button = Prefabs.Button<UIButtonToggle>(color + "Color", picker.transform);
+        button.children = new Graphic[0];
+        var mode = button.gameObject.AddComponent<T>();
+        (mode.blockColor, mode.forceTab, mode.forceModeSwitch) = (color, decorate.tab, decorate.tab.GetComponent<ModeSwitchAction>());
+        return mode;
     }
 
     static AutoType Typed(string name, Transform parent, string text) => Prefabs.Label(name, parent, text).gameObject.AddComponent<AutoType>();

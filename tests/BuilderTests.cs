@@ -25,6 +25,62 @@ public class BuilderTests : PlayTest
     // The titles that the library's cells show.
     static string[] Listed => Object.FindObjectsOfType<UILibraryItem>().Where(c => c.infoContainer.localScale == Vector3.one).Select(c => c.uiTextTitle.text).ToArray();
 
+    // A tap on a cell of the room zoomed into.
+    static void Tap(int c, int r)
+    {
+        Assert.True(Pointer.Click(GameObject.Find("RoomInput"), new Vector2((c + 0.5f) / 13f, (r + 0.5f) / 13f)));
+        Player.Run(0.5f);
+    }
+
+    // The room at the map's centre as game.json holds it, a second and a half after the last edit.
+    static Level SavedRoom(Game game)
+    {
+        Player.Run(1.5f);
+        return new Game(File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename)).levels[Level.DefaultLocation];
+    }
+
+    [Fact]
+    public void ARoomsCapturedBlocksTakeAnEnemyAndAnAutoSkinAndAnEraseAndItsBackgroundChangesEachSavedASecondLater()
+    {
+        BootHome();
+        Game game = Saved("Room Game");
+        // A purple, a red and a green block over a blue floor, as a capture leaves the room.
+        game.SetLevelAtLocation(Level.DefaultLocation, new Level(Level.DefaultLocation, Room("P.R.G........", "BBBBBBBBBBBBB")));
+        Assert.True(game.Save());
+        Open("GameBuilder");
+        Click("MyGamesButton");
+        Click("Room Game");
+        Click("EditGameButton");
+        Player.Run(1f);
+        Assert.IsType<Map>(Current);
+
+        var decorate = Object.FindObjectOfType<Decorate>();
+        Click("PurpleColor");
+        Assert.NotEmpty(decorate.options);
+        Project enemy = ((UIDecoOption)decorate.currentOption).project;
+        Tap(0, 1);
+        Assert.Equal(enemy, Object.FindObjectOfType<BuildManager>().GetCurrentLevel().GetProjectAtLocation(new GridLocation(0, 1)));
+        Project savedEnemy = SavedRoom(game).GetProjectAtLocation(new GridLocation(0, 1));
+        Assert.Equal((enemy.projectIdxID, enemy.type), (savedEnemy?.projectIdxID, savedEnemy?.type));
+
+        Click("RedColor");
+        Project skin = ((UIDecoOption)decorate.currentOption).project;
+        Tap(2, 1);
+        Assert.Equal(skin.id, SavedRoom(game).GetProjectAtLocation(new GridLocation(2, 1))?.id);
+
+        Click("BlankColor");
+        Tap(0, 1);
+        Level room = SavedRoom(game);
+        Assert.Equal((byte)BlockColor.Blank, room.wireframe[13]);
+        Assert.False(room.deco.ContainsKey(new GridLocation(0, 1)));
+        Assert.Equal(skin.id, room.GetProjectAtLocation(new GridLocation(2, 1))?.id);
+
+        Click("BackgroundTab");
+        var backgrounds = Object.FindObjectOfType<RoomBackground>();
+        Assert.True(Pointer.Click(backgrounds.options[1].gameObject));
+        Assert.Equal(ThemeOf(Locale.HothA).roomBackgrounds[0].id, SavedRoom(game).levelBackground?.id);
+    }
+
     [Fact]
     public void ASavedGameIsDeletedFromTheLibraryAndAnotherOpensToTheMapWhoseArrowsMoveBetweenRooms()
     {

@@ -19,7 +19,7 @@ public abstract class PlayTest : GameDataTest
     {
         AssetManager.InitComplete = PersistController.InitComplete = SoundManager.InitComplete = false;
         GameDepsController.InitComplete = TilePool.InitComplete = GameplayPool.InitComplete = false;
-        SpeechIndicatorPool.InitComplete = SpeechBubblePool.InitComplete = false;
+        SpeechIndicatorPool.InitComplete = SpeechBubblePool.InitComplete = GameBuilder.BuilderOptionPool.InitComplete = GameBuilder.BuilderBackgroundPool.InitComplete = false;
         StoryTile.StoryTilesInRange.Clear();
         SceneController.CurrentScene = SceneController.CurrentScene = SceneName.Preload;
         // The enemies' and effects' chance rolls repeat from run to run.
