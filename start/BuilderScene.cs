@@ -71,7 +71,11 @@ public static class BuilderScene
         CharacterSelect heroes = Screen<CharacterSelect>("CharacterSelect", canvas.transform, state);
         Title title = Screen<Title>("Title", canvas.transform, state);
         Splash splash = Screen<Splash>("Splash", canvas.transform, state);
-        state.modes = new Mode[] { home, splash, theme, heroes, title, map };
+        // Play-test: the game from the hero's start over the builder; the pause menu's quit comes back to the map.
+        Test test = Screen<Test>("Test", canvas.transform, state);
+        (test.manager, test.mapMode, test.uiCamera, test.cameras, test.canvases) = (manager, map, uiCamera, new Camera[0], new Canvas[0]);
+        Switch("TestButton", map.transform, state, test, 500f, 300f);
+        state.modes = new Mode[] { home, splash, theme, heroes, title, map, test };
         (state.mapMode, scene.mapMode) = (map, map);
         Switch("MyGamesButton", home.transform, state, splash);
         Switch("ExitButton", home.transform, state, home, -300f);

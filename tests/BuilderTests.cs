@@ -40,7 +40,7 @@ public class BuilderTests : PlayTest
     }
 
     [Fact]
-    public void ARoomsCapturedBlocksTakeAnEnemyAndAnAutoSkinAndAnEraseAndItsBackgroundChangesEachSavedASecondLater()
+    public void ARoomsCapturedBlocksTakeAnEnemyAnAutoSkinAnEraseAndABackgroundEachSavedASecondLaterAndPlayTestQuitsBackToTheMap()
     {
         BootHome();
         Game game = Saved("Room Game");
@@ -79,6 +79,16 @@ public class BuilderTests : PlayTest
         var backgrounds = Object.FindObjectOfType<RoomBackground>();
         Assert.True(Pointer.Click(backgrounds.options[1].gameObject));
         Assert.Equal(ThemeOf(Locale.HothA).roomBackgrounds[0].id, SavedRoom(game).levelBackground?.id);
+
+        // Play-test starts at the hero's start; quitting from the pause menu comes back to the map.
+        Click("TestButton");
+        Assert.IsType<GameBuilder.Test>(Current);
+        Assert.NotNull(GameplayController.Instance.player);
+        Assert.Equal(game.heroStartPosition.ToPosition().x, At.x, 1);
+        Click("PauseButton");
+        Click("QuitButton");
+        Assert.IsType<Map>(Current);
+        Assert.True(GameplayController.Instance.player == null);
     }
 
     [Fact]
