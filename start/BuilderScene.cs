@@ -222,9 +222,10 @@ public static class BuilderScene
         var backgroundTab = Switch("BackgroundTab", editor.transform, edit, backgrounds, 200f).gameObject.AddComponent<RoomEditTab>();
         (backgroundTab.controller, backgroundTab.overlay) = (edit, Scenes.Image("Overlay", backgroundTab.transform, 0f).GetComponent<Image>());
         (edit.tabs, edit.modes) = (new[] { decorate.tab, backgroundTab }, new Mode[] { decorate, backgrounds });
-        // The colour tools (each to the decorate tab), as PurpleColor ... and the eraser, BlankColor.
+        // The colour tools (each to the decorate tab), as PurpleColor ... WhiteColor, and the eraser, BlankColor.
         picker.modes = new Mode[] { picker.emptyMode, Tool<RedDeco>(BlockColor.Red, picker, decorate), Tool<GreenDeco>(BlockColor.Green, picker, decorate),
-            Tool<PurpleDeco>(BlockColor.Purple, picker, decorate), Tool<BlankDeco>(BlockColor.Blank, picker, decorate) };
+            Tool<PurpleDeco>(BlockColor.Purple, picker, decorate), Tool<OrangeDeco>(BlockColor.Orange, picker, decorate),
+            Tool<PinkDeco>(BlockColor.Pink, picker, decorate), Tool<WhiteDeco>(BlockColor.White, picker, decorate), Tool<BlankDeco>(BlockColor.Blank, picker, decorate) };
 
         (room.mapVisualizer, room.roomEditController, room.colorSelectController, room.inputCamera) = (visual, edit, picker, uiCamera);
         room.tilePrefab = Player.Prefab(DimPath);

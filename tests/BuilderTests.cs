@@ -32,12 +32,14 @@ public class BuilderTests : PlayTest
         Player.Run(0.5f);
     }
 
-    // The room at the map's centre as game.json holds it, a second and a half after the last edit.
-    static Level SavedRoom(Game game)
+    // The game (its room at the map's centre) as game.json holds it, a second and a half after the last edit.
+    static Game SavedGame(Game game)
     {
         Player.Run(1.5f);
-        return new Game(File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename)).levels[Level.DefaultLocation];
+        return new Game(File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename));
     }
+
+    static Level SavedRoom(Game game) => SavedGame(game).levels[Level.DefaultLocation];
 
     [Fact]
     public void ARoomsCapturedBlocksTakeAnEnemyAnAutoSkinAnEraseAndABackgroundEachSavedASecondLaterAndPlayTestQuitsBackToTheMap()
@@ -45,7 +47,7 @@ public class BuilderTests : PlayTest
         BootHome();
         Game game = Saved("Room Game");
         // A purple, a red and a green block over a blue floor, as a capture leaves the room.
-        game.SetLevelAtLocation(Level.DefaultLocation, new Level(Level.DefaultLocation, Room("P.R.G........", "BBBBBBBBBBBBB")));
+        game.SetLevelAtLocation(Level.DefaultLocation, new Level(Level.DefaultLocation, Room("P.R.G.W.......", "BBBBBBBBBBBBB")));
         Assert.True(game.Save());
         Open("GameBuilder");
         Click("MyGamesButton");
@@ -74,6 +76,22 @@ public class BuilderTests : PlayTest
         Assert.Equal((byte)BlockColor.Blank, room.wireframe[13]);
         Assert.False(room.deco.ContainsKey(new GridLocation(0, 1)));
         Assert.Equal(skin.id, room.GetProjectAtLocation(new GridLocation(2, 1))?.id);
+
+        // White: its marker opens the keyboard's story mode; the text, checkpoint and end flag are saved as WhiteData.
+        Click("WhiteColor");
+        var marker = Object.FindObjectOfType<StoryBlockIndicators>().tiles[6, 1];
+        Assert.True(marker.isActive);
+        Assert.True(Pointer.Click(marker.gameObject));
+        Player.Run(0.5f);
+        foreach (string key in new[] { "KeyH", "KeyI", "CheckpointKey", "DoneKey" }) Click(key);
+        Assert.Equal(StoryBehavior.Checkpoint, (SavedRoom(game).configData[new GridLocation(6, 1)] as WhiteData)?.behavior);
+        // Opened again, it keeps its text.
+        Assert.True(Pointer.Click(marker.gameObject));
+        foreach (string key in new[] { "EndFlagKey", "DoneKey" }) Click(key);
+        Game saved = SavedGame(game);
+        var story = saved.levels[Level.DefaultLocation].configData[new GridLocation(6, 1)] as WhiteData;
+        Assert.Equal(("HI", StoryBehavior.EndFlag), (story?.text, story?.behavior));
+        Assert.Equal(new WorldLocation(Level.DefaultLocation, new GridLocation(6, 1)), saved.gameEndFlag);
 
         Click("BackgroundTab");
         var backgrounds = Object.FindObjectOfType<RoomBackground>();
