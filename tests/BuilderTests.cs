@@ -42,12 +42,12 @@ public class BuilderTests : PlayTest
     static Level SavedRoom(Game game) => SavedGame(game).levels[Level.DefaultLocation];
 
     [Fact]
-    public void ARoomsCapturedBlocksTakeAnEnemyAnAutoSkinAnEraseAndABackgroundEachSavedASecondLaterAndPlayTestQuitsBackToTheMap()
+    public void ARoomsCapturedBlocksTakeEnemiesSkinsStoriesActionsAndPowerUpsAnEraseAndABackgroundEachSavedASecondLaterAndPlayTestQuitsBackToTheMap()
     {
         BootHome();
         Game game = Saved("Room Game");
-        // A purple, a red and a green block over a blue floor, as a capture leaves the room.
-        game.SetLevelAtLocation(Level.DefaultLocation, new Level(Level.DefaultLocation, Room("P.R.G.W.......", "BBBBBBBBBBBBB")));
+        // Purple, red, green, white, orange and pink blocks over a blue floor, as a capture leaves the room.
+        game.SetLevelAtLocation(Level.DefaultLocation, new Level(Level.DefaultLocation, Room("P.R.G.WOOK...", "BBBBBBBBBBBBB")));
         Assert.True(game.Save());
         Open("GameBuilder");
         Click("MyGamesButton");
@@ -92,6 +92,22 @@ public class BuilderTests : PlayTest
         var story = saved.levels[Level.DefaultLocation].configData[new GridLocation(6, 1)] as WhiteData;
         Assert.Equal(("HI", StoryBehavior.EndFlag), (story?.text, story?.behavior));
         Assert.Equal(new WorldLocation(Level.DefaultLocation, new GridLocation(6, 1)), saved.gameEndFlag);
+
+        // Orange takes a keyed door and an air jet, pink a power-up crate, each saved with its config.
+        Click("OrangeColor");
+        (int c, int option)[] picks = { (7, 6), (8, 4) };
+        foreach (var (c, option) in picks)
+        {
+            Assert.True(Pointer.Click(decorate.options[option].gameObject));
+            Tap(c, 1);
+        }
+        Click("PinkColor");
+        Assert.True(Pointer.Click(decorate.options[1].gameObject));
+        Tap(9, 1);
+        room = SavedRoom(game);
+        var (door, jet, crate) = ((OrangeData)room.configData[new GridLocation(7, 1)], (OrangeData)room.configData[new GridLocation(8, 1)], (PinkData)room.configData[new GridLocation(9, 1)]);
+        Assert.Equal((ActionBlock.KeyedDoor, ActionBlock.AirJet, Direction.Up, PowerUp.Bombs), (door.actionBlock, jet.actionBlock, jet.airJet.direction, crate.powerUp));
+        Assert.Equal(new GridLocation(9, 1), crate.location);
 
         Click("BackgroundTab");
         var backgrounds = Object.FindObjectOfType<RoomBackground>();
