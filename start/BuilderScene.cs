@@ -142,6 +142,7 @@ public static class BuilderScene
         title.modeSwitchAction = Switch("ConfirmTitleButton", title.transform, state, map, 300f);
 
         MapScreen(map, manager, uiCamera, canvas.transform);
+        Switch("BackButton", map.gameSettings.transform, state, splash, -500f, 300f);
         new GameObject("BuilderOptionPool", typeof(BuilderOptionPool)).GetComponent<BuilderOptionPool>().prefab = Player.Prefab(OptionPath);
         new GameObject("BuilderBackgroundPool", typeof(BuilderBackgroundPool)).GetComponent<BuilderBackgroundPool>().prefab = Player.Prefab(BackgroundOptionPath);
         // The enemies' stills that the purple options and the room's enemy overlay show, one placeholder each.
@@ -185,9 +186,12 @@ public static class BuilderScene
         Prefabs.Set(visual, "_mapTileSprites", atlases.Select(t => Sprite.Create(t, new Rect(0f, 0f, 169f, 169f), new Vector2(0.5f, 0.5f))).ToArray());
         Prefabs.Set(visual, "_mapTileAtlases", atlases);
 
-        GameObject hero = Scenes.UI("HeroPlacement", visual.tileContainer, typeof(CanvasGroup), typeof(UIHeroPlacement), typeof(Sound));
+        // The hero's marker in a square on the screen: the zoomed-into room's 13 cells, or the whole map's 13 rooms, a side.
+        GameObject area = Prefabs.Box("HeroArea", tray.transform, 0f, 0f, 650f, 650f);
+        GameObject hero = Prefabs.Box("HeroPlacement", area.transform, 0f, 0f, 50f, 50f, typeof(CanvasGroup), typeof(UIHeroPlacement), typeof(Sound));
+        ((RectTransform)hero.transform).anchorMin = ((RectTransform)hero.transform).anchorMax = Vector2.zero;
         var placement = visual.uiHero = hero.GetComponent<UIHeroPlacement>();
-        (placement.mapVisualizer, placement.containerRect, placement.inputCamera) = (visual, (RectTransform)room.transform, uiCamera);
+        (placement.mapVisualizer, placement.containerRect, placement.inputCamera) = (visual, (RectTransform)area.transform, uiCamera);
         (placement.canvasGroup, placement.sound) = (hero.GetComponent<CanvasGroup>(), hero.GetComponent<Sound>());
         placement.heroThumb = Scenes.UI("HeroThumb", hero.transform, typeof(Image), typeof(HeroThumbnail)).GetComponent<HeroThumbnail>();
         placement.carets = new[] { "Top", "Right", "Bottom", "Left" }.Select(c => (RectTransform)Scenes.UI(c + "Caret", hero.transform).transform).ToArray();
@@ -234,7 +238,10 @@ public static class BuilderScene
         visual.enemyContainer.tilePrefab = Player.Prefab(EnemyPath);
         (visual.storyBlockContainer.mapVisualizer, visual.storyBlockContainer.tilePrefab) = (visual, Player.Prefab(StoryPath));
 
-        GameObject settings = Scenes.UI("GameSettings", map.transform, typeof(GameSettings));
+        // The game's settings: on the whole map's view only (zoom 0), slid off below at the others.
+        GameObject settings = Scenes.UI("GameSettings", map.transform, typeof(GameSettings), typeof(UIMovable), typeof(MapZoomListener));
+        (settings.GetComponent<MapZoomListener>().mapVisualizer, settings.GetComponent<MapZoomListener>().availableLevels) = (visual, new[] { MapVisualizer.ZOOM_NONE });
+        (settings.GetComponent<UIMovable>().shouldAnimate, settings.GetComponent<UIMovable>().hiddenPosition) = (false, new Vector2(0f, -2000f));
         map.gameSettings = settings.GetComponent<GameSettings>();
         map.gameSettings.uiTitle = Prefabs.Label("GameTitle", settings.transform, "");
         map.gameSettings.heroThumb = Scenes.UI("GameHero", settings.transform, typeof(Image), typeof(HeroThumbnail)).GetComponent<HeroThumbnail>();

@@ -32,6 +32,22 @@ public class BuilderTests : PlayTest
         Player.Run(0.5f);
     }
 
+    // The point (x, y from 0 to 1) of a UI object on the screen.
+    static Vector2 ScreenAt(string name, float x, float y)
+    {
+        var rect = (RectTransform)GameObject.Find(name).transform;
+        Vector3 at = rect.TransformPoint(new Vector3(rect.rect.x + rect.rect.width * x, rect.rect.y + rect.rect.height * y, 0f));
+        return RectTransformUtility.WorldToScreenPoint(GameObject.Find("UICamera").GetComponent<Camera>(), at);
+    }
+
+    // The hero's marker dragged onto cell (c, r) of its square (the room's cell, or on the whole map's view its room).
+    static void DragHero(int c, int r)
+    {
+        Vector2 to = ScreenAt("HeroArea", (c + 0.5f) / 13f, (r + 0.5f) / 13f);
+        Assert.True(Pointer.Drag(GameObject.Find("HeroPlacement"), to - ScreenAt("HeroPlacement", 0.5f, 0.5f), 0.2f));
+        Player.Run(0.5f);
+    }
+
     // The game (its room at the map's centre) as game.json holds it, a second and a half after the last edit.
     static Game SavedGame(Game game)
     {
@@ -126,7 +142,7 @@ public class BuilderTests : PlayTest
     }
 
     [Fact]
-    public void ASavedGameIsDeletedFromTheLibraryAndAnotherOpensToTheMapWhoseArrowsMoveBetweenRooms()
+    public void ASavedGameIsDeletedFromTheLibraryAndAnotherOpensToTheMapWhoseArrowsZoomAndHeroMarkerSetTheHerosStart()
     {
         BootHome();
         Game kept = Saved("Kept Game"), gone = Saved("Gone Game");
@@ -157,10 +173,22 @@ public class BuilderTests : PlayTest
         Assert.Equal(new GridLocation(7, 7), game.heroStartPosition.levelLocationInWorld);
         Click("LeftArrow");
         Assert.Equal(new GridLocation(6, 7), game.heroStartPosition.levelLocationInWorld);
+
+        // The hero's marker sets the start cell in the room; zoomed out (the settings shown), it picks the start room.
+        DragHero(3, 4);
+        Assert.Equal(new WorldLocation(new GridLocation(6, 7), new GridLocation(3, 4)), game.heroStartPosition);
+        var (visual, settings) = (Object.FindObjectOfType<MapVisualizer>(), Object.FindObjectOfType<GameSettings>().GetComponent<UIMovable>());
+        Assert.False(settings.isVisible);
+        Click("ZoomToggle");
+        Assert.Equal((visual.zoomLevels[0], true), (visual.currentZoom, settings.isVisible));
+        DragHero(2, 9);
+        Assert.Equal(new WorldLocation(new GridLocation(2, 9), new GridLocation(3, 4)), game.heroStartPosition);
+        Click("ZoomToggle");
+        Assert.Equal((visual.zoomLevels[2], false), (visual.currentZoom, settings.isVisible));
     }
 
     [Fact]
-    public void LibraryListsASavedGameAndANewGameGoesThroughPlanetHeroAndTitleToTheMapSaved()
+    public void LibraryListsASavedGameAndANewGameGoesThroughPlanetHeroAndTitleToTheMapSavedAndBack()
     {
         BootHome();
         var old = new Game();
@@ -209,9 +237,9 @@ public class BuilderTests : PlayTest
         Assert.Equal(("HOTH", Locale.TatooineB, CharacterOption.Luke), (title, locale, hero));
         Assert.True(back.levels.ContainsKey(Level.DefaultLocation));
 
-        // Back in the library (the map's way back is not built), the new game is listed first.
-        BuildStateController.Instance.SwitchMode(BuildStateController.Instance.modes[(int)MenuMode.Splash]);
-        Player.Run(0.5f);
+        // Back in the library, the new game is listed first.
+        Click("BackButton");
+        Assert.IsType<Splash>(Current);
         Assert.Equal(new[] { "HOTH", "Old Game" }, Object.FindObjectOfType<CellViewRow>().rowCellViews.Take(2).Select(c => c.ui.uiTextTitle.text));
     }
 }
