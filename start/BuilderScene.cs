@@ -181,6 +181,11 @@ public static class BuilderScene
         (visual.upArrow, visual.downArrow, visual.leftArrow, visual.rightArrow) = (Prefabs.Button<UIButtonOutline>("UpArrow", visual.mapArrows.transform),
             Prefabs.Button<UIButtonOutline>("DownArrow", visual.mapArrows.transform), Prefabs.Button<UIButtonOutline>("LeftArrow", visual.mapArrows.transform),
             Prefabs.Button<UIButtonOutline>("RightArrow", visual.mapArrows.transform));
+        // The joystick beside the arrows: its knob dragged to the edge moves a room that way.
+        GameObject stick = Prefabs.Box("MapJoystick", visual.mapArrows.transform, -500f, -200f, 66f, 66f, typeof(Image), typeof(MapJoystick));
+        var joystick = stick.GetComponent<MapJoystick>();
+        (joystick.mapVisualizer, joystick.boundingContainer) = (visual, (RectTransform)stick.transform);
+        joystick.joystick = (RectTransform)Prefabs.Box("JoystickKnob", stick.transform, 0f, 0f, 40f, 40f, typeof(Image)).transform;
         // Resources' "ReusableSprites/": 169 blank detail sprites of a room's 169 pixels a side, one atlas each.
         Texture2D[] atlases = Enumerable.Range(0, 169).Select(i => new Texture2D(169, 169) { name = "ReusableSprite" + i }).ToArray();
         Prefabs.Set(visual, "_mapTileSprites", atlases.Select(t => Sprite.Create(t, new Rect(0f, 0f, 169f, 169f), new Vector2(0.5f, 0.5f))).ToArray());

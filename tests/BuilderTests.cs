@@ -142,7 +142,7 @@ public class BuilderTests : PlayTest
     }
 
     [Fact]
-    public void ASavedGameIsDeletedFromTheLibraryAndAnotherOpensToTheMapWhoseArrowsZoomAndHeroMarkerSetTheHerosStart()
+    public void ASavedGameIsDeletedFromTheLibraryAndAnotherOpensToTheMapWhoseArrowsSwipesJoystickZoomAndHeroMarkerSetTheHerosStart()
     {
         BootHome();
         Game kept = Saved("Kept Game"), gone = Saved("Gone Game");
@@ -185,6 +185,15 @@ public class BuilderTests : PlayTest
         Assert.Equal(new WorldLocation(new GridLocation(2, 9), new GridLocation(3, 4)), game.heroStartPosition);
         Click("ZoomToggle");
         Assert.Equal((visual.zoomLevels[2], false), (visual.currentZoom, settings.isVisible));
+
+        // A swipe left in the room moves a room right; the joystick pushed up, then down and left, moves up, then diagonally.
+        (string target, Vector2 delta, int c, int r)[] moves = { ("RoomInput", new Vector2(-300f, 0f), 3, 9), ("MapJoystick", new Vector2(0f, 100f), 3, 10), ("MapJoystick", new Vector2(-100f, -100f), 2, 9) };
+        foreach (var (target, delta, c, r) in moves)
+        {
+            Assert.True(Pointer.Drag(GameObject.Find(target), delta, 0.2f));
+            Player.Run(1f);
+            Assert.Equal(new GridLocation(c, r), game.heroStartPosition.levelLocationInWorld);
+        }
     }
 
     [Fact]
