@@ -97,6 +97,7 @@ public class BuilderTests : PlayTest
         Click("WhiteColor");
         var marker = Object.FindObjectOfType<StoryBlockIndicators>().tiles[6, 1];
         Assert.True(marker.isActive);
+        Assert.NotEqual(1f - 5.25f, marker.rect.anchoredPosition.y); // it bobs
         Assert.True(Pointer.Click(marker.gameObject));
         Player.Run(0.5f);
         foreach (string key in new[] { "KeyH", "KeyI", "CheckpointKey", "DoneKey" }) Click(key);

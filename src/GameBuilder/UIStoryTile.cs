@@ -62,9 +62,7 @@ namespace GameBuilder
         public void Hide()
         {
             isActive = false;
-            // The tween is killed on the first Hide, so a later Show plays a tween that has
-            // already been killed.
-            _bounce.Kill();
+            // Rewound (paused at the start), not killed, so a later Show plays the bounce again.
             _bounce.Rewind();
             rect.localScale = Vector3.zero;
         }
