@@ -232,7 +232,8 @@ public static class BuilderScene
         (backgroundTab.controller, backgroundTab.overlay) = (edit, Scenes.Image("Overlay", backgroundTab.transform, 0f).GetComponent<Image>());
         (edit.tabs, edit.modes) = (new[] { decorate.tab, backgroundTab }, new Mode[] { decorate, backgrounds });
         // The colour tools (each to the decorate tab), as PurpleColor ... WhiteColor, and the eraser, BlankColor.
-        picker.modes = new Mode[] { picker.emptyMode, Tool<RedDeco>(BlockColor.Red, picker, decorate), Tool<GreenDeco>(BlockColor.Green, picker, decorate),
+        picker.modes = new Mode[] { picker.emptyMode, Tool<RedDeco>(BlockColor.Red, picker, decorate), Tool<YellowDeco>(BlockColor.Yellow, picker, decorate),
+            Tool<GreenDeco>(BlockColor.Green, picker, decorate), Tool<BlueDeco>(BlockColor.Blue, picker, decorate),
             Tool<PurpleDeco>(BlockColor.Purple, picker, decorate), Tool<OrangeDeco>(BlockColor.Orange, picker, decorate),
             Tool<PinkDeco>(BlockColor.Pink, picker, decorate), Tool<WhiteDeco>(BlockColor.White, picker, decorate), Tool<BlankDeco>(BlockColor.Blank, picker, decorate) };
 

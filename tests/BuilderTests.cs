@@ -62,8 +62,8 @@ public class BuilderTests : PlayTest
     {
         BootHome();
         Game game = Saved("Room Game");
-        // Purple, red, green, white, orange and pink blocks over a blue floor, as a capture leaves the room.
-        game.SetLevelAtLocation(Level.DefaultLocation, new Level(Level.DefaultLocation, Room("P.R.G.WOOK...", "BBBBBBBBBBBBB")));
+        // Purple, yellow, red, green, white, orange and pink blocks over a blue floor, as a capture leaves the room.
+        game.SetLevelAtLocation(Level.DefaultLocation, new Level(Level.DefaultLocation, Room("PYR.G.WOOK...", "BBBBBBBBBBBBB")));
         Assert.True(game.Save());
         Open("GameBuilder");
         Click("MyGamesButton");
@@ -85,6 +85,19 @@ public class BuilderTests : PlayTest
         Project skin = ((UIDecoOption)decorate.currentOption).project;
         Tap(2, 1);
         Assert.Equal(skin.id, SavedRoom(game).GetProjectAtLocation(new GridLocation(2, 1))?.id);
+
+        foreach ((string color, int c, int r) in new[] { ("Yellow", 1, 1), ("Blue", 3, 0) })
+        {
+            Click(color + "Color");
+            Project autoSkin = ((UIDecoOption)decorate.currentOption).project;
+            Tap(c, r);
+            Assert.Equal(autoSkin.id, SavedRoom(game).GetProjectAtLocation(new GridLocation(c, r))?.id);
+        }
+
+        Click("GreenColor");
+        Project decal = ((UIDecoOption)decorate.currentOption).project;
+        Tap(4, 1);
+        Assert.Equal(decal.id, SavedRoom(game).GetProjectAtLocation(new GridLocation(4, 1))?.id);
 
         Click("BlankColor");
         Tap(0, 1);
@@ -140,6 +153,14 @@ public class BuilderTests : PlayTest
         Click("QuitButton");
         Assert.IsType<Map>(Current);
         Assert.True(GameplayController.Instance.player == null);
+
+        // The level's end (as the end flag calls it) shows the end popup, whose back button returns to the map.
+        Click("TestButton");
+        GameplayController.Instance.EndCurrentGame();
+        Player.Run(1f);
+        Assert.True(Pointer.Click(Object.FindObjectOfType<UIPopupEndGame>().backToMainButtonA.gameObject));
+        Player.Run(1f);
+        Assert.IsType<Map>(Current);
     }
 
     [Fact]
