@@ -51,11 +51,7 @@ public static class BuilderScene
 
     public static void Build()
     {
-        var uiCamera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
-        uiCamera.orthographic = true;
-        GameObject canvas = Scenes.UI("Canvas", null, typeof(Canvas));
-        canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
-        canvas.GetComponent<Canvas>().worldCamera = uiCamera;
+        GameObject canvas = Scenes.CameraCanvas(out Camera uiCamera);
         var root = new GameObject("GameBuilder", typeof(BuildStateController), typeof(BuildManager), typeof(GameBuilderSceneController));
         var state = root.GetComponent<BuildStateController>();
         var manager = root.GetComponent<BuildManager>();

@@ -67,6 +67,17 @@ public static class Scenes
         new GameObject("EventSystem", typeof(EventSystem));
     }
 
+    // An orthographic UI camera and a canvas drawn for it (screen space, camera).
+    public static GameObject CameraCanvas(out Camera uiCamera)
+    {
+        uiCamera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
+        uiCamera.orthographic = true;
+        GameObject canvas = UI("Canvas", null, typeof(Canvas));
+        canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+        canvas.GetComponent<Canvas>().worldCamera = uiCamera;
+        return canvas;
+    }
+
     // A UI object stretched over its parent.
     public static GameObject UI(string name, Transform parent, params Type[] components)
     {

@@ -14,11 +14,7 @@ public static class StoryScene
 
     public static void Build()
     {
-        var uiCamera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
-        uiCamera.orthographic = true;
-        GameObject canvas = Scenes.UI("Canvas", null, typeof(Canvas));
-        canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
-        canvas.GetComponent<Canvas>().worldCamera = uiCamera;
+        GameObject canvas = Scenes.CameraCanvas(out Camera uiCamera);
 
         GameObject carousel = Prefabs.Box("Carousel", canvas.transform, 0f, 60f, 1280f, 400f, typeof(CarouselScroller), typeof(PlanetScrollController));
         var scroller = carousel.GetComponent<CarouselScroller>();

@@ -14,13 +14,6 @@ public class EnemyTests : PlayTest
 
     static EnemyTileT1[] Enemies => UnityEngine.Object.FindObjectsOfType<EnemyTileT1>();
 
-    static void PlayStory(long id)
-    {
-        BootHome();
-        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
-        PersistController.Instance.SetGame(Array.Find(AssetManager.StoryGames, g => g.id == id));
-        Open("Gameplay");
-    }
 
     [Fact]
     public void EchoBasesWampaHurtsTheHeroAndDiesToTheSaberAndStaysDeadAfterTheCheckpoint()

@@ -86,10 +86,7 @@ public class LevelTests : PlayTest
     [Fact]
     public void OnEchoBasesIceTheHeroSlidesFurtherAfterLettingGo()
     {
-        BootHome();
-        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
-        PersistController.Instance.SetGame(System.Array.Find(AssetManager.StoryGames, g => g.id == 1499718437));
-        Open("Gameplay");
+        PlayStory(1499718437);
         var ground = SlideAfterRunningTo(84f);
         WalkTo(89f);
         var ice = SlideAfterRunningTo(91f);

@@ -71,6 +71,15 @@ public abstract class PlayTest : GameDataTest
         Player.Run(0.5f);
     }
 
+    // A story game handed to the Gameplay scene, as Story's play buttons do, with a pad plugged in.
+    protected static void PlayStory(long id)
+    {
+        BootHome();
+        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
+        PersistController.Instance.SetGame(Array.Find(AssetManager.StoryGames, g => g.id == id));
+        Open("Gameplay");
+    }
+
     // Story, then the light mission of the planet shown (Mos Eisley at first).
     protected static void PlayLightMission()
     {
