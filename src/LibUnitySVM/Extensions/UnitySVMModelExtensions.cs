@@ -35,7 +35,7 @@ namespace LibUnitySVM.Extensions
             }
             int nr_class = (int)model.ClassCount;
             int l = (int)model.TotalSVCount;
-            savebuffer = savebuffer + "nrClass " + nr_class + "\n";
+            savebuffer = savebuffer + "nr_class " + nr_class + "\n";
             savebuffer = savebuffer + "total_sv " + l + "\n";
 
             savebuffer = savebuffer + "rho";
