@@ -26,8 +26,8 @@ public abstract class PerspectiveMeshCorrector : MonoBehaviour
     {
         Vector2 topLeft = cornerLocator.corners[0];
         Vector2 topRight = cornerLocator.corners[1];
-        Vector2 bottomRight = cornerLocator.corners[2];
-        Vector2 bottomLeft = cornerLocator.corners[3];
+        Vector2 bottomRight = cornerLocator.corners[(int)CornerID.BR];
+        Vector2 bottomLeft = cornerLocator.corners[(int)CornerID.BL];
 
         // Left and right edges meet at the vertical vanishing point, top and bottom edges at the
         // horizontal one; subdivision lines are drawn through these.

@@ -139,7 +139,7 @@ public sealed class VideoFeedController : MonoBehaviour
             return;
         }
 
-        _cameraMat = new Mat(videoSize, CvType.CV_8UC3);
+        _cameraMat = new Mat(videoSize, CvType.CV_8UC4);
         _bufferColors = new Color32[_videoWidth * _videoHeight];
     }
 

@@ -70,7 +70,7 @@ public static class BuilderScene
         // Play-test: the game from the hero's start over the builder; the pause menu's quit comes back to the map.
         Test test = Screen<Test>("Test", canvas.transform, state);
         (test.manager, test.mapMode, test.uiCamera, test.cameras, test.canvases) = (manager, map, uiCamera, new Camera[0], new Canvas[0]);
-        Switch("TestButton", map.transform, state, test, 500f, 300f);
+        ModeSwitchAction play = Switch<UIButtonOutline>("TestButton", map.transform, state, test, 500f, 300f);
         state.modes = new Mode[] { home, splash, theme, heroes, title, map, test };
         (state.mapMode, scene.mapMode) = (map, map);
         Switch("MyGamesButton", home.transform, state, splash);
@@ -138,6 +138,7 @@ public static class BuilderScene
         title.modeSwitchAction = Switch("ConfirmTitleButton", title.transform, state, map, 300f);
 
         MapScreen(map, manager, uiCamera, canvas.transform);
+        CaptureScene.Builder(canvas.transform, map, manager, state, play.GetComponent<UIButtonOutline>(), splash.gameLibrary);
         Switch("BackButton", map.gameSettings.transform, state, splash, -500f, 300f);
         new GameObject("BuilderOptionPool", typeof(BuilderOptionPool)).GetComponent<BuilderOptionPool>().prefab = Player.Prefab(OptionPath);
         new GameObject("BuilderBackgroundPool", typeof(BuilderBackgroundPool)).GetComponent<BuilderBackgroundPool>().prefab = Player.Prefab(BackgroundOptionPath);
@@ -262,8 +263,11 @@ public static class BuilderScene
         => Prefabs.Box(name, parent, x, y, 120f, 80f, typeof(Image)).AddComponent<T>();
 
     static ModeSwitchAction Switch(string name, Transform parent, StateController state, Mode mode, float x = 0f, float y = -300f)
+        => Switch<UIButton>(name, parent, state, mode, x, y);
+
+    static ModeSwitchAction Switch<T>(string name, Transform parent, StateController state, Mode mode, float x = 0f, float y = -300f) where T : UIButton
     {
-        var action = Button<UIButton>(name, parent, x, y).gameObject.AddComponent<ModeSwitchAction>();
+        var action = Button<T>(name, parent, x, y).gameObject.AddComponent<ModeSwitchAction>();
         (action.stateController, action.mode) = (state, mode);
         return action;
     }

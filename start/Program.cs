@@ -17,9 +17,10 @@ using UnityEngine.UI;
 static class Program
 {
     const double FrameTime = 1.0 / 60.0;
-    const string Usage = "usage: dotnet run --project start   (settings GAME_DATA_DIR, GAME_SERVER_URL; commands on standard input)\n"
+    const string Usage = "usage: dotnet run --project start [-- SCENE]   (settings GAME_DATA_DIR, GAME_SERVER_URL, GAME_CAMERA_IMAGE;\n"
+        + "       commands on standard input; SCENE opens that scene first, as the editor opens one)\n"
         + "commands: tree | scene | click NAME | hold NAME SECONDS | drag NAME DX DY [SECONDS] | key KEYCODE SECONDS | type TEXT\n"
-        + "          | pad [NAME] (a gamepad by its driver name; none to unplug)\n"
+        + "          | pad [NAME] (a gamepad by its driver name; none to unplug)\n"        + "          | camera [IMAGE] (the camera's image file; none to unplug)\n"
         + "          | wait SECONDS | quit      NAME: a path A/B/C from a root, or the first active object so named\n";
     static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
     static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -29,7 +30,8 @@ static class Program
 
     public static int Main(string[] args)
     {
-        if (args.Length > 0)
+        Scenes.RegisterAll();
+        if (args.Length > 0 && !Application.CanStreamedLevelBeLoaded(args[0]))
         {
             Console.Write(Usage);
             return args[0] == "--help" || args[0] == "-h" ? 0 : 2;
@@ -39,8 +41,7 @@ static class Program
             for (string line; (line = Console.In.ReadLine()) != null;) commands.Add(line);
             commands.CompleteAdding();
         }) { IsBackground = true }.Start();
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(Scenes.First);
+        SceneManager.LoadScene(args.Length > 0 ? args[0] : Scenes.First);
         next = clock.Elapsed.TotalSeconds;
         while (!Player.QuitRequested)
         {
@@ -106,6 +107,10 @@ static class Program
                     break;
                 case "pad":
                     Keyboard.Joystick(line.Substring(3).Trim());
+                    Console.WriteLine("ok");
+                    break;
+                case "camera":
+                    WebCamTexture.imagePath = line.Substring(6).Trim();
                     Console.WriteLine("ok");
                     break;
                 case "wait":

@@ -23,6 +23,7 @@ public static class Scenes
         Player.RegisterScene("StarCade", () => Placeholder("StarCade"));
         Player.RegisterScene(StoryScene.Name, StoryScene.Build);
         Player.RegisterScene("CrashRecovery", () => new GameObject("CrashRecovery", typeof(CrashRecovery)));
+        CaptureScene.Register();
     }
 
     // The logos start transparent; a tap on the full-screen bg skips them.

@@ -21,7 +21,7 @@ namespace GameBuilder
 		public EnemyContainer enemyContainer;
 		public StoryBlockIndicators storyBlockContainer;
 		public ColorSelectController colorSelectController;
-		public Mode captureMode; // The Capture mode; typed Mode while Capture.cs is off the build.
+		public Capture captureMode;
 		public RectTransform gridRect;
 		public static Color Black = new Color(0f, 0f, 0f, 0.9f);
 		public static Color Gray = new Color(35f / 255f, 35f / 255f, 35f / 255f, 255f / 255f);

@@ -51,6 +51,7 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
 
+        public static bool CanStreamedLevelBeLoaded(string levelName) => Player.scenes.Exists(s => s.name == levelName);
         public static void Quit() => Player.Quit();
         public static void Quit(int exitCode) => Player.Quit();
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);

@@ -1,0 +1,164 @@
+using System.IO;
+using System.Linq;
+using GameBuilder;
+using GarvaRio;
+using OpenCVForUnity;
+using SVMCapture;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+public class CaptureTests : PlayTest
+{
+    // The shipped board's 13×13 blocks, as board.png shows them.
+    static readonly byte[] Board = Room(".............", "..W......Y...", ".............", "...BBBB......", ".............", "........GGG..",
+        "K.....P......", "RR.......OO..", "RR...........", "RRR.....RRRRR", "RRRR...RRRRRR", "RRRRRRRRRRRRR", "RRRRRRRRRRRRR");
+
+    static CaptureButtonController Button => Object.FindObjectOfType<CaptureButtonController>();
+
+    static void Camera(string image) => WebCamTexture.imagePath = StreamingAssets + "/Capture/" + image;
+
+    // Into capture from the map: the shutter closes, the feed starts, the shutter opens; the board's colours classified.
+    static void CaptureBoard()
+    {
+        Click("CaptureButton");
+        Assert.False(Button.isActive);
+        Assert.True(Player.RunUntil(() => Button.isActive, 8));
+        Player.Run(1f);
+    }
+
+    [Fact]
+    public void TheBuildersCaptureCopiesTheBoardsBlocksIntoTheRoomAndSavesIt()
+    {
+        Camera("board.png");
+        BootHome();
+        var game = new Game();
+        game.SetLocale(Locale.TatooineB);
+        game.SetTitle("Board Game");
+        Assert.True(game.Save());
+        Open("GameBuilder");
+        Click("MyGamesButton");
+        Click("Board Game");
+        Click("EditGameButton");
+        Player.Run(1f);
+
+        CaptureBoard();
+        Assert.True(Object.FindObjectOfType<Capture>().isActive);
+        Assert.Equal(Vector3.zero, GameObject.Find("MapVisualizer").transform.localScale);
+        Click("CaptureButton");
+        Assert.True(Player.RunUntil(() => !Object.FindObjectOfType<Capture>().isActive, 5));
+        Player.Run(2f);
+        Level room = Object.FindObjectOfType<BuildManager>().GetCurrentLevel();
+        Assert.Equal(Board, room.wireframe);
+        // The room is rebuilt: its red blocks take the planet's auto-skin.
+        Assert.NotNull(room.GetProjectAtLocation(new GridLocation(0, 0)));
+        Assert.Equal(Vector3.one, GameObject.Find("MapVisualizer").transform.localScale);
+        Assert.Equal(Board, new Game(File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename)).levels[Level.DefaultLocation].wireframe);
+    }
+
+    [Fact]
+    public void WithoutABoardInViewTheHintShowsTheButtonStaysOffAndCloseQuitsCapture()
+    {
+        Camera("table.png");
+        BootHome();
+        Open("GameBuilder");
+        Click("MyGamesButton");
+        Click("CreateButton");
+        Click("MosEisley");
+        Player.Run(1f);
+        Click("NextButton");
+        Click("LukeButton");
+        Click("ConfirmTitleButton");
+        Player.Run(1f);
+
+        Click("CaptureButton");
+        Player.Run(5f);
+        Assert.False(Button.isActive);
+        Assert.Equal(1f, GameObject.Find("FitBoardText").GetComponent<TMPro.TextMeshProUGUI>().color.a);
+        Click("CloseCaptureButton");
+        Assert.True(Player.RunUntil(() => !Object.FindObjectOfType<Capture>().isActive, 5));
+        Player.Run(2f);
+        Assert.True(Button.isActive);
+        Assert.Equal(Vector3.zero, GameObject.Find("CloseCaptureButton").transform.localScale);
+    }
+
+    [Fact]
+    public void ALockedPlanetsBoardUnlockCapturesABoardAndUnlocksEveryPlanetAndHero()
+    {
+        Camera("board.png");
+        BootHome();
+        Open("Story");
+        Click("EchoBase");
+        Player.Run(1f);
+        Click("UnlockButton");
+        Assert.True(Player.RunUntil(() => Active == "GameBuilder", 5));
+        Player.Run(1f);
+
+        Click("YesButton");
+        Player.Run(1f);
+        Assert.IsType<Map>(BuildStateController.Instance.currentMode);
+        CaptureBoard();
+        Click("CaptureButton");
+        Assert.True(Player.RunUntil(() => GameObject.Find("SuccessPanel")?.transform.localScale == Vector3.one, 8));
+        var unlocks = new Unlocks();
+        unlocks.Load(PrefsManager.Instance.unlocks);
+        Assert.True(unlocks.IsAllUnlocked());
+
+        Open("Story");
+        foreach (string planet in new[] { "MosEisley", "DetentionBlock", "EchoBase", "JabbasPalace", "TreetopVillage" })
+            Assert.Equal(Color.white, GameObject.Find(planet).GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void TheCalibrationSceneFindsTheChessboardTakesASampleAndCalibrates()
+    {
+        Camera("chessboard.png");
+        Boot();
+        Open("Calibration");
+        Assert.True(Player.RunUntil(() => GameObject.Find("TakeSampleButton").GetComponent<UnityEngine.UI.Button>().interactable, 3));
+        Click("TakeSampleButton");
+        Assert.Equal("1", GameObject.Find("SampleCount").GetComponent<Text>().text);
+        Click("CalibrateButton");
+        var camera = (Mat)typeof(CalibrationTest).GetField("_cameraMatrix", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(Object.FindObjectOfType<CalibrationTest>());
+        Assert.Equal(3, camera.rows());
+        Assert.NotNull(GameObject.Find("CORNERSDisplay").GetComponent<RawImage>().texture);
+    }
+
+    [Fact]
+    public void TheCaptureTestSceneShowsTheClassifiedGridTheLogosTheVerifiedFramesAndTheRenderersTexture()
+    {
+        Camera("board.png");
+        Boot();
+        Open("CaptureTest");
+        Player.Run(2f);
+        var grid = (Texture2D)GameObject.Find("ClassifierDisplay").GetComponent<RawImage>().texture;
+        Color32[] palette = { new Color32(248, 79, 94, 255), new Color32(249, 137, 58, 255), new Color32(252, 236, 39, 255), new Color32(45, 208, 59, 255),
+            new Color32(98, 177, 231, 255), new Color32(120, 88, 176, 255), new Color32(237, 57, 189, 255), new Color32(255, 255, 255, 255), new Color32(53, 53, 53, 255) };
+        Assert.Equal(Board.Select(b => palette[b]), grid.GetPixels32());
+        Assert.True(int.Parse(GameObject.Find("Count").GetComponent<Text>().text) > 10);
+        Assert.NotNull(GameObject.Find("ReferenceLogo").GetComponent<RawImage>().texture);
+        Assert.NotNull(GameObject.Find("CurrentLogo").GetComponent<RawImage>().texture);
+        var rendered = (Texture2D)GameObject.Find("RendererDisplay").GetComponent<RawImage>().texture;
+        // The renderer's grid, top left cell blank and bottom left red.
+        Assert.Equal(palette[8], (Color32)rendered.GetPixel(12, rendered.height - 12));
+        Assert.Equal(palette[0], (Color32)rendered.GetPixel(12, 12));
+    }
+
+    [Fact]
+    public void TheSVMClassifierPredictsTheShippedBoardAsTheColorClassifierDoes()
+    {
+        Camera("board.png");
+        Boot();
+        Open("CaptureTest");
+        Player.Run(2f);
+        var classifier = new SVMClassifier(Object.FindObjectOfType<CaptureRenderer>().gridMat, File.ReadAllText(StreamingAssets + "/SVM/Models/capture_model.txt"));
+        var predicted = new byte[13, 13];
+        classifier.PredictAllColors(predicted);
+        var classified = new byte[169];
+        Object.FindObjectOfType<CaptureController>().CopyLatestColors(classified);
+        Assert.Equal(Board, classified);
+        Assert.Equal(classified, Enumerable.Range(0, 169).Select(i => predicted[i % 13, i / 13]));
+    }
+}
