@@ -161,4 +161,68 @@ public class CaptureTests : PlayTest
         Assert.Equal(Board, classified);
         Assert.Equal(classified, Enumerable.Range(0, 169).Select(i => predicted[i % 13, i / 13]));
     }
+
+    // Rows r0..r1 and columns c0..c1 of an RGB Mat in one colour.
+    static Mat Fill(Mat mat, int r0, int r1, int c0, int c1, Color32 rgb)
+    {
+        Mat area = mat.submat(r0, r1, c0, c1);
+        area.put(0, 0, Enumerable.Repeat(new[] { rgb.r, rgb.g, rgb.b }, (r1 - r0) * (c1 - c0)).SelectMany(p => p).ToArray());
+        return mat;
+    }
+
+    [Fact]
+    public void TheClassifierTellsWhiteFromBlankByLightnessAndKeepsEachCellsModeOverItsWindow()
+    {
+        // The registers along the strip's bottom in reverse, White first; a blank patch; a grid of blank cells but three.
+        Color32[] palette = { new Color32(248, 79, 94, 255), new Color32(249, 137, 58, 255), new Color32(252, 236, 39, 255), new Color32(45, 208, 59, 255),
+            new Color32(98, 177, 231, 255), new Color32(120, 88, 176, 255), new Color32(237, 57, 189, 255), new Color32(255, 255, 255, 255), new Color32(53, 53, 53, 255) };
+        Mat strip = Mat.zeros(320, 320, CvType.CV_8UC3);
+        for (int i = 0; i < 8; i++) Fill(strip, 280, 320, i * 40, (i + 1) * 40, palette[7 - i]);
+        Mat grid = Fill(new Mat(312, 312, CvType.CV_8UC3), 0, 312, 0, 312, palette[8]);
+        Fill(grid, 0, 24, 0, 24, new Color32(220, 220, 220, 255));
+        Fill(grid, 0, 24, 24, 48, new Color32(150, 150, 150, 255));
+        Fill(grid, 0, 24, 48, 72, palette[0]);
+        var classifier = new ColorClassifier();
+        int full = 0;
+        classifier.OnBufferFull += () => full++;
+        classifier.InitAll(strip, grid, Fill(new Mat(24, 24, CvType.CV_8UC3), 0, 24, 0, 24, palette[8]));
+
+        var colors = new byte[13, 13];
+        Assert.True(classifier.ClassifyAllColors(colors, true));
+        // The window filled with this frame shows from the next.
+        Assert.False(classifier.ClassifyAllColors(colors, false));
+        // The image's top row is the room's row 12; light grey passes for white, a darker one for blank.
+        Assert.Equal((byte)BlockColor.White, colors[0, 12]);
+        Assert.Equal((byte)BlockColor.Blank, colors[1, 12]);
+        Assert.Equal((byte)BlockColor.Red, colors[2, 12]);
+        Assert.Equal((byte)BlockColor.Blank, colors[5, 5]);
+
+        // A cell turned green stays red until green holds the most of the last 35 frames.
+        Fill(grid, 0, 24, 48, 72, palette[3]);
+        for (int frame = 0; frame < 17; frame++) classifier.ClassifyAllColors(colors, false);
+        Assert.Equal((byte)BlockColor.Red, colors[2, 12]);
+        classifier.ClassifyAllColors(colors, false);
+        Assert.Equal((byte)BlockColor.Green, colors[2, 12]);
+        for (int frame = 0; frame < 17; frame++) classifier.ClassifyAllColors(colors, false);
+        Assert.Equal(2, full);
+    }
+
+    [Fact]
+    public void TheLogoVerifiesOnlyWhenEnoughOfItsPixelsMatch()
+    {
+        var logo = new GameObject("Logo", typeof(LogoComparer)).GetComponent<LogoComparer>();
+        var texture = Resources.Load<Texture2D>("Capture/Logo");
+        Prefabs.Set(logo, "_logoTexture", texture);
+        Prefabs.Set(logo, "_logoWidth", 64);
+        Prefabs.Set(logo, "_logoHeight", 32);
+        logo.threshold = 0.9f;
+        var sampler = new Mat(32, 64, CvType.CV_8UC4);
+        OpenCVForUnity.Utils.fastTexture2DToMat(texture, sampler);
+        logo.Initialize(sampler);
+        Assert.True(logo.VerifyLogo());
+
+        // A quarter of the logo covered: too few pixels match.
+        sampler.submat(0, 32, 0, 16).setTo(new Scalar(255));
+        Assert.False(logo.VerifyLogo());
+    }
 }
