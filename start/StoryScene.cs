@@ -41,7 +41,7 @@ public static class StoryScene
         planets.lightSideHeroThumb = light.GetComponentInChildren<HeroThumbnail>();
         planets.darkSideHeroThumb = dark.GetComponentInChildren<HeroThumbnail>();
 
-        // Locked: unlock with a board (without the board unlock popup, still off the build, the builder) or build a game.
+        // Locked: unlock with a board (the unlock button opens the builder, where the board-unlock popup shows) or build a game.
         GameObject info = Prefabs.Box("PlanetInfo", canvas.transform, 0f, -250f, 400f, 200f, typeof(Image), typeof(PlanetInfo));
         var planetInfo = info.GetComponent<PlanetInfo>();
         var locked = info.GetComponent<Sound>();
