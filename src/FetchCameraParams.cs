@@ -1,9 +1,18 @@
+using DeviceUtilities;
 using UnityEngine;
 
 /// <summary>
-/// Added to the persistent prefab at start for the device's camera parameters. Copying the device's
-/// parameter file (DeviceHandler) comes with the camera-parameters tools, whose files don't build yet.
+/// Added to the persistent prefab at start: the device's camera parameter file (DeviceHandler's pick from Resources/ardata)
+/// is cached in the persistent folder, unless a cached one is there already.
 /// </summary>
 public class FetchCameraParams : MonoBehaviour
 {
+    void Start()
+    {
+        string filePath, fileName;
+        if (!DeviceHandler.TryGetCachedDeviceParametersPath(out filePath, out fileName))
+        {
+            DeviceHandler.SaveFileFromResourcesToPersistentData(DeviceHandler.GetDeviceCameraParams());
+        }
+    }
 }

@@ -24,6 +24,7 @@ public static class Scenes
         Player.RegisterScene(StoryScene.Name, StoryScene.Build);
         Player.RegisterScene("CrashRecovery", () => new GameObject("CrashRecovery", typeof(CrashRecovery)));
         CaptureScene.Register();
+        ToolScenes.Register();
     }
 
     // The logos start transparent; a tap on the full-screen bg skips them.

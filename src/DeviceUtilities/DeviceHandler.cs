@@ -194,7 +194,7 @@ namespace DeviceUtilities
 
 			{Device.UnknownApple16x9, defaultCameraParamApple16x9},
 			{Device.UnknownAppleHigh16x9, defaultCameraParamAppleHigh16x9},
-			{Device.Unknown16x9, defaultCameraParamAndroid4x3},
+			{Device.Unknown16x9, defaultCameraParamAndroid16x9},
 
 			{Device.KindleFire5, "camera_para-Amazon_KFFOWI_ford-0-640x480"},
 			{Device.KindleFireHD8, "camera_para-Amazon_KFMEWI_thebes-0-864x480"},

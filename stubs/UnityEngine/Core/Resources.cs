@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Resources (Unity engine): text, PNG and animator controller (.controller) files under the output's
-// Assets/Resources, the prefabs that Player.RegisterPrefab registered, and blank placeholders for any other asset.
+// Stand-in for UnityEngine.Resources (Unity engine): text, PNG, animator controller (.controller) and blank mesh (.asset) files under
+// the output's Assets/Resources, the prefabs that Player.RegisterPrefab registered, and blank placeholders for any other asset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,6 +68,8 @@ namespace UnityEngine
                 if (Path.GetFileNameWithoutExtension(file) != name) continue;
                 if (textExtensions.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset)))
                     return new TextAsset(File.ReadAllText(file), File.ReadAllBytes(file)) { name = name };
+                if (ext == ".asset" && type.IsAssignableFrom(typeof(Mesh)))
+                    return new Mesh { name = name };
                 if (ext == ".controller" && type.IsAssignableFrom(typeof(RuntimeAnimatorController)))
                     return RuntimeAnimatorController.Load(File.ReadAllText(file), name);
                 if (!imageExtensions.Contains(ext)) continue;

@@ -36,7 +36,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    public class Dropdown : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class OptionData
@@ -83,6 +83,35 @@ namespace UnityEngine.UI
             options.Clear();
             m_Value = 0;
             RefreshShownValue();
+        }
+
+        // A click opens the list, an item an option named as Unity names them ("Item 0: text"); a click on one picks it.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsInteractable() || transform.Find("Dropdown List") != null) return;
+            var list = new GameObject("Dropdown List", typeof(RectTransform));
+            list.transform.SetParent(transform, false);
+            for (int i = 0; i < options.Count; i++)
+            {
+                var item = new GameObject("Item " + i + ": " + options[i].text, typeof(RectTransform), typeof(DropdownItem)).GetComponent<DropdownItem>();
+                item.transform.SetParent(list.transform, false);
+                (item.dropdown, item.index) = (this, i);
+            }
+        }
+    }
+
+    // Takes the press as the item's toggle does, so that the click comes to it.
+    class DropdownItem : MonoBehaviour, IPointerDownHandler, IPointerClickHandler
+    {
+        internal Dropdown dropdown;
+        internal int index;
+
+        public void OnPointerDown(PointerEventData eventData) { }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            dropdown.value = index;
+            Destroy(transform.parent.gameObject);
         }
     }
 
