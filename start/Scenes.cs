@@ -15,7 +15,7 @@ public static class Scenes
     {
         Prefabs.RegisterAll();
         Player.RegisterScene("PreloadScene", () => new GameObject("PreLoader").AddComponent<PreLoader>().persistentPrefab = Player.Prefab(Prefabs.Persistent));
-        Player.RegisterScene("Init", () => new GameObject("InitController", typeof(InitController)));
+        Player.RegisterScene("Init", () => new GameObject("InitController", typeof(InitController), typeof(AndroidInit)));
         Player.RegisterScene("Home", Splash);
         Player.RegisterScene("HomeMiniGame", HomeMiniGame);
         Player.RegisterScene("Gameplay", Gameplay);
