@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using Servers;
+
+/// <summary>
+/// A play test with the stand-in servers on a free port over a temp folder, the game's settings pointing at them.
+/// </summary>
+public abstract class OnlineTest : PlayTest, IDisposable
+{
+    readonly string _serverDir = Directory.CreateTempSubdirectory().FullName;
+    protected readonly StandIn Server;
+
+    protected OnlineTest()
+    {
+        Server = StandIn.Start(_serverDir);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+        Environment.SetEnvironmentVariable("GAME_SHEET_URL", Server.SheetUrl);
+        Environment.SetEnvironmentVariable("GAME_BUCKET_URL", Server.BucketUrl);
+    }
+
+    // Re-implements IDisposable so xunit's Dispose stops the servers before GameDataTest's cleanup.
+    public new void Dispose()
+    {
+        Server.Dispose();
+        foreach (string setting in new[] { "GAME_SERVER_URL", "GAME_SHEET_URL", "GAME_BUCKET_URL" })
+            Environment.SetEnvironmentVariable(setting, null);
+        Directory.Delete(_serverDir, true);
+        base.Dispose();
+    }
+}
