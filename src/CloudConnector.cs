@@ -7,7 +7,7 @@ public class CloudConnector : MonoBehaviour
 {
     public bool usePOST;
 
-    private string webServiceUrl = "https://script.google.com/macros/s/YOUR_SCRIPT_DEPLOYMENT_ID/exec";
+    private string webServiceUrl = System.Environment.GetEnvironmentVariable("GAME_SHEET_URL") ?? "https://script.google.com/macros/s/YOUR_SCRIPT_DEPLOYMENT_ID/exec";
     private string spreadsheetId = "YOUR_SPREADSHEET_ID";
     private string servicePassword = "YOUR_SERVICE_PASSWORD";
 

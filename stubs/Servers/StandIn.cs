@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -15,6 +16,9 @@ namespace Servers
     public partial class StandIn : IDisposable
     {
         record Reply(int Code, byte[] Body, string Type = "application/json");
+
+        // Quotes and apostrophes written as they are, not as \u0022 and \u0027.
+        static readonly JsonSerializerOptions Written = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         readonly HttpListener listener = new HttpListener();
         readonly string folder;
@@ -132,7 +136,7 @@ namespace Servers
             return null;
         }
 
-        static Reply Ok(JsonNode node) => new Reply(200, Encoding.UTF8.GetBytes(node.ToJsonString()));
+        static Reply Ok(JsonNode node) => new Reply(200, Encoding.UTF8.GetBytes(node.ToJsonString(Written)));
 
         static Reply Text(int code, string text, string type = "text/plain") => new Reply(code, Encoding.UTF8.GetBytes(text), type);
 
@@ -158,7 +162,7 @@ namespace Servers
         void Save(string kind, JsonObject item)
         {
             Directory.CreateDirectory(Path.Combine(folder, kind));
-            File.WriteAllText(Path.Combine(folder, kind, S(item, "_id") + ".json"), item.ToJsonString());
+            File.WriteAllText(Path.Combine(folder, kind, S(item, "_id") + ".json"), item.ToJsonString(Written));
         }
 
         IEnumerable<JsonObject> All(string kind)
