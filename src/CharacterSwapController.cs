@@ -114,9 +114,7 @@ public class CharacterSwapController : MonoBehaviour
     public void InitializeMovementParameters()
     {
         // Load movement and attack params from the gameconfig
-        var csv = Resources.Load<TextAsset>("character-sheet").text;
-        // The bundled "character-sheet" resource is parsed, not the downloaded sheet, even when
-        // this runs from OnSheetDownloaded.
+        var csv = GoogleSheetsConnector.Instance.downloadedSheet ?? Resources.Load<TextAsset>("character-sheet").text;
         var load = GoogleSheetsConnector.Instance.LoadFromSavedSheet(csv);
 
         var numChars = GarvaRio.CharacterUtilities.NumCharacters;

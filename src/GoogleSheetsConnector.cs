@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 
@@ -31,11 +32,29 @@ public class GoogleSheetsConnector
     static readonly string[] Groups = { "movement", "water", "character", "camera" };
 
     /// <summary>
-    /// Fetches the online sheet. The download comes with the tools; until then the bundled sheet is
-    /// the one in use and OnSheetDownloaded is not raised.
+    /// The online sheet's CSV once it has arrived; null until then.
+    /// </summary>
+    public string downloadedSheet;
+
+    /// <summary>
+    /// Fetches the online sheet through the sheet service (CloudConnector); its arrival raises OnSheetDownloaded. A timeout or
+    /// a connection error leaves the sheet in use as it is.
     /// </summary>
     public void GetCharacterAttributes()
     {
+        CloudConnectorCore.OnResponse -= HandleResponse;
+        CloudConnectorCore.OnResponse += HandleResponse;
+        CloudConnector.CreateRequest(new Dictionary<string, string> { { "action", "GetCharacterAttributes" } });
+    }
+
+    void HandleResponse(string response)
+    {
+        CloudConnectorCore.OnResponse -= HandleResponse;
+        if (response == "TIME_OUT" || response.StartsWith("CONN_ERROR"))
+            return;
+        downloadedSheet = response;
+        IsReady = true;
+        OnSheetDownloaded?.Invoke();
     }
 
     /// <summary>

@@ -40,6 +40,8 @@ public abstract class GameDataTest : IDisposable
     protected GameDataTest()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", _dataDir);
+        // No sheet service unless a test starts one: the boot's sheet download fails at once.
+        Environment.SetEnvironmentVariable("GAME_SHEET_URL", "http://127.0.0.1:9/");
         UnityEngine.StandIn.Player.Reset();
         Project.BaseStoragePath = Application.persistentDataPath + "/";
         var accessor = new TestAccessor();

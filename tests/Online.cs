@@ -7,12 +7,12 @@ using Servers;
 /// </summary>
 public abstract class OnlineTest : PlayTest, IDisposable
 {
-    readonly string _serverDir = Directory.CreateTempSubdirectory().FullName;
+    protected readonly string ServerFolder = Directory.CreateTempSubdirectory().FullName;
     protected readonly StandIn Server;
 
     protected OnlineTest()
     {
-        Server = StandIn.Start(_serverDir);
+        Server = StandIn.Start(ServerFolder);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
         Environment.SetEnvironmentVariable("GAME_SHEET_URL", Server.SheetUrl);
         Environment.SetEnvironmentVariable("GAME_BUCKET_URL", Server.BucketUrl);
@@ -24,7 +24,7 @@ public abstract class OnlineTest : PlayTest, IDisposable
         Server.Dispose();
         foreach (string setting in new[] { "GAME_SERVER_URL", "GAME_SHEET_URL", "GAME_BUCKET_URL" })
             Environment.SetEnvironmentVariable(setting, null);
-        Directory.Delete(_serverDir, true);
+        Directory.Delete(ServerFolder, true);
         base.Dispose();
     }
 }

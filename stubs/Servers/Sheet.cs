@@ -1,4 +1,5 @@
-// The tuning-sheet web service: the heroes' sheet as CSV (header row, then a row per hero), from the bundled Assets/Resources/character-sheet.txt.
+// The tuning-sheet web service: the heroes' sheet as CSV (header row, then a row per hero), kept as character-sheet.txt in the data
+// folder (where a designer edits it), first copied from the bundled Assets/Resources/character-sheet.txt.
 using System;
 using System.IO;
 
@@ -22,8 +23,10 @@ namespace Servers
 
         Reply Sheet()
         {
-            string path = SheetPath();
-            return path == null ? Error(404, "No tuning sheet") : Text(200, File.ReadAllText(path), "text/csv");
+            string path = Path.Combine(folder, "character-sheet.txt"), bundled = SheetPath();
+            if (!File.Exists(path) && bundled != null)
+                File.Copy(bundled, path);
+            return File.Exists(path) ? Text(200, File.ReadAllText(path), "text/csv") : Error(404, "No tuning sheet");
         }
     }
 }
