@@ -207,11 +207,9 @@ public class GameplayController : MonoBehaviour {
 		for (int r = 0; r < 169; r++) {
 			for (int c = 0; c < 169; c++) {
 				TileData _tileData = _streamingController.worldTileData[c, r];
-				if (_tileData == null || _tileData.type == TileType.Empty) {
+				// A tile type with no picture colour (the blocks' own types) is drawn as an empty cell.
+				if (_tileData == null || _tileData.type == TileType.Empty || !_reverseColorMappings.TryGetValue(_tileData.type, out playerTestData[dataIndex])) {
 					playerTestData[dataIndex] = backColor;
-				} else {
-					// Throws if a tile type has no entry in the reverse color map.
-					playerTestData[dataIndex] = _reverseColorMappings[_tileData.type];
 				}
 				dataIndex++;
 			}
@@ -221,6 +219,8 @@ public class GameplayController : MonoBehaviour {
 		destinationTex.Apply();
 
 		_CurrentGameOnS3.png = destinationTex;
+		// The image goes up under the current game's title (nothing else names it).
+		_CurrentGameOnS3.Key = _CurrentGameOnS3.Key ?? currentGame.title + ".png";
 		_CurrentGameOnS3.ReplaceOnS3();
 	}
 

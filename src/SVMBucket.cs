@@ -4,6 +4,7 @@ using System;
 using System.Net.Http;
 
 using UnityEngine;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 
 [Serializable]
@@ -109,5 +110,58 @@ public struct SVMPNGBucketItem
         request.AddBinaryData(Key, png.EncodeToPNG(), Key, "image/png");
 
         request.Send();
+    }
+}
+
+[System.Serializable]
+public class SVMBucket
+{
+    /// <summary>
+    /// Base address of the sync service; every entry in Endpoints starts with it.
+    /// </summary>
+    public static string Interface => System.Environment.GetEnvironmentVariable("GAME_BUCKET_URL") ?? @"http://s3-sync.example/";
+
+    public static Dictionary<InterfaceEndpoint, string> Endpoints => new Dictionary<InterfaceEndpoint, string>()
+    {
+        { InterfaceEndpoint.VT, Interface + "svmtraining" },
+        { InterfaceEndpoint.VTData, Interface + "svmtraining/data" },
+        { InterfaceEndpoint.VTModel, Interface + "svmtraining/models" }
+    };
+
+    public enum InterfaceEndpoint
+    {
+        VT,
+        VTData,
+        VTModel
+    }
+
+    /// <summary>
+    /// Filled by SVMBucketAccessor.FindAll from the endpoint's JSON array; keys are appended to
+    /// path to form download URLs.
+    /// </summary>
+    public SVMBucketItem[] items;
+    public SVMPNGBucketItem[] pngitems;
+
+    public string interfaceEndpoint;
+    public string path;
+
+    public static string URLPrefix => System.Environment.GetEnvironmentVariable("GAME_BUCKET_URL") != null ? Interface + "files/" : @"https://training-bucket.example/";
+
+    public enum SVMBucketName
+    {
+        VuforiaTraining
+    }
+    public static Dictionary<SVMBucketName, string> BucketPaths => new Dictionary<SVMBucketName, string>()
+    {
+        { SVMBucketName.VuforiaTraining, URLPrefix }
+    };
+
+    /// <summary>
+    /// Throws KeyNotFoundException if either enum value has no entry in its dictionary.
+    /// </summary>
+    public SVMBucket(InterfaceEndpoint ep, SVMBucketName bucketName)
+    {
+        this.interfaceEndpoint = Endpoints[ep];
+        this.path = BucketPaths[bucketName];
     }
 }

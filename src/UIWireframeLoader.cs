@@ -3,10 +3,10 @@ using UnityEngine;
 using UnityEngine.UI;
 
 [RequireComponent(typeof(RawImage))]
-public class UIWireframeLoader : UISelectable
+public class UIWireframeLoader : UIButton
 {
     [HideInInspector]public RawImage renderer;
-    [HideInInspector]public BucketItem bucketItem;
+    [HideInInspector]public SVMPNGBucketItem bucketItem;
     [HideInInspector]public Text uiText;
     public delegate void HandleSelect(UIWireframeLoader ui);
     public event HandleSelect OnSelect;
@@ -21,18 +21,18 @@ public class UIWireframeLoader : UISelectable
         _startingScale = rect.localScale;
         
         OnClick += handleClick;
-        OnPress += handlePress;
-        OnRelease += handleRelease;
+        OnDown += handlePress;
+        OnUp += handleRelease;
     }
 
     private void OnDestroy()
     {
         OnClick -= handleClick;
-        OnPress -= handlePress;
-        OnRelease -= handleRelease;
+        OnDown -= handlePress;
+        OnUp -= handleRelease;
     }
 
-    public void Init(BucketItem item)
+    public void Init(SVMPNGBucketItem item)
     {
         bucketItem = item;
         renderer.texture = item.png;

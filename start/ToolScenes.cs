@@ -1,8 +1,10 @@
 // The debug and test scenes that nothing in the game reaches, opened by name on the start's command line: "CameraParameters"
 // (the dropdown of camera parameter files; the one picked is cached), "MeshLoadUnloadTest" (L loads the Tatooine meshes onto
-// copies of a mesh object, U unloads them, Space logs the memory) and "TestMeshCache" (the mesh cache destroyed after ten
-// frames and a second).
+// copies of a mesh object, U unloads them, Space logs the memory), "TestMeshCache" (the mesh cache destroyed after ten
+// frames and a second) and "SVMTraining" (the SVM's buttons, wired as the inspector wires them: load the model, upload a
+// training sample and an image to the bucket, list the bucket with its data and images).
 using ObberioVoxels;
+using SVMCapture;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -11,6 +13,8 @@ using UnityEngine.UI;
 public static class ToolScenes
 {
     const string MeshObjectPath = "Tools/MeshObject";
+    // The sample that the save-data button uploads: a white block's Lab, labelled White, as libsvm's training files hold it.
+    public const string TrainingSample = "7 1:255 2:128 3:128\n";
 
     public static void Register()
     {
@@ -23,6 +27,19 @@ public static class ToolScenes
         });
         Player.RegisterScene("MeshLoadUnloadTest", () =>
             Prefabs.Set(new GameObject("MeshLoadUnloadTest").AddComponent<MeshLoadUnloadTest>(), "_meshObjectPrefab", Player.Prefab(MeshObjectPath)));
+        Player.RegisterScene("SVMTraining", () =>
+        {
+            GameObject canvas = Scenes.UI("Canvas", null, typeof(Canvas));
+            var svm = new GameObject("SVM", typeof(SVMServerController), typeof(SVMController), typeof(SVMBucketAccessor), typeof(LoadWireframes));
+            var wireframes = svm.GetComponent<LoadWireframes>();
+            (wireframes.accessor, wireframes.container, wireframes.wireframePrefab) = (svm.GetComponent<SVMBucketAccessor>(), canvas.transform, Player.Prefab(Prefabs.WireframePath));
+            Button Button(string name) => Scenes.Image(name, canvas.transform, 1f).AddComponent<Button>();
+            Button("LoadModelButton").onClick.AddListener(svm.GetComponent<SVMController>().Init);
+            Button("SaveDataButton").onClick.AddListener(() => svm.GetComponent<SVMController>().SaveData(TrainingSample));
+            Button("SaveImageButton").onClick.AddListener(() => svm.GetComponent<SVMServerController>().SaveImageFileToServer(Resources.Load<Texture2D>("Capture/Logo")));
+            Button("ListButton").onClick.AddListener(wireframes.Load);
+            new GameObject("EventSystem", typeof(EventSystem));
+        });
         Player.RegisterScene("TestMeshCache", () =>
             new GameObject("TestMeshCache").AddComponent<TestMeshCache>().cacheController = new GameObject("MeshCache", typeof(MeshCache)));
     }

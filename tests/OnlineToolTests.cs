@@ -32,4 +32,37 @@ public class OnlineToolTests : OnlineTest
         Assert.True(Await(() => Han().jumpHeight == 5f));
         Assert.False(GameObject.Find("FetchingOverlay")?.activeInHierarchy ?? false);
     }
+
+    [Fact]
+    public void TrainingDataAndAnImageGoUpToTheBucketAndComeBackInItsList()
+    {
+        Boot();
+        Open("SVMTraining");
+        Click("LoadModelButton");
+        Assert.True(Await(() => Object.FindObjectOfType<SVMCapture.SVMController>().model != null));
+        Click("SaveDataButton");
+        Click("SaveImageButton");
+        Assert.True(Await(() => Directory.Exists(ServerFolder + "/bucket/Images")));
+        Click("ListButton");
+        var list = Object.FindObjectOfType<LoadWireframes>();
+        Assert.True(Await(() => Object.FindObjectOfType<UIWireframeLoader>() != null));
+        Assert.Equal(ToolScenes.TrainingSample, list.bucket.items.Single(i => i.Key.StartsWith("Data/")).txt);
+        Assert.Equal(64, Object.FindObjectOfType<UIWireframeLoader>().bucketItem.png.width);
+    }
+
+    [Fact]
+    public void TheGamesListSavesTheCurrentGamesImageToTheBucketAndListsIt()
+    {
+        PlayStory(1495125859);
+        Click("SaveCurrentGameButton");
+        Assert.True(Await(() => Directory.Exists(ServerFolder + "/bucket") && Directory.GetFiles(ServerFolder + "/bucket", "*.png").Length == 1));
+        Click("OpenGamesListButton");
+        Assert.True(Await(() => Object.FindObjectOfType<UIWireframeLoader>() != null));
+        var thumb = Object.FindObjectOfType<UIWireframeLoader>();
+        Assert.Equal(169, thumb.bucketItem.png.width);
+        Assert.False(GameObject.Find("LoadingText")?.activeInHierarchy ?? false);
+        Assert.True(Pointer.Click(thumb.gameObject));
+        Player.Step(2);
+        Assert.Null(GameObject.Find("GamesListContainer"));
+    }
 }
