@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using BestHTTP;
-using GarvaRio.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

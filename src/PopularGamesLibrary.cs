@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using BestHTTP;
-using GarvaRio.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,7 +13,7 @@ public class PopularGamesLibrary : ArcadeLibrary
             Instance = this;
 
         // The server sorts by play count and returns at most 20 games with owner data populated.
-        this.url = "v2/games?sort=plays&limit=20&populate=owner\n";
+        this.url = "v2/games?sort=plays&limit=20&populate=owner";
     }
 
     private void Start()

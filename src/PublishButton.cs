@@ -33,18 +33,14 @@ public class PublishButton : UIButton
     {
         if (!PrefsManager.Instance.isLoggedIn)
         {
-            _libraryGameMenu.DismissAndReturnTween().OnComplete((() =>
+            // Added to the dismiss's own completion (OnComplete would replace it, leaving the menu).
+            _libraryGameMenu.DismissAndReturnTween().onComplete += () =>
             {
                 UserBadge.Instance.HandleAccountButtonPressed();
-            }));
+            };
         }
         else
         {
-            // Both buttons stay disabled while a publish runs, so it cannot be started twice or
-            // left mid-request.
-            interactable = false;
-            DismissButton.Instance.interactable = false;
-
             // A game with no rooms is refused before anything is saved or sent.
             if (game.levels.Count < 1)
             {
@@ -52,13 +48,17 @@ public class PublishButton : UIButton
                 return;
             }
 
+            // Both buttons stay disabled while a publish runs, so it cannot be started twice or
+            // left mid-request.
+            interactable = false;
+            DismissButton.Instance.interactable = false;
+
             PopupMaster.Instance.ShowLoadingIndicator();
 
-            // The flag is set before both saves, so the local and server copies carry it. On
-            // failure only the in-memory flag is reset.
+            // The flag goes with the server copy; SaveToServer saves the local copy (with the
+            // server's id) only once the server has it, so a failure leaves it unpublished.
             game.published = true;
             game.SetOwner(UserStateManager.Instance.currentUser, false);
-            game.Save();
             game.SaveToServer((didSave, output) =>
             {
                 if (!didSave)

@@ -66,7 +66,7 @@ public class ReportGamePanel : UIMenuPanel
 			{
 				text = "Offensive";
 			}
-			// For example, id abc, Broken and "lag" give report/abc?reason=Broken&comments=lag.
+			// For example, id abc, Broken and "lag & more" give report/abc?reason=Broken&comments=lag%20%26%20more.
 			ServerInterface.GetUrl(string.Concat(new string[]
 			{
 				"report/",
@@ -74,7 +74,7 @@ public class ReportGamePanel : UIMenuPanel
 				"?reason=",
 				text,
 				"&comments=",
-				this.reportGameComments.text
+				System.Uri.EscapeDataString(this.reportGameComments.text)
 			}), true, delegate(bool didGet, string output)
 			{
 				if (!didGet)

@@ -278,12 +278,13 @@ public class UILibraryGameMenu : UIPopupMenu
     private void HandleEditGameButtonPressed()
     {
         CustomAnalytics.SendSimpleEvent(CustomAnalytics.Event.BuilderEditExistingGame);
-        DismissAndReturnTween().OnComplete(() =>
+        DismissAndReturnTween().onComplete += () =>
         {
             // Selection waits for the dismiss tween, so the builder opens only after the popup is
-            // gone.
+            // gone; added to the tween's own completion, which OnComplete would replace (the popup
+            // then stayed, hidden, with the shared dismiss button).
             gameLibraryItem.gameLibrary.splashMode.SelectGame(gameLibraryItem.fullGame);
-        });
+        };
     }
 
     private void HandlePublishGameButtonPressed()
@@ -367,8 +368,9 @@ public class UILibraryGameMenu : UIPopupMenu
                     else
                     {
                         textMesh.text = "Error";
-                        // On a failed save the buttons are not turned back on before the throw, so
-                        // they stay disabled.
+                        // As on a server error, the buttons come back before the throw, so the
+                        // popup can be closed.
+                        SetArcadeButtonsInteractable(true);
                         throw new System.Exception("Save error");
                     }
                     SetArcadeButtonsInteractable(true);

@@ -316,7 +316,8 @@ public static class BuilderScene
     }
 
     // The game-details menu: the overview (titles, counts, date, outline, hero, planet, minimap; edit, delete and publish; the
-    // arcade's play, download, report, like and admin buttons, which the builder hides), publish's warning and delete's confirmation.
+    // arcade's play, download, report, like and admin buttons, which the builder hides), publish's warning, delete's confirmation,
+    // the admin's note and the report form.
     static GameObject GameMenu()
     {
         GameObject root = Scenes.UI("GameMenu", null, typeof(UILibraryGameMenu));
@@ -326,7 +327,7 @@ public static class BuilderScene
         menu.overviewPanel = overview.GetComponent<UIMenuPanel>();
         TextMeshProUGUI Text(string name) => Prefabs.Label(name, overview, "");
         (menu.gameTitle, menu.gameTitleB, menu.builderName, menu.playCount) = (Text("MenuTitle"), Text("MenuTitleB"), Text("BuilderName"), Text("PlayCount"));
-        (menu.roomCount, menu.publishDate, menu.adminTitle, menu.adminFeedback) = (Text("RoomCount"), Text("PublishDate"), Text("AdminTitle"), Text("AdminFeedback"));
+        (menu.roomCount, menu.publishDate) = (Text("RoomCount"), Text("PublishDate"));
         Image Art(string name) => Scenes.Image(name, overview, 1f).GetComponent<Image>();
         (menu.outline, menu.plusButton, menu.levelPlanet, menu.likeIndicator) = (Art("MenuOutline"), Art("PlusButton"), Art("LevelPlanet"), Art("LikeIndicator"));
         Scenes.UI("MenuHero", overview, typeof(Image), typeof(HeroThumbnail));
@@ -335,7 +336,12 @@ public static class BuilderScene
         (menu.editGameButton, menu.deleteGameButton, menu.publishGameButton) = (Button("EditGameButton"), Button("DeleteGameButton"), Button("PublishGameButton"));
         (menu.playGameButton, menu.downloadButton, menu.reportFlagButton) = (Button("PlayGameButton"), Button("DownloadButton"), Button("ReportFlagButton"));
         (menu.addToFavoritesButton, menu.adminFeedbackButton) = (Button("FavoriteButton"), Button("AdminFeedbackButton"));
+        Prefabs.Label("Label", menu.downloadButton.transform, "Download");
+        Prefabs.Label("Label", menu.addToFavoritesButton.transform, "Favorite");
+        // The admin's note shows on the owner's game only when it has one.
+        menu.adminFeedbackButton.transform.localScale = Vector3.zero;
         menu.favoritesSection = Scenes.UI("FavoritesSection", overview);
+        menu.addToFavoritesButton.transform.SetParent(menu.favoritesSection.transform, false); // hidden when signed out
         menu.favoritesButtonUnderLayer = Art("FavoriteUnderLayer");
         menu.loadingIndicator = (RectTransform)Scenes.UI("MenuLoading", overview).transform;
         menu.hideWhileLoading = new HideWhileLoading[0];
@@ -350,6 +356,15 @@ public static class BuilderScene
         menu.deleteGamePanel = delete;
         delete.cancelButton = Prefabs.Button<UIButton>("CancelDeleteButton", delete.transform);
         delete.deleteGameButton = Prefabs.Button<UIButton>("ConfirmDeleteButton", delete.transform);
+        GameObject admin = Prefabs.Panel("AdminFeedbackPanel", root.transform, menu, true);
+        menu.adminFeedbackPanel = admin.GetComponent<UIMenuPanel>();
+        (menu.adminTitle, menu.adminFeedback) = (Prefabs.Label("AdminTitle", admin.transform, ""), Prefabs.Label("AdminFeedback", admin.transform, ""));
+        var report = menu.reportGamePanel = Prefabs.Panel("ReportPanel", root.transform, menu, true, typeof(ReportGamePanel)).GetComponent<ReportGamePanel>();
+        report.reportGameComments = Scenes.UI("ReportComments", report.transform, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+        report.offensiveToggle = Scenes.UI("OffensiveToggle", report.transform, typeof(Toggle)).GetComponent<Toggle>();
+        report.brokenToggle = Scenes.UI("BrokenToggle", report.transform, typeof(Toggle)).GetComponent<Toggle>();
+        report.reportGameButton = Prefabs.Button<UIButton>("ReportGameButton", report.transform);
+        report.uiTextErrorMessage = Prefabs.Label("ReportError", report.transform, "Tell us what is wrong");
         return root;
     }
 

@@ -20,7 +20,7 @@ public static class Scenes
         Player.RegisterScene("HomeMiniGame", HomeMiniGame);
         Player.RegisterScene("Gameplay", Gameplay);
         Player.RegisterScene(BuilderScene.Name, BuilderScene.Build);
-        Player.RegisterScene("StarCade", () => Placeholder("StarCade"));
+        Player.RegisterScene(StarCadeScene.Name, StarCadeScene.Build);
         Player.RegisterScene(StoryScene.Name, StoryScene.Build);
         Player.RegisterScene("CrashRecovery", () => new GameObject("CrashRecovery", typeof(CrashRecovery)));
         CaptureScene.Register();
@@ -57,14 +57,6 @@ public static class Scenes
     static void Gameplay()
     {
         new GameObject("GameSceneController").AddComponent<GameSceneController>().uiCamera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
-        new GameObject("EventSystem", typeof(EventSystem));
-    }
-
-    // A scene whose issue has not landed yet: its name on a canvas.
-    static void Placeholder(string name)
-    {
-        GameObject canvas = UI("Canvas", null, typeof(Canvas));
-        UI("Title", canvas.transform, typeof(Text)).GetComponent<Text>().text = name;
         new GameObject("EventSystem", typeof(EventSystem));
     }
 

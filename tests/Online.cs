@@ -7,7 +7,7 @@ using Servers;
 /// </summary>
 public abstract class OnlineTest : PlayTest, IDisposable
 {
-    readonly string _serverDir = Directory.CreateTempSubdirectory().FullName;
+    protected readonly string _serverDir = Directory.CreateTempSubdirectory().FullName;
     protected readonly StandIn Server;
 
     protected OnlineTest()

@@ -354,10 +354,10 @@ public class BuildManager : MonoBehaviour {
             return false;
         }
 
-        // Ownership is set again on every save, using the currentUser stored when the game was
-        // created.
+        // Ownership is set again on every save, to the signed-in user (currentUser is stored only
+        // when a game is created, so a game opened from the library would get null).
         if (UserStateManager.Instance.currentUser != null) {
-            game.SetOwner (currentUser);
+            game.SetOwner (UserStateManager.Instance.currentUser);
         }
 
         // If the save fails, IsDirty stays true and the next tick tries again.

@@ -231,6 +231,8 @@ namespace GarvaRio {
 			// The parallel level lists must be refreshed before JsonUtility runs, since the
 			// dictionary itself is not serialized.
 			levelPre();
+			// The arcade's details show the room count of a server copy from this field.
+			levelCount = levels.Count;
 			// Stored as a culture-dependent short date string, so the format follows the device
 			// settings.
 			lastModifiedDate = DateTime.Now.ToShortDateString ();
