@@ -9,6 +9,10 @@ using UnityEngine.UI;
 [RequireComponent(typeof(RawImage))]
 public class UIBoard : MonoBehaviour
 {
+    /// <summary>
+    /// The server id of the board shown (avatars).
+    /// </summary>
+    public string boardID;
     private Texture2D _texture;
     private Texture2D[] _frames;
     private float _frameRate, _frameTime;

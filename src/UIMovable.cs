@@ -88,23 +88,23 @@ public class UIMovable : MonoBehaviour
             _moveTweener.Kill();
     }
 
-    public Tweener Show_Animated()
+    public Tweener Show_Animated(TweenCallback onComplete = null)
     {
         killAll();
 
         // Set when the tween starts, not when it ends, so isVisible reports the target state
         // during the animation.
         isVisible = true;
-        _showTweener = rect.DOAnchorPos(visiblePosition, duration).SetEase(ease).Play();
+        _showTweener = rect.DOAnchorPos(visiblePosition, duration).SetEase(ease).OnComplete(onComplete).Play();
         return _showTweener;
     }
 
-    public Tweener Hide_Animated()
+    public Tweener Hide_Animated(TweenCallback onComplete = null)
     {
         killAll();
 
         isVisible = false;
-        _hideTweener = rect.DOAnchorPos(hiddenPosition, duration).SetEase(ease).Play();
+        _hideTweener = rect.DOAnchorPos(hiddenPosition, duration).SetEase(ease).OnComplete(onComplete).Play();
         return _hideTweener;
     }
 

@@ -208,7 +208,7 @@ public class UIPopupAccountManager : UIPopupMenu
             {
                 UserStateManager.Instance.Load(output);
                 User newUser = User.DeSerialize(output);
-                userObject.userPass = "<BLANKET_PASSWORD>";
+                userObject.userPass = PrefsManager.Instance.tempPassword;
                 userObject.userEmail = newUser.userEmail;
                 Login();
             }

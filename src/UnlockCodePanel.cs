@@ -42,7 +42,7 @@ public class UnlockCodePanel : UIAccountPanel
 		StartCoroutine("CheckInputTimer");
 
 		UserStateManager.Instance.currentUser.verifyCode = codeInputField.text;
-        UserStateManager.Instance.currentUser.userPass = "YOUR_DEFAULT_USER_PASSWORD";
+        UserStateManager.Instance.currentUser.userPass = PrefsManager.Instance.tempPassword;
 		UserStateManager.Instance.currentUser.PutToServer((bool didPUT, string output) => {
 				if(didPUT)
 				{

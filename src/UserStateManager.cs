@@ -2,8 +2,8 @@ using GarvaRio;
 using UnityEngine;
 
 /// <summary>
-/// The signed-in user, on the persistent prefab; a user signed in on an earlier run comes back from
-/// PrefsManager.
+/// The signed-in user (or the one part way through signing up), on the persistent prefab; the user of an
+/// earlier run comes back from PrefsManager with its credentials.
 /// </summary>
 public class UserStateManager : MonoBehaviour
 {
@@ -19,7 +19,13 @@ public class UserStateManager : MonoBehaviour
             return;
         }
         Instance = this;
-        currentUser = PrefsManager.Instance.isLoggedIn ? PrefsManager.Instance.currentUser : null;
+        currentUser = PrefsManager.Instance.currentUser;
+        if (currentUser != null)
+        {
+            // Until the sign-up's last steps set a password, the user has the default one.
+            ServerInterface.AuthKey = currentUser.userName;
+            ServerInterface.AuthSecret = string.IsNullOrEmpty(currentUser.userPass) ? PrefsManager.Instance.tempPassword : currentUser.userPass;
+        }
     }
 
     public bool HasActiveUser()
@@ -28,11 +34,14 @@ public class UserStateManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the user from the server's reply.
+    /// Takes the user from the server's reply and keeps it for the next run, with the password signed in
+    /// with (replies carry none).
     /// </summary>
     public void Load(string json)
     {
         currentUser = JsonUtility.FromJson<User>(json);
+        currentUser.userPass = ServerInterface.AuthSecret;
+        PrefsManager.Instance.currentUser = currentUser;
     }
 
     public void UpdateCurrentUserName(string userName)

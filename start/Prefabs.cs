@@ -24,6 +24,7 @@ public static partial class Prefabs
         MixChannels = new[] { "EditorSFX", "GameSFX", "Music", "MusicCrossFade" }.Select(n => new AudioMixerGroup(n, mixer)).ToArray();
         blank = new Texture2D(2, 2) { name = "Blank" };
         RegisterPopups();
+        RegisterAccount();
         BuilderScene.RegisterPrefabs();
         Player.RegisterPrefab(Persistent, PersistentPrefab);
         Player.RegisterPrefab(HeroPath, HeroPrefab);
@@ -70,7 +71,7 @@ public static partial class Prefabs
         overlayController.canvas = overlay.GetComponent<Canvas>();
         overlayController.canvas.renderMode = RenderMode.ScreenSpaceCamera;
         overlayController.canvas.sortingOrder = 50;
-        Scenes.UI("HeaderBar", overlay.transform, typeof(HeaderBar));
+        Badge(Scenes.UI("HeaderBar", overlay.transform, typeof(HeaderBar)).transform);
         GameObject dimmer = Scenes.Image("Overlay", overlay.transform, 0.5f);
         dimmer.AddComponent<UIOverlay>();
         dimmer.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);

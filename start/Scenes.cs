@@ -39,7 +39,7 @@ public static class Scenes
     }
 
     // The playable home level: HomeMiniController with its UI camera and the prefabs it spawns (the nav button, the home
-    // menu, the menu zone right of the hero's start, the intro).
+    // menu, the menu zone right of the hero's start, the intro); the version notice.
     static void HomeMiniGame()
     {
         var home = new GameObject("HomeMiniController").AddComponent<HomeMiniController>();
@@ -50,6 +50,7 @@ public static class Scenes
         home.homeMenuCollider = Player.Prefab("HomeMenuCollider");
         home.introAnimationPrefab = Player.Prefab("Intro");
         (home.zoomedOut, home.zoomSpeed) = (new Vector3(58f, 34f, -20f), 1f);
+        Prefabs.VersionNotice();
         new GameObject("EventSystem", typeof(EventSystem));
     }
 

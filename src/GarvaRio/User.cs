@@ -24,6 +24,46 @@ namespace GarvaRio
         public bool completed;
         public bool isOfAge;
 
+        public User()
+        {
+        }
+
+        public User(string json)
+        {
+            UnityEngine.JsonUtility.FromJsonOverwrite(json, this);
+        }
+
+        public static User DeSerialize(string json)
+        {
+            return UnityEngine.JsonUtility.FromJson<User>(json);
+        }
+
+        /// <summary>
+        /// Creates the account; the reply is the stored user with its _id.
+        /// </summary>
+        public void Register(Action<bool, string> callback)
+        {
+            ServerInterface.PostUrl("v2/users", UnityEngine.JsonUtility.ToJson(this), false, callback);
+        }
+
+        /// <summary>
+        /// Signs in with this user's name and password, which become the credentials of later calls.
+        /// </summary>
+        public void Login(Action<bool, string> callback)
+        {
+            ServerInterface.AuthKey = userName;
+            ServerInterface.AuthSecret = userPass;
+            ServerInterface.GetUrl("v2/login", true, callback);
+        }
+
+        /// <summary>
+        /// Saves the user's fields on the server; the reply is the stored user.
+        /// </summary>
+        public void PutToServer(Action<bool, string> callback)
+        {
+            ServerInterface.PutUrl("v2/users/" + _id, UnityEngine.JsonUtility.ToJson(this), true, callback);
+        }
+
         /// <summary>
         /// Adds the game to the user's likes and saves the user on the server; a failed save takes
         /// the like back.

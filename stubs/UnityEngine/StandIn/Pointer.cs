@@ -12,11 +12,13 @@ namespace UnityEngine.StandIn
 
         static Pointer() => Player.Resetting += () => press = null;
 
-        // A user can touch an active object that no canvas group above stops from receiving rays.
+        // A user can touch an active object that no canvas group above stops from receiving rays, unless its graphic is no
+        // raycast target.
         static bool Reachable(GameObject target)
         {
-            if (target != null && target.activeInHierarchy && CanvasGroup.Allows(target.transform, g => g.blocksRaycasts)) return true;
-            Debug.LogWarning("Pointer: " + (target == null ? "no target" : target.name + " can't be touched (inactive or not blocking raycasts)"));
+            if (target != null && target.activeInHierarchy && CanvasGroup.Allows(target.transform, g => g.blocksRaycasts)
+                && !(target.GetComponent<UI.Graphic>() is UI.Graphic g && !g.raycastTarget)) return true;
+            Debug.LogWarning("Pointer: " + (target == null ? "no target" : target.name + " can't be touched (inactive, not blocking raycasts or no raycast target)"));
             return false;
         }
 
