@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.WWW (Unity engine): a GET sent with HttpClient; a coroutine that yields it waits for the reply.
+// Stand-in for UnityEngine.WWW (Unity engine): a GET sent with HttpClient, which a coroutine that yields it waits for; and its
+// URL escaping (UTF-8, space as '+').
 using System;
 using System.Net.Http;
 using System.Text;
@@ -30,6 +31,8 @@ namespace UnityEngine
                 done = true;
             });
         }
+
+        public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s);
 
         public bool isDone => done;
         public string error { get; private set; }
