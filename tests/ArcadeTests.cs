@@ -239,14 +239,15 @@ public class ArcadeTests : OnlineTest
     }
 
     [Fact]
-    public void WithTheServerUnreachableTheArcadeOpensWithItsListsEmptyAndGoesBackHome()
+    public void WithTheServerStoppedTheArcadeButtonSaysNoWiFi()
     {
         Server.Dispose();
-        GoToArcade();
-        Until(() => false, 1); // a second for the refused requests
-        Assert.Empty(Titles<NewestGamesLibrary>());
-        Assert.Empty(Titles<PopularGamesLibrary>());
-        Click("HomeButton");
-        Assert.True(Player.RunUntil(() => Active == "Home", 3));
+        BootHome();
+        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
+        WalkTo(57f);
+        Player.Run(2f);
+        Click("Arcade");
+        Assert.Equal("No WiFi", GameObject.Find("Arcade").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("HomeMiniGame", Active);
     }
 }

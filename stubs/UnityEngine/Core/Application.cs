@@ -45,8 +45,20 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
         public static bool isPlaying => true;
+        // The device's network is the servers that it talks to: none with GAME_OFFLINE=1, or while the game server (GAME_SERVER_URL)
+        // takes no connection.
         public static NetworkReachability internetReachability =>
-            Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+            Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" || !ServerAnswers() ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        static bool ServerAnswers()
+        {
+            var server = new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:5080/");
+            using (var client = new System.Net.Sockets.TcpClient())
+            {
+                try { return client.ConnectAsync(server.Host, server.Port).Wait(500) && client.Connected; }
+                catch (AggregateException) { return false; }
+            }
+        }
         public static string version => Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0";
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
