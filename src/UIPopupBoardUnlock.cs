@@ -99,10 +99,11 @@ public class UIPopupBoardUnlock : UIPopupMenu
     void RemoveFromScene()
     {
 		isBuildingGame = true;
-        DismissAndReturnTween().OnComplete(() =>
+        // Added to the dismissal's own completion (which hands the shared background back), as OnComplete would replace it.
+        DismissAndReturnTween().onComplete += () =>
         {
             gameObject.SetActive(false);
-        });
+        };
     }
 
     /// <summary>

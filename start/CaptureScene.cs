@@ -112,6 +112,7 @@ public static class CaptureScene
         GameObject root = Scenes.UI("BoardUnlockPopup", canvas, typeof(UIPopupBoardUnlock));
         var popup = capture.uiBoardUnlock = root.GetComponent<UIPopupBoardUnlock>();
         (popup.menuPanels, popup.manager, popup.controller, popup.gameLibrary, popup.mapMode) = (new List<UIMenuPanel>(), manager, state, library, map);
+        popup.isAlwaysInScene = true;
         popup.captureButton = button.GetComponent<UIButtonOutline>();
         GameObject ask = Prefabs.Panel("UnlockBoardPanel", root.transform, popup, false);
         popup.unlockBoardPanel = ask.GetComponent<UIMenuPanel>();
