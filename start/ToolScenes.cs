@@ -1,10 +1,11 @@
 // The debug and test scenes that nothing in the game reaches, opened by name on the start's command line: "CameraParameters"
 // (the dropdown of camera parameter files; the one picked is cached), "MeshLoadUnloadTest" (L loads the Tatooine meshes onto
 // copies of a mesh object, U unloads them, Space logs the memory), "TestMeshCache" (the mesh cache destroyed after ten
-// frames and a second) and "SVMTraining" (the SVM's buttons, wired as the inspector wires them: load the model, upload a
+// frames and a second), "TestFitText" (a text sized to what is typed into a field) and "SVMTraining" (the SVM's buttons, wired as the inspector wires them: load the model, upload a
 // training sample and an image to the bucket, list the bucket with its data and images).
 using ObberioVoxels;
 using SVMCapture;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -38,6 +39,15 @@ public static class ToolScenes
             Button("SaveDataButton").onClick.AddListener(() => svm.GetComponent<SVMController>().SaveData(TrainingSample));
             Button("SaveImageButton").onClick.AddListener(() => svm.GetComponent<SVMServerController>().SaveImageFileToServer(Resources.Load<Texture2D>("Capture/Logo")));
             Button("ListButton").onClick.AddListener(wireframes.Load);
+            new GameObject("EventSystem", typeof(EventSystem));
+        });
+        Player.RegisterScene("TestFitText", () =>
+        {
+            GameObject canvas = Scenes.UI("Canvas", null, typeof(Canvas));
+            var input = Scenes.UI("FitTextInput", canvas.transform, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+            var bind = Scenes.UI("BoundText", canvas.transform, typeof(TextMeshProUGUI), typeof(TextBindToInput)).GetComponent<TextBindToInput>();
+            bind.inputToBindTo = input;
+            Scenes.UI("FitText", canvas.transform, typeof(TextMeshProUGUI), typeof(TestFitText)).GetComponent<TestFitText>().bind = bind;
             new GameObject("EventSystem", typeof(EventSystem));
         });
         Player.RegisterScene("TestMeshCache", () =>
