@@ -54,7 +54,7 @@ public class ServerScrollController : MonoBehaviour
         {
             serverItems[i] = new ServerItem[5];
             // All cells in one row share a single color.
-            Color color = colorOptions[UnityEngine.Random.Range(0, colorOptions.Length - 1)];
+            Color color = colorOptions[UnityEngine.Random.Range(0, colorOptions.Length)];
             for (int j = 0; j < serverItems[i].Length; j++)
             {
                 serverItems[i][j] = CreateItem(i, color);
@@ -101,6 +101,9 @@ public class ServerScrollController : MonoBehaviour
                     }
                 }
             }
+            // The grid's top grows by the rows moved, so the rows left stay in place; otherwise the
+            // next row moves up into the trigger and every row cycles on each step.
+            grid.padding.top += rowsToShift.Count * (int)(grid.cellSize.y + grid.spacing.y);
             // Clearing after the loop keeps the set unchanged while it is being enumerated.
             rowsToShift.Clear();
         }

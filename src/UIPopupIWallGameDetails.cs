@@ -195,9 +195,9 @@ public class UIPopupIWallGameDetails : UIPopupMenu
     // Displays the light or dark side outline around the image for the game
     void displayLightOrDarkSideOutline(Game game)
     {
-        // Heroes ordered at or before Ben in CharacterChoice get the first colour, all later
-        // heroes the second; reordering that enum moves heroes between the two outlines.
-        if (game.heroChoice <= CharacterChoice.Ben)
+        // Heroes 0 to 3 of CharacterOption (the light side) get the first colour, the others the
+        // second.
+        if ((int)game.heroChoice < 4)
         {
             outline.color = new Color(0.2117647f, 0.7490196f, 0.8901961f);
             plusButton.color = new Color(0.2117647f, 0.7490196f, 0.8901961f);

@@ -25,6 +25,7 @@ public static class Scenes
         Player.RegisterScene("CrashRecovery", () => new GameObject("CrashRecovery", typeof(CrashRecovery)));
         CaptureScene.Register();
         ToolScenes.Register();
+        ArcadePrototypeScenes.Register();
     }
 
     // The logos start transparent; a tap on the full-screen bg skips them.

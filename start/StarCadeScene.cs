@@ -15,6 +15,7 @@ public static class StarCadeScene
         GameObject canvas = Scenes.UI("Canvas", null, typeof(Canvas));
         Library<NewestGamesLibrary>("Newest", canvas.transform, -320f);
         Library<PopularGamesLibrary>("Popular", canvas.transform, 320f);
+        ArcadePrototypeScenes.FilterMenu(canvas.transform);
         Prefabs.Button<UIButton>("HomeButton", canvas.transform).gameObject.AddComponent<GarvaRio.GoToSceneAction>().destination = SceneName.Home;
         new GameObject("EventSystem", typeof(EventSystem));
     }

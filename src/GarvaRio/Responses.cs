@@ -1,0 +1,4 @@
+// The namespace of the server's reply types, which ServerScrollController imports; none is used yet.
+namespace GarvaRio.Responses
+{
+}
