@@ -26,6 +26,7 @@ public static class Scenes
         CaptureScene.Register();
         ToolScenes.Register();
         DashboardScenes.Register();
+        ArcadePrototypeScenes.Register();
     }
 
     // The logos start transparent; a tap on the full-screen bg skips them.
