@@ -25,9 +25,6 @@ public class AccountTests : OnlineTest
     // Erases the field's text with backspaces.
     static string Erase(string field) => new string('\b', GameObject.Find(field).GetComponent<TMP_InputField>().text.Length);
 
-    // Frames at about the wall clock's pace, while the stand-in answers, until done or the seconds pass.
-    static bool Until(Func<bool> done, float seconds = 5f) => Player.RunUntil(() => { Thread.Sleep(10); return done(); }, seconds);
-
     // A gated button once the checks have turned it on.
     static void Next(string button)
     {

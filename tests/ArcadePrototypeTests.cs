@@ -48,7 +48,7 @@ public class ArcadePrototypeTests : OnlineTest
         BootHome();
         Open(ArcadePrototypeScenes.GameDetails);
         UIPopupIWallGameDetails Popup() => UnityEngine.Object.FindObjectOfType<UIPopupIWallGameDetails>();
-        Assert.True(Player.RunUntil(() => Popup() != null, 5));
+        Assert.True(Until(() => Popup() != null));
         Player.Run(1f);
         UIPopupIWallGameDetails popup = Popup();
         Assert.Equal(("Hoth Run", "Builder", "1 rooms", "0 plays", "Vader", "HothA"),

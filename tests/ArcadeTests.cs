@@ -50,17 +50,6 @@ public class ArcadeTests : OnlineTest
         return JsonUtility.FromJson<Game>(Call(HttpMethod.Post, "v2/games", game.ToJSON(), account));
     }
 
-    // Frames until done, within seconds of wall clock: the stand-in answers on its own thread.
-    static bool Until(Func<bool> done, double seconds = 5)
-    {
-        var watch = Stopwatch.StartNew();
-        while (!done() && watch.Elapsed.TotalSeconds < seconds)
-        {
-            Player.Step();
-            Thread.Sleep(2);
-        }
-        return done();
-    }
 
     static Game OnServer(string id) => JsonUtility.FromJson<Game>(Call(HttpMethod.Get, "v2/games/" + id));
 

@@ -18,6 +18,18 @@ public abstract class OnlineTest : PlayTest, IDisposable
         Environment.SetEnvironmentVariable("GAME_BUCKET_URL", Server.BucketUrl);
     }
 
+    // Frames stepped until done, for at most the seconds of wall clock given: the stand-in answers on its own thread.
+    protected static bool Until(Func<bool> done, double seconds = 5)
+    {
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && watch.Elapsed.TotalSeconds < seconds)
+        {
+            UnityEngine.StandIn.Player.Step();
+            System.Threading.Thread.Sleep(2);
+        }
+        return done();
+    }
+
     // Re-implements IDisposable so xunit's Dispose stops the servers before GameDataTest's cleanup.
     public new void Dispose()
     {

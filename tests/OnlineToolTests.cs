@@ -8,17 +8,6 @@ using Xunit;
 
 public class OnlineToolTests : OnlineTest
 {
-    // Frames in step with the wall clock, for replies from the stand-in.
-    static bool Await(System.Func<bool> done)
-    {
-        for (int i = 0; i < 300 && !done(); i++)
-        {
-            Player.Step();
-            Thread.Sleep(10);
-        }
-        return done();
-    }
-
     [Fact]
     public void TheSheetRefreshGivesTheHeroTheOnlineSheetsJump()
     {
@@ -29,7 +18,7 @@ public class OnlineToolTests : OnlineTest
         string path = ServerFolder + "/character-sheet.txt";
         File.WriteAllLines(path, File.ReadAllLines(path).Select(row => row.StartsWith("Han,") ? string.Join(",", row.Split(',').Select((v, i) => i == 5 ? "5" : v)) : row));
         Click("RefreshParamsButton");
-        Assert.True(Await(() => Han().jumpHeight == 5f));
+        Assert.True(Until(() => Han().jumpHeight == 5f));
         Assert.False(GameObject.Find("FetchingOverlay")?.activeInHierarchy ?? false);
     }
 
@@ -39,13 +28,13 @@ public class OnlineToolTests : OnlineTest
         Boot();
         Open("SVMTraining");
         Click("LoadModelButton");
-        Assert.True(Await(() => Object.FindObjectOfType<SVMCapture.SVMController>().model != null));
+        Assert.True(Until(() => Object.FindObjectOfType<SVMCapture.SVMController>().model != null));
         Click("SaveDataButton");
         Click("SaveImageButton");
-        Assert.True(Await(() => Directory.Exists(ServerFolder + "/bucket/Images")));
+        Assert.True(Until(() => Directory.Exists(ServerFolder + "/bucket/Images")));
         Click("ListButton");
         var list = Object.FindObjectOfType<LoadWireframes>();
-        Assert.True(Await(() => Object.FindObjectOfType<UIWireframeLoader>() != null));
+        Assert.True(Until(() => Object.FindObjectOfType<UIWireframeLoader>() != null));
         Assert.Equal(ToolScenes.TrainingSample, list.bucket.items.Single(i => i.Key.StartsWith("Data/")).txt);
         Assert.Equal(64, Object.FindObjectOfType<UIWireframeLoader>().bucketItem.png.width);
     }
@@ -55,9 +44,9 @@ public class OnlineToolTests : OnlineTest
     {
         PlayStory(1495125859);
         Click("SaveCurrentGameButton");
-        Assert.True(Await(() => Directory.Exists(ServerFolder + "/bucket") && Directory.GetFiles(ServerFolder + "/bucket", "*.png").Length == 1));
+        Assert.True(Until(() => Directory.Exists(ServerFolder + "/bucket") && Directory.GetFiles(ServerFolder + "/bucket", "*.png").Length == 1));
         Click("OpenGamesListButton");
-        Assert.True(Await(() => Object.FindObjectOfType<UIWireframeLoader>() != null));
+        Assert.True(Until(() => Object.FindObjectOfType<UIWireframeLoader>() != null));
         var thumb = Object.FindObjectOfType<UIWireframeLoader>();
         Assert.Equal(169, thumb.bucketItem.png.width);
         Assert.False(GameObject.Find("LoadingText")?.activeInHierarchy ?? false);
