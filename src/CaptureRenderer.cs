@@ -25,6 +25,8 @@ public class CaptureRenderer : MonoBehaviour
     public Mat logoMat { get; private set; }
 
     private byte[] _frame = new byte[0];
+    // Each image's pixels between frames, so that a frame allocates nothing.
+    private readonly Dictionary<Mat, byte[]> _pixels = new Dictionary<Mat, byte[]>();
     private int _frameWidth, _frameHeight, _frameChannels;
     private Texture2D _debugTexture;
 
@@ -71,7 +73,8 @@ public class CaptureRenderer : MonoBehaviour
     private void Sample(List<Vector2> uvs, int columns, Mat target, int firstRow, float s0, float s1)
     {
         int rows = uvs.Count / columns, width = target.cols(), height = target.rows() - firstRow, channels = target.channels();
-        var pixels = new byte[width * height * channels];
+        if (!_pixels.TryGetValue(target, out byte[] pixels))
+            _pixels[target] = pixels = new byte[width * height * channels];
         for (int y = 0; y < height; y++)
         {
             float gy = (1f - (y + 0.5f) / height) * (rows - 1);
