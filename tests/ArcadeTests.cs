@@ -65,9 +65,7 @@ public class ArcadeTests : OnlineTest
     static void GoToArcade()
     {
         BootHome();
-        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
-        WalkTo(57f);
-        Player.Run(2f);
+        WalkToMenu();
         Click("Arcade");
         Assert.True(Player.RunUntil(() => Active == "StarCade", 3));
         Player.Run(1f);
@@ -232,9 +230,7 @@ public class ArcadeTests : OnlineTest
     {
         Server.Dispose();
         BootHome();
-        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
-        WalkTo(57f);
-        Player.Run(2f);
+        WalkToMenu();
         Click("Arcade");
         Assert.Equal("No WiFi", GameObject.Find("Arcade").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
         Assert.Equal("HomeMiniGame", Active);

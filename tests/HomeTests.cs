@@ -14,9 +14,7 @@ public class HomeTests : PlayTest
         Assert.Equal((44f, 28f), ((float)System.Math.Round(At.x, 1), (float)System.Math.Round(At.y, 1)));
         Assert.Equal(0f, Object.FindObjectOfType<UIHomeMenu>().GetComponent<CanvasGroup>().alpha);
 
-        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
-        WalkTo(57f);
-        Player.Run(2f);
+        WalkToMenu();
         Assert.Equal(1f, Object.FindObjectOfType<UIHomeMenu>().GetComponent<CanvasGroup>().alpha);
         Click("Story");
         Assert.True(Player.RunUntil(() => Active == "Story", 3));
@@ -29,9 +27,7 @@ public class HomeTests : PlayTest
         System.Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
         try
         {
-            Keyboard.Joystick("Microsoft Xbox One Wired Controller");
-            WalkTo(57f);
-            Player.Run(2f);
+            WalkToMenu();
             Click("Arcade");
             Assert.Equal("No WiFi", GameObject.Find("Arcade").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
             Assert.Equal("HomeMiniGame", Active);

@@ -71,6 +71,14 @@ public abstract class PlayTest : GameDataTest
         Player.Run(0.5f);
     }
 
+    // On the home level, the hero walked (on a pad) into the menu zone right of its start, and the menu up.
+    protected static void WalkToMenu()
+    {
+        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
+        WalkTo(57f);
+        Player.Run(2f);
+    }
+
     // A story game handed to the Gameplay scene, as Story's play buttons do, with a pad plugged in.
     protected static void PlayStory(long id)
     {
