@@ -48,9 +48,8 @@ namespace UnityEngine
         public void Stop() => playFrame = -1;
         public Color32[] GetPixels32(Color32[] colors = null)
         {
-            Color32[] pixels = frame.GetPixels32();
-            if (colors == null || colors.Length != pixels.Length) return pixels;
-            pixels.CopyTo(colors, 0);
+            if (colors == null || colors.Length != frame.Pixels.Length) return frame.GetPixels32();
+            frame.Pixels.CopyTo(colors, 0);
             return colors;
         }
     }
