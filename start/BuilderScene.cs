@@ -67,6 +67,7 @@ public static class BuilderScene
         CharacterSelect heroes = Screen<CharacterSelect>("CharacterSelect", canvas.transform, state);
         Title title = Screen<Title>("Title", canvas.transform, state);
         Splash splash = Screen<Splash>("Splash", canvas.transform, state);
+        splash.transform.localScale = Vector3.one; // it shows and hides by its active state
         // Play-test: the game from the hero's start over the builder; the pause menu's quit comes back to the map.
         Test test = Screen<Test>("Test", canvas.transform, state);
         (test.manager, test.mapMode, test.uiCamera, test.cameras, test.canvases) = (manager, map, uiCamera, new Camera[0], new Canvas[0]);

@@ -14,14 +14,15 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     const double FrameTime = 1.0 / 60.0;
     const string Usage = "usage: dotnet run --project start [-- SCENE]   (settings GAME_DATA_DIR, GAME_SERVER_URL, GAME_CAMERA_IMAGE;\n"
         + "       commands on standard input; SCENE opens that scene first, as the editor opens one)\n"
         + "commands: tree | scene | click NAME | hold NAME SECONDS | drag NAME DX DY [SECONDS] | key KEYCODE SECONDS | type TEXT\n"
         + "          | pad [NAME] (a gamepad by its driver name; none to unplug)\n"        + "          | camera [IMAGE] (the camera's image file; none to unplug)\n"
-        + "          | wait SECONDS | quit      NAME: a path A/B/C from a root, or the first active object so named\n";
+        + "          | wait SECONDS | quit      NAME: a path A/B/C from a root, or the first active object so named\n"
+        + "          (NAME#N: the Nth of them)\n";
     static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
     static readonly Stopwatch clock = Stopwatch.StartNew();
     static double next;
@@ -157,23 +158,32 @@ static class Program
 
     static IEnumerable<GameObject> Roots() => UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject);
 
-    static GameObject Find(string name)
+    // NAME#N: the Nth of the objects so named (breadth-first, those that a zero scale hides last), or of the paths' matches.
+    public static GameObject Find(string name)
+    {
+        int hash = name.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth) && nth > 0) name = name.Substring(0, hash);
+        else nth = 1;
+        return Matches(name).OrderBy(go => go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0).Skip(nth - 1).FirstOrDefault();
+    }
+
+    static IEnumerable<GameObject> Matches(string name)
     {
         if (name.Contains('/'))
         {
             string[] p = name.Trim('/').Split('/', 2);
-            Transform found = Roots().Where(r => r.name == p[0]).Select(r => p.Length > 1 ? r.transform.Find(p[1]) : r.transform).FirstOrDefault(t => t != null);
-            return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
+            foreach (Transform found in Roots().Where(r => r.name == p[0]).Select(r => p.Length > 1 ? r.transform.Find(p[1]) : r.transform))
+                if (found != null && found.gameObject.activeInHierarchy) yield return found.gameObject;
+            yield break;
         }
         var queue = new Queue<Transform>(Roots().Select(r => r.transform));
         while (queue.Count > 0)
         {
             Transform t = queue.Dequeue();
             if (!t.gameObject.activeInHierarchy) continue;
-            if (t.name == name) return t.gameObject;
+            if (t.name == name) yield return t.gameObject;
             foreach (Transform c in t) queue.Enqueue(c);
         }
-        return null;
     }
 
     static string Tree()
@@ -189,7 +199,7 @@ static class Program
 
     static void Node(StringBuilder sb, Transform t, int depth)
     {
-        if (!t.gameObject.activeInHierarchy) return;
+        if (!t.gameObject.activeInHierarchy || t.localScale.x == 0 || t.localScale.y == 0) return;
         sb.Append(' ', depth * 2).Append(t.name);
         foreach (Component c in t.GetComponents<Component>()) sb.Append(Describe(c));
         sb.Append('\n');
@@ -212,7 +222,7 @@ static class Program
         {
             case TMP_Text x: return Quote(x.text);
             case Text x: return Quote(x.text);
-            case Image x: return " Image(" + (x.sprite != null ? x.sprite.name + " " : "") + "a=" + F(x.color.a) + ")";
+            case Image x: return " Image(" + (x.sprite != null ? x.sprite.name + " " : "") + "a=" + F(x.color.a) + (x.fillAmount < 1 ? " fill=" + F(x.fillAmount) : "") + ")";
             case Button _: return " Button" + off;
             case Toggle x: return " Toggle(" + (x.isOn ? "on" : "off") + ")" + off;
             case Slider x: return " Slider(" + F(x.value) + ")" + off;

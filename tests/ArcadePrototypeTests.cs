@@ -58,6 +58,11 @@ public class ArcadePrototypeTests : OnlineTest
         Assert.Equal("Added to Favorites!", popup.addToFavoritesButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
         Click("ShareButton");
         Assert.Equal(Vector3.one, popup.shareGamePanel.transform.localScale);
+        // The share panel has taken the overview's place (and its dismiss button's): the back key, the popup again, play.
+        Press(KeyCode.Escape);
+        Open(ArcadePrototypeScenes.GameDetails);
+        Assert.True(Until(() => Popup() != null));
+        Player.Run(1f);
         Click("PlayGameButton");
         Assert.True(Player.RunUntil(() => Active == "Gameplay" && GameplayController.Instance.player != null, 5));
         Assert.Equal("Hoth Run", GameplayController.Instance.currentGame.title);

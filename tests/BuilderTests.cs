@@ -128,7 +128,7 @@ public class BuilderTests : PlayTest
         (int c, int option)[] picks = { (7, 6), (8, 4) };
         foreach (var (c, option) in picks)
         {
-            Assert.True(Pointer.Click(decorate.options[option].gameObject));
+            Assert.True(Pointer.Click(Program.Find("DecoOption#" + (option + 1))));
             Tap(c, 1);
         }
         Click("PinkColor");
@@ -141,7 +141,7 @@ public class BuilderTests : PlayTest
 
         Click("BackgroundTab");
         var backgrounds = Object.FindObjectOfType<RoomBackground>();
-        Assert.True(Pointer.Click(backgrounds.options[1].gameObject));
+        Assert.True(Pointer.Click(Program.Find("BackgroundOption#2")));
         Assert.Equal(ThemeOf(Locale.HothA).roomBackgrounds[0].id, SavedRoom(game).levelBackground?.id);
 
         // Play-test starts at the hero's start; quitting from the pause menu comes back to the map.

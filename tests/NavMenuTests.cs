@@ -10,6 +10,7 @@ public class NavMenuTests : PlayTest
     public void SettingsKeepTheVolumesShowCreditsAndResetStoryProgressAndHelpClosesOnEscape()
     {
         BootHome();
+        WalkToMenu();
         PlayerPrefs.SetString("checkpoint_1495125859", JsonUtility.ToJson(new Vector2(89f, 80f)));
         Click("Circle");
         Assert.True(UINavMenu.Instance.isActive);
@@ -20,11 +21,11 @@ public class NavMenuTests : PlayTest
 
         settings.musicSlider.value = 0.3f;
         settings.sfxSlider.value = 0.6f;
-        Click("CreditsButton");
-        Assert.NotEqual(Vector3.zero, GameObject.Find("CreditsPanel").transform.localScale);
         Click("ResetMissionsButton");
         Click("YesResetButton");
         Assert.Equal(Vector2.zero, PrefsManager.GetGameCheckpoint(1495125859));
+        Click("CreditsButton");
+        Assert.NotEqual(Vector3.zero, GameObject.Find("CreditsPanel").transform.localScale);
 
         Player.Reset();
         Assert.Equal((0.3f, 0.6f), (PrefsManager.Instance.musicVolume, PrefsManager.Instance.sfxVolume));
@@ -34,6 +35,7 @@ public class NavMenuTests : PlayTest
     public void HelpOpensFromTheNavMenuAndEscapeClosesIt()
     {
         BootHome();
+        WalkToMenu();
         Click("Circle");
         Click("PersistentPrefab(Clone)/OverlayCanvas/NavMenu/Help");
         Assert.NotNull(Object.FindObjectOfType<UIPopupHelp>());

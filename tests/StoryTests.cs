@@ -22,6 +22,7 @@ public class StoryTests : PlayTest
         Assert.Equal(Color.white, GameObject.Find("MosEisley").GetComponent<Image>().color);
         Assert.NotEqual(Color.white, GameObject.Find("EchoBase").GetComponent<Image>().color);
         Assert.Equal(Vector3.zero, GameObject.Find("PlanetInfo").transform.localScale);
+        Assert.False(Pointer.Click(GameObject.Find("UnlockButton")), "a zero scale leaves the panel no area");
 
         Click("EchoBase");
         Player.Run(1f);

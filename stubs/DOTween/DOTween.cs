@@ -51,9 +51,11 @@ namespace DG.Tweening
                 foreach (Tween c in s.items) Despawn(c);
         }
 
+        // Independent of the time scale, as the project's DOTween settings make every tween: the pause menu and the map scale
+        // in (and the map's end flag pulses) while the game's time is stopped.
         static void Update()
         {
-            float dt = Time.deltaTime;
+            float dt = Time.unscaledDeltaTime;
             foreach (Tween t in tweens.ToArray())
             {
                 if (!t.active) continue;
