@@ -64,7 +64,7 @@ public class CaptureController : MonoBehaviour, ICaptureInterface
     public void DisableTracking()
     {
         _tracking = false;
-        _frameContainer.Disable();
+        if (_ready) _frameContainer.Disable();
     }
 
     public void SetLayers(int augmentedLayer, int videoLayer)

@@ -57,10 +57,9 @@ public class CaptureTests : PlayTest
         Assert.Equal(Board, new Game(File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename)).levels[Level.DefaultLocation].wireframe);
     }
 
-    [Fact]
-    public void WithoutABoardInViewTheHintShowsTheButtonStaysOffAndCloseQuitsCapture()
+    // Home, the builder, a new game on Mos Eisley with Luke, its map.
+    static void NewGameInBuilder()
     {
-        Camera("table.png");
         BootHome();
         Open("GameBuilder");
         Click("MyGamesButton");
@@ -71,16 +70,40 @@ public class CaptureTests : PlayTest
         Click("LukeButton");
         Click("ConfirmTitleButton");
         Player.Run(1f);
+    }
 
-        Click("CaptureButton");
-        Player.Run(5f);
-        Assert.False(Button.isActive);
-        Assert.Equal(1f, GameObject.Find("FitBoardText").GetComponent<TMPro.TextMeshProUGUI>().color.a);
+    // The close button quits capture back to the room.
+    static void CloseCapture()
+    {
         Click("CloseCaptureButton");
         Assert.True(Player.RunUntil(() => !Object.FindObjectOfType<Capture>().isActive, 5));
         Player.Run(2f);
         Assert.True(Button.isActive);
         Assert.Equal(Vector3.zero, GameObject.Find("CloseCaptureButton").transform.localScale);
+    }
+
+    [Fact]
+    public void WithoutABoardInViewTheHintShowsTheButtonStaysOffAndCloseQuitsCapture()
+    {
+        Camera("table.png");
+        NewGameInBuilder();
+
+        Click("CaptureButton");
+        Player.Run(5f);
+        Assert.False(Button.isActive);
+        Assert.Equal(1f, GameObject.Find("FitBoardText").GetComponent<TMPro.TextMeshProUGUI>().color.a);
+        CloseCapture();
+    }
+
+    [Fact]
+    public void WithNoCameraCloseQuitsCapture()
+    {
+        WebCamTexture.imagePath = null;
+        NewGameInBuilder();
+
+        Click("CaptureButton");
+        Player.Run(5f);
+        CloseCapture();
     }
 
     [Fact]
