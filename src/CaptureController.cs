@@ -119,7 +119,7 @@ public class CaptureController : MonoBehaviour, ICaptureInterface
         {
             if (_boardFound)
             {
-                _boardFound = false;
+                (_boardFound, _logoVerified) = (false, false);
                 OnBoardLost?.Invoke();
             }
             OnFullBoardNotVisible?.Invoke();

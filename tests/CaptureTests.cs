@@ -107,6 +107,35 @@ public class CaptureTests : PlayTest
     }
 
     [Fact]
+    public void ABoardSwappedWithinACaptureGoesIntoTheRoom()
+    {
+        // The second board: board.png with the grid's red blocks (the rows above the strip) turned green.
+        var image = new Texture2D(2, 2);
+        image.LoadImage(File.ReadAllBytes(StreamingAssets + "/Capture/board.png"));
+        Color32[] pixels = image.GetPixels32();
+        for (int i = 145 * image.width; i < pixels.Length; i++)
+            if (pixels[i].Equals(new Color32(248, 79, 94, 255))) pixels[i] = new Color32(45, 208, 59, 255);
+        image.SetPixels32(pixels);
+        string second = Application.persistentDataPath + "/board2.png";
+        File.WriteAllBytes(second, image.EncodeToPNG());
+        File.Copy(StreamingAssets + "/Capture/board.txt", Path.ChangeExtension(second, ".txt"));
+        Camera("board.png");
+        NewGameInBuilder();
+
+        CaptureBoard();
+        // Six frames more: the classifier's 35-frame round then lights the button soon after the next board is found.
+        Player.Step(6);
+        Camera("table.png");
+        Player.Run(1f);
+        Assert.False(Button.isActive);
+        WebCamTexture.imagePath = second;
+        Assert.True(Player.RunUntil(() => Button.isActive, 2));
+        Player.Run(0.2f);
+        Click("CaptureButton");
+        Assert.Equal(Board.Select(b => b == (byte)BlockColor.Red ? (byte)BlockColor.Green : b), Object.FindObjectOfType<BuildManager>().GetCurrentLevel().wireframe);
+    }
+
+    [Fact]
     public void ALockedPlanetsBoardUnlockCapturesABoardAndUnlocksEveryPlanetAndHero()
     {
         Camera("board.png");
