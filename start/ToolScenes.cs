@@ -33,7 +33,7 @@ public static class ToolScenes
             GameObject canvas = Scenes.UI("Canvas", null, typeof(Canvas));
             var svm = new GameObject("SVM", typeof(SVMServerController), typeof(SVMController), typeof(SVMBucketAccessor), typeof(LoadWireframes));
             var wireframes = svm.GetComponent<LoadWireframes>();
-            (wireframes.accessor, wireframes.container, wireframes.wireframePrefab) = (svm.GetComponent<SVMBucketAccessor>(), canvas.transform, Player.Prefab(Prefabs.WireframePath));
+            (wireframes.accessor, wireframes.container, wireframes.wireframePrefab) = (svm.GetComponent<SVMBucketAccessor>(), Scenes.UI("List", canvas.transform).transform, Player.Prefab(Prefabs.WireframePath));
             Button Button(string name) => Scenes.Image(name, canvas.transform, 1f).AddComponent<Button>();
             Button("LoadModelButton").onClick.AddListener(svm.GetComponent<SVMController>().Init);
             Button("SaveDataButton").onClick.AddListener(() => svm.GetComponent<SVMController>().SaveData(TrainingSample));
