@@ -31,10 +31,15 @@ public class ClashCanvas : MonoBehaviour
         rightPanel.anchoredPosition = new Vector2(openOffset, 0f);
     }
 
-    public void ClashToScene(SceneName scene)
+    /// <summary>
+    /// A popup handed on is dismissed once the closed panels hide it.
+    /// </summary>
+    public void ClashToScene(SceneName scene, UIPopupMenu popup = null)
     {
         move(0f).OnComplete(() =>
         {
+            if (popup != null)
+                popup.DismissImmediate();
             _closed = true;
             SceneManager.LoadScene(SceneController.SceneLookup[scene]);
         });

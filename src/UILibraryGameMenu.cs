@@ -387,8 +387,8 @@ public class UILibraryGameMenu : UIPopupMenu
         else
         {
             SetArcadeButtonsInteractable(true);
-            // The downloaded game is saved among the local games, where the builder lists it.
-            ClashCanvas.Instance.ClashToScene(SceneName.GameBuilder);
+            // Passes this menu along with the scene switch to the builder.
+            ClashCanvas.Instance.ClashToScene(SceneName.GameBuilder, this);
         }
     }
     private void HandleReportFlagButtonPressed() 

@@ -106,7 +106,7 @@ public class ArcadeTests : OnlineTest
     }
 
     [Fact]
-    public void OnesOwnGameIsDownloadedIntoTheBuildersLibrary()
+    public void OnesOwnGameIsDownloadedIntoTheBuildersLibraryAndEditNowLeavesNoPopup()
     {
         User me = Register("Maker");
         Game mine = Publish(me, "My Arcade Game");
@@ -121,6 +121,7 @@ public class ArcadeTests : OnlineTest
         Click("DownloadButton");
         Assert.True(Player.RunUntil(() => Active == "GameBuilder", 3));
         Player.Run(1f);
+        Assert.Null(Menu);
         Click("MyGamesButton");
         Assert.NotNull(GameObject.Find("My Arcade Game"));
     }
