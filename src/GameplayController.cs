@@ -220,7 +220,7 @@ public class GameplayController : MonoBehaviour {
 
 		_CurrentGameOnS3.png = destinationTex;
 		// The image goes up under the current game's title (nothing else names it).
-		_CurrentGameOnS3.Key = _CurrentGameOnS3.Key ?? currentGame.title + ".png";
+		_CurrentGameOnS3.Key = currentGame.title + ".png";
 		_CurrentGameOnS3.ReplaceOnS3();
 	}
 
