@@ -78,6 +78,7 @@ namespace Servers
                 return Error(400, "An e-mail is needed");
             user["_id"] = NewId();
             user["verifiedDate"] = "";
+            user["likes"] ??= new JsonArray();
             string code = Random.Shared.Next(1000000).ToString("D6");
             user["verifyCode"] = code;
             Save("users", user);
