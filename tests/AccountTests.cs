@@ -109,6 +109,27 @@ public class AccountTests : OnlineTest
     }
 
     [Fact]
+    public void AFavouriteStaysSetAfterARestart()
+    {
+        Game game = ArcadeTests.Publish(ArcadeTests.Register("Builder"), "Hoth Run");
+        string Heart() => ArcadeTests.Menu.addToFavoritesButton.GetComponentInChildren<TMP_Text>().text;
+        ArcadeTests.GoToArcade();
+        LogIn();
+        ArcadeTests.Details("Hoth Run");
+        Click("FavoriteButton");
+        Assert.True(Until(() => Heart() == "Favorited!"));
+
+        // A new run of the game over the same data folder: the signed-in user comes back from the prefs, the heart set.
+        Player.Reset();
+        ServerInterface.AuthKey = ServerInterface.AuthSecret = null;
+        ArcadeTests.GoToArcade();
+        ArcadeTests.Details("Hoth Run");
+        Assert.Contains(game._id, UserStateManager.Instance.currentUser.likes);
+        Click("FavoriteButton");
+        Assert.Equal("Favorite", Heart());
+    }
+
+    [Fact]
     public void ASignUpLeftAtTheCodeResumesThereAfterARestart()
     {
         BootHome();

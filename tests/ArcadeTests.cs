@@ -29,7 +29,7 @@ public class ArcadeTests : OnlineTest
 
     const string Password = "secret-1";
 
-    static User Register(string name) =>
+    internal static User Register(string name) =>
         JsonUtility.FromJson<User>(Call(HttpMethod.Post, "v2/users", JsonUtility.ToJson(new User { userName = name, userPass = Password, userEmail = name + "@example.com" })));
 
     // Signed in as a login leaves it: the credentials, the current user and the prefs.
@@ -41,7 +41,7 @@ public class ArcadeTests : OnlineTest
     }
 
     // A one-room game (a purple block over a blue floor) published on the stand-in by the account, as the server has it.
-    static Game Publish(User account, string title)
+    internal static Game Publish(User account, string title)
     {
         var game = new Game(new Level(Level.DefaultLocation, Room("P............", "BBBBBBBBBBBBB")), false);
         game.SetLocale(Locale.HothA, false);
@@ -59,10 +59,10 @@ public class ArcadeTests : OnlineTest
     static UILibraryItem[] Cells<T>() where T : ArcadeLibrary =>
         UnityEngine.Object.FindObjectOfType<T>().GetComponentsInChildren<UILibraryItem>().Where(c => c.infoContainer.localScale == Vector3.one).ToArray();
 
-    static UILibraryGameMenu Menu => UnityEngine.Object.FindObjectOfType<UILibraryGameMenu>();
+    internal static UILibraryGameMenu Menu => UnityEngine.Object.FindObjectOfType<UILibraryGameMenu>();
 
     // Home, the hero walked into the menu zone, then the menu's Arcade button.
-    static void GoToArcade()
+    internal static void GoToArcade()
     {
         BootHome();
         WalkToMenu();
@@ -72,7 +72,7 @@ public class ArcadeTests : OnlineTest
     }
 
     // A game's cell in the newest list, then its details as the server sends them.
-    static UILibraryGameMenu Details(string title)
+    internal static UILibraryGameMenu Details(string title)
     {
         Assert.True(Until(() => Titles<NewestGamesLibrary>().Contains(title)));
         Assert.True(Pointer.Click(Cells<NewestGamesLibrary>().First(c => c.uiTextTitle.text == title).gameObject));

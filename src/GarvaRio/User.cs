@@ -65,8 +65,8 @@ namespace GarvaRio
         }
 
         /// <summary>
-        /// Adds the game to the user's likes and saves the user on the server; a failed save takes
-        /// the like back.
+        /// Adds the game to the user's likes and saves the user on the server, then in prefs; a failed save
+        /// takes the like back.
         /// </summary>
         public void likeGame(string gameId, Action<bool> callback)
         {
@@ -77,6 +77,8 @@ namespace GarvaRio
             {
                 if (!didPut)
                     likes.Remove(gameId);
+                else
+                    PrefsManager.Instance.currentUser = this;
                 callback(didPut);
             });
         }
