@@ -37,8 +37,8 @@ public class GoogleSheetsConnector
     public string downloadedSheet;
 
     /// <summary>
-    /// Fetches the online sheet through the sheet service (CloudConnector); its arrival raises OnSheetDownloaded. A timeout or
-    /// a connection error leaves the sheet in use as it is.
+    /// Fetches the online sheet through the sheet service (CloudConnector); its reply raises OnSheetDownloaded. A timeout or
+    /// a connection error raises it too and leaves the sheet in use as it is.
     /// </summary>
     public void GetCharacterAttributes()
     {
@@ -50,10 +50,11 @@ public class GoogleSheetsConnector
     void HandleResponse(string response)
     {
         CloudConnectorCore.OnResponse -= HandleResponse;
-        if (response == "TIME_OUT" || response.StartsWith("CONN_ERROR"))
-            return;
-        downloadedSheet = response;
-        IsReady = true;
+        if (response != "TIME_OUT" && !response.StartsWith("CONN_ERROR"))
+        {
+            downloadedSheet = response;
+            IsReady = true;
+        }
         OnSheetDownloaded?.Invoke();
     }
 
