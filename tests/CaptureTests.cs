@@ -57,10 +57,9 @@ public class CaptureTests : PlayTest
         Assert.Equal(Board, new Game(File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename)).levels[Level.DefaultLocation].wireframe);
     }
 
-    [Fact]
-    public void WithoutABoardInViewTheHintShowsTheButtonStaysOffAndCloseQuitsCapture()
+    // Home, the builder, a new game on Mos Eisley with Luke, its map.
+    static void NewGameInBuilder()
     {
-        Camera("table.png");
         BootHome();
         Open("GameBuilder");
         Click("MyGamesButton");
@@ -71,16 +70,69 @@ public class CaptureTests : PlayTest
         Click("LukeButton");
         Click("ConfirmTitleButton");
         Player.Run(1f);
+    }
 
-        Click("CaptureButton");
-        Player.Run(5f);
-        Assert.False(Button.isActive);
-        Assert.Equal(1f, GameObject.Find("FitBoardText").GetComponent<TMPro.TextMeshProUGUI>().color.a);
+    // The close button quits capture back to the room.
+    static void CloseCapture()
+    {
         Click("CloseCaptureButton");
         Assert.True(Player.RunUntil(() => !Object.FindObjectOfType<Capture>().isActive, 5));
         Player.Run(2f);
         Assert.True(Button.isActive);
         Assert.Equal(Vector3.zero, GameObject.Find("CloseCaptureButton").transform.localScale);
+    }
+
+    [Fact]
+    public void WithoutABoardInViewTheHintShowsTheButtonStaysOffAndCloseQuitsCapture()
+    {
+        Camera("table.png");
+        NewGameInBuilder();
+
+        Click("CaptureButton");
+        Player.Run(5f);
+        Assert.False(Button.isActive);
+        Assert.Equal(1f, GameObject.Find("FitBoardText").GetComponent<TMPro.TextMeshProUGUI>().color.a);
+        CloseCapture();
+    }
+
+    [Fact]
+    public void WithNoCameraCloseQuitsCapture()
+    {
+        WebCamTexture.imagePath = null;
+        NewGameInBuilder();
+
+        Click("CaptureButton");
+        Player.Run(5f);
+        CloseCapture();
+    }
+
+    [Fact]
+    public void ABoardSwappedWithinACaptureGoesIntoTheRoom()
+    {
+        // The second board: board.png with the grid's red blocks (the rows above the strip) turned green.
+        var image = new Texture2D(2, 2);
+        image.LoadImage(File.ReadAllBytes(StreamingAssets + "/Capture/board.png"));
+        Color32[] pixels = image.GetPixels32();
+        for (int i = 145 * image.width; i < pixels.Length; i++)
+            if (pixels[i].Equals(new Color32(248, 79, 94, 255))) pixels[i] = new Color32(45, 208, 59, 255);
+        image.SetPixels32(pixels);
+        string second = Application.persistentDataPath + "/board2.png";
+        File.WriteAllBytes(second, image.EncodeToPNG());
+        File.Copy(StreamingAssets + "/Capture/board.txt", Path.ChangeExtension(second, ".txt"));
+        Camera("board.png");
+        NewGameInBuilder();
+
+        CaptureBoard();
+        // Six frames more: the classifier's 35-frame round then lights the button soon after the next board is found.
+        Player.Step(6);
+        Camera("table.png");
+        Player.Run(1f);
+        Assert.False(Button.isActive);
+        WebCamTexture.imagePath = second;
+        Assert.True(Player.RunUntil(() => Button.isActive, 2));
+        Player.Run(0.2f);
+        Click("CaptureButton");
+        Assert.Equal(Board.Select(b => b == (byte)BlockColor.Red ? (byte)BlockColor.Green : b), Object.FindObjectOfType<BuildManager>().GetCurrentLevel().wireframe);
     }
 
     [Fact]
