@@ -16,6 +16,7 @@ public class OnlineToolTests : OnlineTest
         Assert.Equal(2.8f, Han().jumpHeight);
         // The sheet online (the stand-in's copy, which the boot fetched): Han's jump height, the sixth column, raised to 5.
         string path = ServerFolder + "/character-sheet.txt";
+        Assert.True(Until(() => File.Exists(path)));
         File.WriteAllLines(path, File.ReadAllLines(path).Select(row => row.StartsWith("Han,") ? string.Join(",", row.Split(',').Select((v, i) => i == 5 ? "5" : v)) : row));
         Click("RefreshParamsButton");
         Assert.True(Until(() => Han().jumpHeight == 5f));

@@ -21,6 +21,7 @@ namespace Servers
         static readonly JsonSerializerOptions Written = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         readonly HttpListener listener = new HttpListener();
+        Thread serving;
         readonly string folder;
         readonly string clientVersion;
 
@@ -54,13 +55,15 @@ namespace Servers
             standIn.SeedAvatars();
             standIn.listener.Prefixes.Add(standIn.Url);
             standIn.listener.Start();
-            new Thread(standIn.Serve) { IsBackground = true }.Start();
+            (standIn.serving = new Thread(standIn.Serve) { IsBackground = true }).Start();
             return standIn;
         }
 
+        // Stops listening, once the request in hand (and what it writes to the data folder) is done.
         public void Dispose()
         {
             listener.Close();
+            serving.Join();
         }
 
         void Serve()
