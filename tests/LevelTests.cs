@@ -72,6 +72,26 @@ public class LevelTests : PlayTest
         Assert.Equal("22% Complete", Object.FindObjectOfType<PlanetScrollController>().lSCompletionText.text);
     }
 
+    [Fact]
+    public void TheQuitMissionsHeroDoesNotTakeTheNextMissionsCheckpoint()
+    {
+        BootHome();
+        var unlocks = new Unlocks();
+        unlocks.UnlockAll();
+        PrefsManager.Instance.unlocks = unlocks.Save();
+        PlayLightMission();
+        WalkTo(90f);
+        Click("PauseButton");
+        Click("QuitButton");
+        Assert.True(Player.RunUntil(() => Active == "Story", 3));
+        Player.Run(1f);
+        Click("DetentionBlock");
+        Click("DarkPlayButton");
+        Assert.True(Player.RunUntil(() => Active == "Gameplay" && GameplayController.Instance.currentGame.id == 1495126540, 5));
+        Player.Run(1f);
+        Assert.Equal(Vector2.zero, PrefsManager.Instance.currentCheckpoint);
+    }
+
     // Runs right until x, lets go, and gives how far the hero goes on in a second, and whether it was on ice.
     static (float slid, bool onIce) SlideAfterRunningTo(float x)
     {

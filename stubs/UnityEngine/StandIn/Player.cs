@@ -78,6 +78,8 @@ namespace UnityEngine.StandIn
                 Time.NextFrame();
                 SceneManager.RunQueued();
                 RunStarts();
+                // What the scene loads and Starts destroyed is gone before the physics step, as in Unity.
+                RunDestroys();
                 while (Time.fixedNow + Time.fixedDeltaTime <= Time.now + 1e-9)
                 {
                     Time.fixedNow += Time.fixedDeltaTime;
