@@ -56,19 +56,21 @@ namespace UnityEngine
             return inside;
         }
 
-        // Signed distance from p to the shape (negative inside) and the shape's outward normal at the nearest point.
+        // Signed distance from p to the shape (negative inside) and the shape's outward normal at the nearest point. From
+        // inside, an edge with the core on both sides (loops sharing it) is no surface.
         internal float Distance(Vector2 p, out Vector2 normal)
         {
             float best = float.PositiveInfinity;
             Vector2 near = p, edge = Vector2.zero;
+            bool inside = InsideCore(p);
             foreach (Vector2[] l in loops)
                 for (int i = 0; i < l.Length; i++)
                 {
-                    Vector2 a = l[i], e = l[(i + 1) % l.Length] - a;
+                    Vector2 a = l[i], e = l[(i + 1) % l.Length] - a, side = new Vector2(e.y, -e.x).normalized * 1e-3f;
                     float t = e.sqrMagnitude > 0f ? Mathf.Clamp01(Vector2.Dot(p - a, e) / e.sqrMagnitude) : 0f;
                     Vector2 q = a + e * t;
                     float d = (p - q).sqrMagnitude;
-                    if (d < best)
+                    if (d < best && !(inside && InsideCore(q + side) && InsideCore(q - side)))
                     {
                         best = d;
                         near = q;
@@ -76,7 +78,6 @@ namespace UnityEngine
                     }
                 }
             float dist = Mathf.Sqrt(best);
-            bool inside = InsideCore(p);
             if (dist > 1e-6f) normal = (inside ? near - p : p - near) / dist;
             else
             {
