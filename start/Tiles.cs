@@ -160,8 +160,10 @@ public static partial class Prefabs
         pool.deathPrefab = Effect<EnemyDeathExplosion>("EnemyDeathExplosion");
         pool.lightningHitPrefab = Effect<EmperorLightningHit>("LightningHit");
         pool.boltPrefab = Projectile<BlasterBolt>("BlasterBolt");
-        // The enemy bolt's deflect collider: on the Enemy layer, where the hero's melee finds it.
-        Set(Trigger("Deflection", pool.boltPrefab.transform, LayerManager.Enemy, new Vector2(0.8f, 0.8f), Vector2.zero).gameObject.AddComponent<BlasterBoltDeflection>(),
+        pool.boltPrefab.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        // The enemy bolt's deflect collider: on the Enemy layer, where the hero's melee finds it; the bolt's body passes its
+        // trigger messages to the bolt, so it stays clear of the floor and of the shooter at the muzzle.
+        Set(Trigger("Deflection", pool.boltPrefab.transform, LayerManager.Enemy, new Vector2(0.5f, 0.5f), Vector2.zero).gameObject.AddComponent<BlasterBoltDeflection>(),
             "_bolt", pool.boltPrefab.GetComponent<BlasterBolt>());
         pool.playerBoltPrefab = Projectile<PlayerBlasterBolt>("PlayerBlasterBolt");
         pool.playerBoltPrefab.layer = HeroBoltLayer;

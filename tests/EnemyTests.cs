@@ -66,6 +66,25 @@ public class EnemyTests : PlayTest
     }
 
     [Fact]
+    public void TheEmperorsLightningKillsThePilotAndTheAstromechWithTheirBoltsInReach()
+    {
+        PlayStory(1495126540);
+        WalkTo(94f);
+        EnemyTileT1 droid = Nearest(96f), pilot = Nearest(99f);
+        int exceptions = 0;
+        Application.LogCallback log = (message, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+        Application.logMessageReceived += log;
+        Keyboard.Press(KeyCode.JoystickButton18);
+        try
+        {
+            Assert.True(Player.RunUntil(() => droid.GetState() == 1 && pilot.GetState() == 1, 8));
+        }
+        finally { Application.logMessageReceived -= log; }
+        Keyboard.Release(KeyCode.JoystickButton18);
+        Assert.Equal(0, exceptions);
+    }
+
+    [Fact]
     public void HansShotsKillTheWompRat()
     {
         PlayStory(1495125859);
