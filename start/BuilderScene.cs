@@ -195,6 +195,7 @@ public static class BuilderScene
         var placement = visual.uiHero = hero.GetComponent<UIHeroPlacement>();
         (placement.mapVisualizer, placement.containerRect, placement.inputCamera) = (visual, (RectTransform)area.transform, uiCamera);
         (placement.canvasGroup, placement.sound) = (hero.GetComponent<CanvasGroup>(), hero.GetComponent<Sound>());
+        (placement.sound.clip, placement.sound.mixChannel) = (Prefabs.Clip("HeroMove", 1), Prefabs.MixChannels[0]);
         placement.heroThumb = Scenes.UI("HeroThumb", hero.transform, typeof(Image), typeof(HeroThumbnail)).GetComponent<HeroThumbnail>();
         placement.carets = new[] { "Top", "Right", "Bottom", "Left" }.Select(c => (RectTransform)Scenes.UI(c + "Caret", hero.transform).transform).ToArray();
 
@@ -228,7 +229,8 @@ public static class BuilderScene
         var backgroundTab = Switch("BackgroundTab", editor.transform, edit, backgrounds, 200f).gameObject.AddComponent<RoomEditTab>();
         (backgroundTab.controller, backgroundTab.overlay) = (edit, Scenes.Image("Overlay", backgroundTab.transform, 0f).GetComponent<Image>());
         (edit.tabs, edit.modes) = (new[] { decorate.tab, backgroundTab }, new Mode[] { decorate, backgrounds });
-        // The colour tools (each to the decorate tab), as PurpleColor ... WhiteColor, and the eraser, BlankColor.
+        // The colour tools (each to the decorate tab, the empty one too), as PurpleColor ... WhiteColor, and the eraser, BlankColor.
+        (picker.emptyMode.forceTab, picker.emptyMode.forceModeSwitch) = (decorate.tab, decorate.tab.GetComponent<ModeSwitchAction>());
         picker.modes = new Mode[] { picker.emptyMode, Tool<RedDeco>(BlockColor.Red, picker, decorate), Tool<YellowDeco>(BlockColor.Yellow, picker, decorate),
             Tool<GreenDeco>(BlockColor.Green, picker, decorate), Tool<BlueDeco>(BlockColor.Blue, picker, decorate),
             Tool<PurpleDeco>(BlockColor.Purple, picker, decorate), Tool<OrangeDeco>(BlockColor.Orange, picker, decorate),
