@@ -45,7 +45,7 @@ public class UIPopupSettings : UIPopupMenu {
     // Disable NavButton
     if(SceneController.CurrentScene == SceneName.Home)
     {
-      // Hidden only in the Home scene; Dismiss restores it under the same condition.
+      // Hidden only in the Home scene; Dismiss (or OnDestroy) restores it under the same condition.
       NavButton.Instance.transform.localScale = Vector3.zero;
     }
 
@@ -59,6 +59,10 @@ public class UIPopupSettings : UIPopupMenu {
     resetMissionsButton.OnClick -= resetMissionsButton.ToggleBubble;
     yesResetMissions.OnClick -= handleResetMissionsButtonPressed;
     noResetMissions.OnClick -= resetMissionsButton.CloseBubble;
+
+    // Escape destroys the popup without Dismiss, so the NavButton comes back here too, as in UIPopupHelp.
+    if(SceneController.CurrentScene == SceneName.Home)
+      NavButton.Instance.transform.localScale = Vector3.one;
   }
 
   public override void Dismiss()
