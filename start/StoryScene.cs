@@ -1,6 +1,6 @@
 // The "Story" scene: the planet carousel (one planet a story locale, in the order the missions unlock them), the titles, the
 // light and dark side mission panels with their play buttons and completion, and the locked planet's panel; its UI camera,
-// canvas and event system. Only what the scripts read is built.
+// canvas and event system, and a way back home. Only what the scripts read is built.
 using GarvaRio;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -50,6 +50,7 @@ public static class StoryScene
         Prefabs.Label("LockedText", info.transform, "Locked");
         planetInfo.uiButtonUnlock = Prefabs.Button<UIButton>("UnlockButton", info.transform);
         Prefabs.Button<UIButton>("GoToBuilderButton", info.transform).gameObject.AddComponent<GoToSceneAction>().destination = SceneName.GameBuilder;
+        Prefabs.Button<UIButton>("HomeButton", canvas.transform).gameObject.AddComponent<GoToSceneAction>().destination = SceneName.Home;
 
         var story = new GameObject("StoryMode", typeof(StoryModeController)).GetComponent<StoryModeController>();
         story.uiCamera = uiCamera;
