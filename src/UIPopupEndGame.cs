@@ -261,9 +261,9 @@ public class UIPopupEndGame : UIPopupMenu
           }
           else if (SceneController.PreviousScene == SceneName.Story)
           {
-              // Heroes up to Leia in the CharacterOption order count as light side; all later ones
+              // Heroes up to Chewie in the CharacterOption order count as light side; all later ones
               // count as dark side.
-              if (game.heroChoice <= CharacterOption.Leia)
+              if (game.heroChoice <= CharacterOption.Chewie)
               {
                   levelAndSide.text = localeUnlocked.text + ": Light Side Complete!";
               }
@@ -277,7 +277,7 @@ public class UIPopupEndGame : UIPopupMenu
               levelAndSide.text = game.title + " Complete!";
           }
         
-          if (game.heroChoice <= CharacterOption.Leia)
+          if (game.heroChoice <= CharacterOption.Chewie)
           {
               coinImage.sprite = lightSideCoin;
           }
