@@ -63,14 +63,19 @@ namespace UnityEngine
             float best = float.PositiveInfinity;
             Vector2 near = p, edge = Vector2.zero;
             bool inside = InsideCore(p);
+            bool Shared(Vector2 q, Vector2 e)
+            {
+                Vector2 side = new Vector2(e.y, -e.x).normalized * 1e-3f;
+                return InsideCore(q + side) && InsideCore(q - side);
+            }
             foreach (Vector2[] l in loops)
                 for (int i = 0; i < l.Length; i++)
                 {
-                    Vector2 a = l[i], e = l[(i + 1) % l.Length] - a, side = new Vector2(e.y, -e.x).normalized * 1e-3f;
+                    Vector2 a = l[i], e = l[(i + 1) % l.Length] - a;
                     float t = e.sqrMagnitude > 0f ? Mathf.Clamp01(Vector2.Dot(p - a, e) / e.sqrMagnitude) : 0f;
                     Vector2 q = a + e * t;
                     float d = (p - q).sqrMagnitude;
-                    if (d < best && !(inside && InsideCore(q + side) && InsideCore(q - side)))
+                    if (d < best && !(inside && Shared(q, e)))
                     {
                         best = d;
                         near = q;
