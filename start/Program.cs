@@ -164,7 +164,7 @@ public static class Program
         int hash = name.LastIndexOf('#');
         if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth) && nth > 0) name = name.Substring(0, hash);
         else nth = 1;
-        return Matches(name).OrderBy(go => go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0).Skip(nth - 1).FirstOrDefault();
+        return Matches(name).OrderBy(Pointer.ZeroScaled).Skip(nth - 1).FirstOrDefault();
     }
 
     static IEnumerable<GameObject> Matches(string name)

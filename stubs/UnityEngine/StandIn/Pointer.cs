@@ -12,12 +12,14 @@ namespace UnityEngine.StandIn
 
         static Pointer() => Player.Resetting += () => press = null;
 
-        // A user can touch an active object that no canvas group above stops from receiving rays and no zero scale (its own or
-        // an ancestor's) leaves without area, unless its graphic is no raycast target.
+        // Whether a zero scale, its own or an ancestor's, leaves the object without area.
+        public static bool ZeroScaled(GameObject target) => target.transform.lossyScale.x == 0 || target.transform.lossyScale.y == 0;
+
+        // A user can touch an active object that no canvas group above stops from receiving rays and no zero scale leaves without
+        // area, unless its graphic is no raycast target.
         static bool Reachable(GameObject target)
         {
-            if (target != null && target.activeInHierarchy && CanvasGroup.Allows(target.transform, g => g.blocksRaycasts)
-                && target.transform.lossyScale.x != 0 && target.transform.lossyScale.y != 0
+            if (target != null && target.activeInHierarchy && CanvasGroup.Allows(target.transform, g => g.blocksRaycasts) && !ZeroScaled(target)
                 && !(target.GetComponent<UI.Graphic>() is UI.Graphic g && !g.raycastTarget)) return true;
             Debug.LogWarning("Pointer: " + (target == null ? "no target" : target.name + " can't be touched (inactive, not blocking raycasts, zero-scaled or no raycast target)"));
             return false;
