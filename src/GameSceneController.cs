@@ -21,6 +21,8 @@ public class GameSceneController : MonoBehaviour {
     void OnDestroy() {
         // Unsubscribes so a late download event can't call into a destroyed scene.
         GoogleSheetsConnector.Instance.OnSheetDownloaded -= LoadGame;
+        // Every way out of the level ends its session, so nothing of it runs on under the next scene.
+        GameplayController.Instance.ToggleGameplay(GameplayController.ToggleState.Off);
     }
 
     public void LoadGame() {

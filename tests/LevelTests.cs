@@ -72,13 +72,19 @@ public class LevelTests : PlayTest
         Assert.Equal("22% Complete", Object.FindObjectOfType<PlanetScrollController>().lSCompletionText.text);
     }
 
-    [Fact]
-    public void TheQuitMissionsHeroDoesNotTakeTheNextMissionsCheckpoint()
+    // Home, with every planet and hero unlocked as a board capture unlocks them.
+    static void BootHomeAllUnlocked()
     {
         BootHome();
         var unlocks = new Unlocks();
         unlocks.UnlockAll();
         PrefsManager.Instance.unlocks = unlocks.Save();
+    }
+
+    [Fact]
+    public void TheQuitMissionsHeroDoesNotTakeTheNextMissionsCheckpoint()
+    {
+        BootHomeAllUnlocked();
         PlayLightMission();
         WalkTo(90f);
         Click("PauseButton");
@@ -90,6 +96,37 @@ public class LevelTests : PlayTest
         Assert.True(Player.RunUntil(() => Active == "Gameplay" && GameplayController.Instance.currentGame.id == 1495126540, 5));
         Player.Run(1f);
         Assert.Equal(Vector2.zero, PrefsManager.Instance.currentCheckpoint);
+    }
+
+    [Fact]
+    public void AMissionQuitInTheEnemysRangeEndsSoNothingOfItRunsOnUnderStory()
+    {
+        BootHomeAllUnlocked();
+        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
+        Open("Story");
+        Click("DetentionBlock");
+        Click("DarkPlayButton");
+        Assert.True(Player.RunUntil(() => Active == "Gameplay" && GameplayController.Instance.player != null, 5));
+        Player.Run(1f);
+        WalkTo(93f);
+        Click("PauseButton");
+        Click("QuitButton");
+        Assert.True(Player.RunUntil(() => Active == "Story", 3));
+        bool died = false;
+        Application.LogCallback log = (message, stack, type) => died |= message.Contains("StoryMissionDeath");
+        Application.logMessageReceived += log;
+        try
+        {
+            Assert.False(Player.RunUntil(() => died || OverlayController.Instance.pauseMenu != null, 20));
+        }
+        finally { Application.logMessageReceived -= log; }
+
+        Click("LightPlayButton");
+        Assert.True(Player.RunUntil(() => Active == "Gameplay" && GameplayController.Instance.player != null, 5));
+        Player.Run(1f);
+        float start = At.x;
+        WalkTo(start + 3f);
+        Assert.Equal(start + 3f, At.x, 0);
     }
 
     // Runs right until x, lets go, and gives how far the hero goes on in a second, and whether it was on ice.
