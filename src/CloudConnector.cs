@@ -41,13 +41,12 @@ public class CloudConnector : MonoBehaviour
         }
         else
         {
-            // The GET query string is built from raw, unescaped values and ends with a trailing
-            // '&'.
+            // The GET query string is built from URL-escaped values and ends with a trailing '&'.
             string getUrl = "?";
 
             foreach (KeyValuePair<string, string> pair in form)
             {
-                getUrl += pair.Key + "=" + pair.Value + "&";
+                getUrl += pair.Key + "=" + WWW.EscapeURL(pair.Value) + "&";
             }
 
             CloudConnectorCore.UpdateStatus("Establishing Connection at URL " + webServiceUrl);
@@ -64,15 +63,15 @@ public class CloudConnector : MonoBehaviour
 
         float elapsedTime = 0;
 
-        // Polls once per frame. After timeOutLimit seconds the timeout is reported, but the checks
-        // below still run on the unfinished request, so a second response can follow.
+        // Polls once per frame. After timeOutLimit seconds the timeout is the only response.
         while (!www.isDone)
         {
             elapsedTime += Time.deltaTime;
             if (elapsedTime >= timeOutLimit) //Did we run out of time?
             {
                 CloudConnectorCore.ProcessResponse("TIME_OUT", elapsedTime);
-                break;
+                Destroy(gameObject);
+                yield break;
             }
             yield return null;
         }

@@ -67,6 +67,8 @@ public class CreateUsernamePanel : UIAccountPanel {
 		string escapedText = WWW.EscapeURL(textToCheck.Replace("\\", "\\\\").Replace("\"", "\\\""));
 		bool canSave = false;
 		ServerInterface.GetUrl("v2/users?conditions={\"userName\":\"" + escapedText + "\"}", false, (isGood, output) => {
+			// A reply for text edited since is left to the check of the new text.
+			if(textToCheck != userNameInputField.text) return;
 			if(isGood) {
 				GarvaRio.UserCollection userCollection = new GarvaRio.UserCollection();
 				userCollection.FromJson("{\"users\":" + output + "}");

@@ -90,6 +90,8 @@ public class FinishAccountPanel : UIAccountPanel {
 		string textToCheck = userEmailInputField.text.ToLower();
 		string escapedText = WWW.EscapeURL(textToCheck.Replace("\\", "\\\\").Replace("\"", "\\\""));
 		ServerInterface.GetUrl("v2/users?conditions={\"userEmail\":\"" + escapedText + "\"}", false, (isGood, output) => {
+			// A reply for text edited since is left to the check of the new text.
+			if(textToCheck != userEmailInputField.text.ToLower()) return;
 			if(isGood) {
 				GarvaRio.UserCollection userCollection = new GarvaRio.UserCollection();
 				userCollection.FromJson("{\"users\":" + output + "}");
@@ -164,6 +166,9 @@ public class FinishAccountPanel : UIAccountPanel {
 
 	IEnumerator CheckInputTimer() {
 		errorTextContainerEmail.text = String.Empty;
+		// Until the lookup of the new address says it is free, it counts as taken, so a password
+		// check meanwhile cannot show Next.
+		_emailExists = true;
 		HideNextButton();
 		yield return new WaitForSeconds(_inputTimer);
 		CheckEmail(userEmailInputField);

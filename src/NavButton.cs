@@ -45,7 +45,9 @@ public class NavButton : UIButton {
 	}
 	
 	 void OnDestroy() {
-		uiButton.OnClick -= HandleNavButtonPressed;
+		// A copy destroyed in its Awake never got uiButton.
+		if (uiButton != null)
+			uiButton.OnClick -= HandleNavButtonPressed;
 	}
 
 

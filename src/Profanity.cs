@@ -22,7 +22,7 @@ public class Profanity : MonoBehaviour
     /// Words the Crosstales filter reports that must still be allowed. Matching is by exact, whole
     /// string: a word reported in any other form stays filtered. Most entries contain a flagged
     /// substring inside an ordinary word, so each inflected form is listed on its own. Entries are
-    /// lower case, and a reported word that differs only in case will not match.
+    /// lower case, and a reported word matches them in any case.
     /// </summary>
     public static List<string> whiteList = new List<string>
     {
@@ -1375,8 +1375,9 @@ public class Profanity : MonoBehaviour
         // Lists every word the selected managers flag in the input. Whole words and matched
         // fragments can both appear here.
         badWords = BWFManager.GetAll(input, BadwordManager);
-        // Except also removes repeated entries, so each flagged word is passed to Replace once.
-        badWords = badWords.Except(whiteList).ToList();
+        // Except also removes repeated entries, so each flagged word is passed to Replace once. The
+        // whitelist is matched in any case, as the filter reports words as typed.
+        badWords = badWords.Except(whiteList, StringComparer.OrdinalIgnoreCase).ToList();
 
         string safeString = string.Empty;
         // Only words from the filtered list are replaced, so whitelisted matches pass through

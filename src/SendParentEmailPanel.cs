@@ -64,7 +64,8 @@ public class SendParentEmailPanel : UIAccountPanel
 
 	public virtual void HandleNextButtonPressed()
 	{
-		PrefsManager.Instance.tempPassword = "PLACEHOLDER_PASSWORD";
+		// A password of its own for each sign-up, until Finalization sets the one the user chooses.
+		PrefsManager.Instance.tempPassword = System.Guid.NewGuid().ToString("N");
 		// The parent's address becomes the registration e-mail. The username is whatever prefs
 		// already hold.
 		PrefsManager.Instance.tempEmail = this.parentEmailInputField.text;

@@ -119,7 +119,7 @@ public class ServerScrollController : MonoBehaviour
     {
 
         // The whole batch gets one color drawn from colorOptions.
-        Color color = colorOptions[UnityEngine.Random.Range(0, colorOptions.Length - 1)];
+        Color color = colorOptions[UnityEngine.Random.Range(0, colorOptions.Length)];
 
         ServerItem[] newItems = new ServerItem[gamesArray.Length];
 

@@ -103,6 +103,8 @@ public class UIHomeMenu : MonoBehaviour {
       // The current text is saved and put back, so the label can be changed without touching this
       // code.
       string initialText = textMeshObject.text;
+      // A press while the message shows leaves it to the first press, which puts the label back.
+      if (initialText == "No WiFi") yield break;
       textMeshObject.text = "No WiFi";
       yield return new WaitForSeconds(2);
       textMeshObject.text = initialText;

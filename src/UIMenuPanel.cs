@@ -48,6 +48,8 @@ public class UIMenuPanel : MonoBehaviour {
 		if (!controller.hasOwnDismiss)
 			DismissButton.Instance.Attach(transform);
 
+		// A scale-to-zero still pending from a Deactivate is killed before the scale is set back.
+		rect.DOKill();
 		rect.localScale = Vector3.one;
 		
 		return uiMovable.Show_Animated();
@@ -74,7 +76,7 @@ public class UIMenuPanel : MonoBehaviour {
 			moveAmount = Vector2.zero;
 
 		// The scale-to-zero waits one move duration, so the panel shrinks only after sliding away.
-		// Activate sets the scale back to one.
+		// Activate kills it if still pending and sets the scale back to one.
 		return uiMovable.Move_Animated(moveAmount).OnStart(()=> rect.DOScale(0, 0).SetDelay(uiMovable.duration).Play());
 	}
 }

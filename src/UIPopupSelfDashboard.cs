@@ -31,7 +31,8 @@ public class UIPopupSelfDashboard : UIPopupUserDashboard
                     newPopup.transform.localPosition = Vector3.zero;
                     newPopup.transform.localScale = Vector3.zero;
                     newPopup.transform.DOScale(Vector3.one, UIAnimationManager.speedMedium).Play();
-                    Destroy(gameObject);                    
+                    // Gives the shared dismiss button and background back before it is destroyed.
+                    DismissImmediate();
                 });
         
     }

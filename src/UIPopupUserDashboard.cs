@@ -15,6 +15,7 @@ public class UIPopupUserDashboard : UIPopupMenu
     public GameObject favoritesMenu;
     protected override void Start()
     {
+        base.Start();
         gameDashboardTab.OnClick += HandleGameDashboardTabPressed;
         followersTab.OnClick += HandleFollowersTabPressed;
         followingTab.OnClick += HandleFollowingTabPressed;

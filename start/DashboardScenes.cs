@@ -53,13 +53,13 @@ public static class DashboardScenes
         return Scenes.UI("Canvas", null, typeof(Canvas)).transform;
     }
 
-    // The tabs over their menus (the games' menu shown): the followers, each with a follow button, and the users followed,
-    // each with an unfollow button.
+    // On its panel (where the popup's setup puts the shared background and dismiss button), the tabs over their menus (the
+    // games' menu shown): the followers, each with a follow button, and the users followed, each with an unfollow button.
     static T Dashboard<T>(string name) where T : UIPopupUserDashboard
     {
         var dashboard = Scenes.UI(name, Canvas(), typeof(T)).GetComponent<T>();
         dashboard.menuPanels = new List<UIMenuPanel>();
-        Transform root = dashboard.transform;
+        Transform root = Prefabs.Panel("DashboardPanel", dashboard.transform, dashboard, false).transform;
         GameObject Menu(string menu, bool shown)
         {
             GameObject go = Scenes.UI(menu, root);

@@ -84,7 +84,17 @@ public class AccountTests : OnlineTest
         Type("NewUsernameInput", Erase("NewUsernameInput") + "damn");
         Assert.True(Until(() => Text("UsernameError") == "Profanity not allowed"));
         Assert.False(Pointer.Click(GameObject.Find("UsernameNextButton")));
+        // The reply for a free name comes after the name was edited to a taken one: Next stays off for the new text.
+        Assert.True(Keyboard.Type(Erase("NewUsernameInput") + "free"));
+        Player.Run(1f + 1f / 60);
+        Assert.True(Keyboard.Type(Erase("NewUsernameInput") + "taken"));
+        var next = GameObject.Find("UsernameNextButton").GetComponent<Image>();
+        for (int i = 0; i < 40 && !next.raycastTarget; i++) { Player.Step(); Thread.Sleep(5); }
+        Assert.False(next.raycastTarget);
+        Assert.True(Until(() => Text("UsernameError") == "Username Already Exists"));
         NameToTheCode();
+        // The account made at this step has a password of its own, not one written in the code.
+        Assert.NotEqual("PLACEHOLDER_PASSWORD", PrefsManager.Instance.tempPassword);
         Assert.Equal("parent@example.com", Text("ParentEmail"));
 
         Type("CodeInput", Server.MailedCode("parent@example.com"));
@@ -93,6 +103,17 @@ public class AccountTests : OnlineTest
         Type("EmailInput", "kid@example.com");
         Type("NewPasswordInput", "secret1");
         Type("VerifyPasswordInput", "secret1");
+        // The passwords retyped, then the e-mail made invalid before their check comes: Next waits for the new address's.
+        foreach (string field in new[] { "NewPasswordInput", "VerifyPasswordInput", "EmailInput" })
+        {
+            Assert.True(Pointer.Click(GameObject.Find(field)));
+            Assert.True(Keyboard.Type(field == "EmailInput" ? Erase(field) + "kid@" : "\b1"));
+            Player.Run(0.3f);
+        }
+        Player.Run(0.6f);
+        Assert.False(GameObject.Find("FinishNextButton").GetComponent<Image>().raycastTarget);
+        Assert.True(Until(() => Text("EmailError") == "Invalid Email"));
+        Type("EmailInput", Erase("EmailInput") + "kid@example.com");
         Next("FinishNextButton");
         Assert.True(Until(() => Text("PanelTitle") == "Lift Off..."));
         Click("TermsToggle");

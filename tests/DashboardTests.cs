@@ -20,6 +20,9 @@ public class DashboardTests : PlayTest
         PrefsManager.Instance.isLoggedIn = true;
         Boot();
         Open("SelfDashboard");
+        // Set up as a popup: under the popup layer, grown in, the shared dismiss button on its panel.
+        Assert.Equal((PopupMaster.Instance.transform, Vector3.one), (Find("SelfDashboard").transform.parent, Find("SelfDashboard").transform.localScale));
+        Assert.Equal(Find("DashboardPanel").transform, DismissButton.Instance.transform.parent);
         Assert.Equal("Rey", Find("Username").GetComponent<TMP_Text>().text);
         Click("FollowingTab");
         Assert.Equal(new[] { false, false, true, false }, Shown(Menus));
@@ -29,6 +32,8 @@ public class DashboardTests : PlayTest
         Assert.Null(Find("SelfDashboard"));
         Assert.Equal(PopupMaster.Instance.transform, Find("EditProfile(Clone)").transform.parent);
         Assert.Equal("Rey", Find("CurrentName").GetComponent<TMP_Text>().text);
+        Click("DismissButton");
+        Assert.Null(Find("EditProfile(Clone)"));
     }
 
     [Fact]

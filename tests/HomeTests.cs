@@ -28,9 +28,14 @@ public class HomeTests : PlayTest
         try
         {
             WalkToMenu();
+            var label = GameObject.Find("Arcade").GetComponentInChildren<TMPro.TextMeshProUGUI>();
             Click("Arcade");
-            Assert.Equal("No WiFi", GameObject.Find("Arcade").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("No WiFi", label.text);
             Assert.Equal("HomeMiniGame", Active);
+            // A second press while the message shows: the label still comes back.
+            Click("Arcade");
+            Player.Run(2f);
+            Assert.Equal("Arcade", label.text);
             Click("Builder");
             Assert.True(Player.RunUntil(() => Active == "GameBuilder", 3));
         }
