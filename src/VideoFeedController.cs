@@ -54,6 +54,7 @@ public sealed class VideoFeedController : MonoBehaviour
     private void OnDisable()
     {
         CancelCoroutines();
+        if (_cameraTex != null) _cameraTex.Stop();
     }
 
     private IEnumerator Initialize()

@@ -96,6 +96,24 @@ public class CaptureTests : PlayTest
     }
 
     [Fact]
+    public void ClosingCaptureStopsTheCameraAndASecondCaptureOpensAndClosesAgain()
+    {
+        Camera("table.png");
+        NewGameInBuilder();
+
+        Click("CaptureButton");
+        Player.Run(5f);
+        var camera = (WebCamTexture)typeof(VideoFeedController).GetField("_cameraTex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(Object.FindObjectOfType<VideoFeedController>());
+        Assert.True(camera.isPlaying);
+        CloseCapture();
+        Assert.False(camera.isPlaying);
+        Click("CaptureButton");
+        Player.Run(5f);
+        CloseCapture();
+    }
+
+    [Fact]
     public void WithNoCameraCloseQuitsCapture()
     {
         WebCamTexture.imagePath = null;
