@@ -294,6 +294,8 @@ public sealed class CalibrationTest : MonoBehaviour
 
     public void ClearCache()
     {
+        foreach (Mat image in _cachedImages) image.Dispose();
+        foreach (Mat corners in _imageCornerPoints) corners.Dispose();
         _cachedImages.Clear();
         _imageCornerPoints.Clear();
         _sampleCountText.text = "0";

@@ -64,9 +64,8 @@ public sealed class CornerLocator : MonoBehaviour
         
         _uvRangeX                  = _maxUV.x - _minUV.x;
         _uvRangeY                  = _maxUV.y - _minUV.y;
-        // This is half the UV range, measured from zero rather than from _minUV. It only acts as
-        // the true centre when _minUV is (0, 0).
-        _centerUV                  = new Vector2(_uvRangeX * 0.5f, _uvRangeY * 0.5f);
+        // The centre of the corners' UV range, whose V runs from the top (1 - V).
+        _centerUV                  = new Vector2(_minUV.x + _uvRangeX * 0.5f, 1.0f - _minUV.y - _uvRangeY * 0.5f);
 
         
         //  Assuming for now there is no rotation on the local planar mesh,
@@ -118,7 +117,7 @@ public sealed class CornerLocator : MonoBehaviour
 		CheckCornerBounds(localCoord, cornerID);
 		
         //  Converting back to UV space
-        Vector2 		       resultant  = new Vector2((localCoord.x - _localMin.x) * (_uvRangeX / _localRangeX) - _minUV.x, 1.0f - (localCoord.y - _localMin.y) * (_uvRangeY / _localRangeY) - _minUV.y);
+        Vector2 		       resultant  = new Vector2((localCoord.x - _localMin.x) * (_uvRangeX / _localRangeX) + _minUV.x, 1.0f - (localCoord.y - _localMin.y) * (_uvRangeY / _localRangeY) - _minUV.y);
         // Flipping rotates the UV 180 degrees about _centerUV. With a 0..1 range, (0.2, 0.3)
         // becomes (0.8, 0.7).
         if (_flip)

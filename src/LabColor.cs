@@ -106,7 +106,7 @@ public struct LABColor {
         float Z = z > thr ? refZ * (z*z*z) : (z - (0.13793103f)) * 3f * (thr*thr) * refZ; 
 
         float r = X *  3.241f - Y * 1.5374f - Z * 0.4986f;
-        float g = -X * 0.9692f + Y * 1.8760f - Z * 0.0416f;
+        float g = -X * 0.9692f + Y * 1.8760f + Z * 0.0416f;
         float b = X *  0.0556f - Y * 0.2040f + Z * 1.0570f;
 
         // Reapplies sRGB gamma. Only negatives are clamped below, so out-of-gamut Lab can give

@@ -11,6 +11,7 @@ public class LogoComparer : MonoBehaviour {
 	[SerializeField]
 	private Texture2D _logoTexture;
 	private Mat _targetLogoMat;
+	private Mat _logoSamplerMat;
 	private Mat _rawLogoSamplerSubmat;
 	private Mat _processedLogoSampleSubmat;
 
@@ -31,9 +32,9 @@ public class LogoComparer : MonoBehaviour {
 	public void Initialize(Mat logoSamplerMat) {
 		int samplerWidth = logoSamplerMat.width();
 		int samplerHeight = logoSamplerMat.height();
-		// Skips the work only when this same native Mat was already used; a different Mat builds
+		// Skips the work only when this same sampler Mat was already used; a different Mat builds
 		// everything again.
-		if(initialized && (IntPtr)_rawLogoSamplerSubmat.nativeObj == logoSamplerMat.nativeObj) { //if we are re-initializing with a different Mat object, REINITIALIZE!!111
+		if(initialized && _logoSamplerMat == logoSamplerMat) { //if we are re-initializing with a different Mat object, REINITIALIZE!!111
 			return;
 		}
 
@@ -45,6 +46,7 @@ public class LogoComparer : MonoBehaviour {
 		int subStartY = (samplerHeight - _logoHeight) / 2;
 		// The submat shares memory with the sampler Mat, so each VerifyLogo call reads the current
 		// frame.
+		_logoSamplerMat = logoSamplerMat;
 		_rawLogoSamplerSubmat = logoSamplerMat.submat(subStartY, subStartY+_logoHeight, subStartX, subStartX+_logoWidth);
 		_logoTotalPixels = _logoWidth * _logoHeight;
 

@@ -50,9 +50,9 @@ public abstract class PerspectiveMeshCorrector : MonoBehaviour
     {
         StringBuilder sb = new StringBuilder();
         // Rows are printed top row first so the console layout matches the image orientation.
-        for (int y = span - 1; y >= 0; y--)
+        for (int y = _uvGrid.GetLength(1) - 1; y >= 0; y--)
         {
-            for (int x = 0; x < span; x++)
+            for (int x = 0; x < _uvGrid.GetLength(0); x++)
             {
                 sb.Append(_uvGrid[x, y].ToString() + "   ");
             }

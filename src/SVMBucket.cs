@@ -50,7 +50,7 @@ public struct SVMBucketItem
         // Runs asynchronously. Send returns before this callback, and 200 or 201 counts as
         // success, which is only logged.
         var request = new BestHTTP.HTTPRequest(new System.Uri(url),BestHTTP.HTTPMethods.Put,  (req, resp) => {
-            bool didUploadItem = resp.StatusCode == 201||resp.StatusCode == 200;
+            bool didUploadItem = resp != null && (resp.StatusCode == 201||resp.StatusCode == 200);
             Debug.Log("Did Upload = <color=cyan>" + didUploadItem + "</color>");
 
         });
@@ -103,7 +103,7 @@ public struct SVMPNGBucketItem
         if (string.IsNullOrEmpty(Key)) { Debug.LogError("No current game selected. Won't save."); return; }
         string url = SVMBucket.Endpoints[SVMBucket.InterfaceEndpoint.VTData];
         var request = new BestHTTP.HTTPRequest(new System.Uri(url),BestHTTP.HTTPMethods.Put,  (req, resp) => {
-            bool didUploadItem = resp.StatusCode == 201||resp.StatusCode == 200;
+            bool didUploadItem = resp != null && (resp.StatusCode == 201||resp.StatusCode == 200);
             Debug.Log("Did Upload = <color=cyan>" + didUploadItem + "</color>");
 
         });

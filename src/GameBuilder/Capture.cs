@@ -21,8 +21,8 @@ namespace GameBuilder
         public static bool UnlockingContent;
 
         /// <summary>
-        /// Raised by the board-found handler and cleared by the board-lost handler, so
-        /// HandleBoardUnlock sees the tracking state from the last capture.
+        /// Cleared on entering capture, raised by the board-found handler and cleared by the board-lost
+        /// handler, so HandleBoardUnlock sees the tracking state as this capture ends.
         /// </summary>
         private bool _boardVisible;
         
@@ -139,6 +139,7 @@ namespace GameBuilder
             // completes.
             StartCoroutine(DoStartCaptureShutterMagic());
             captureButtonController.DeActivate();
+            _boardVisible = false;
         }
 
         public override void Exit()

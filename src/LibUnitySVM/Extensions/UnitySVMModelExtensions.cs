@@ -17,9 +17,9 @@ namespace LibUnitySVM.Extensions
             string savebuffer = String.Empty;
             SVMParameter param = model.Parameter;
 
-            // Enum names are lowercased to match the text format.
+            // Enum names are lowercased to match the text format, where POLY is "polynomial".
             savebuffer = savebuffer + "svm_type " + param.Type.ToString().ToLower() + "\n";
-            savebuffer = savebuffer + "kernel_type " + param.Kernel.ToString().ToLower() + "\n";
+            savebuffer = savebuffer + "kernel_type " + (param.Kernel == SVMKernelType.POLY ? "polynomial" : param.Kernel.ToString().ToLower()) + "\n";
 
             if (param.Kernel == SVMKernelType.POLY)
             {
