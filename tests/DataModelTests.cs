@@ -79,5 +79,14 @@ public class DataModelTests : GameDataTest
         var reloaded = new Game(game.ToJSON()).GetLevelAtLocation(new GridLocation(6, 6));
         Assert.Same(level.deco[coin], reloaded.deco[coin]);
         Assert.Same(level.deco[enemy], reloaded.deco[enemy]);
+
+        // An enemy whose id the theme lacks is dropped at load; a side change then passes its cell by.
+        var json = Newtonsoft.Json.Linq.JObject.Parse(game.ToJSON());
+        var room = json["levelValues"][0];
+        room["projectValues"][room["projectKeys"].ToList().FindIndex(k => (int)k["c"] == 5 && (int)k["r"] == 1)] = 999;
+        var stray = new Game(json.ToString());
+        stray.SetHero(CharacterOption.Luke, false);
+        Assert.True(stray.SetGameSide(CharacterOption.Luke));
+        Assert.False(stray.GetLevelAtLocation(new GridLocation(6, 6)).deco.ContainsKey(enemy));
     }
 }

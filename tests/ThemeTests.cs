@@ -37,6 +37,22 @@ public class ThemeTests : GameDataTest
     }
 
     [Fact]
+    public void AnAtlasWhoseAutoSkinsEndOnAnAnimationStillDecodes()
+    {
+        var path = StreamingAssets + "/Themes/TatooineA";
+        var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(path + ".json"));
+        var frames = (Newtonsoft.Json.Linq.JArray)json["frames"];
+        // The light coin's two frames moved behind every other slice.
+        foreach (var frame in frames.Where(f => ((string)f["filename"]).StartsWith("AutoSkin_Animation_Light")).ToList())
+        {
+            frame.Remove();
+            frames.Add(frame);
+        }
+        var theme = new Theme(new ThemeInfo("TatooineA", json.ToString(), File.ReadAllBytes(path + ".bytes")));
+        Assert.Equal(2, ((Animation)theme.lightSideAutoskins[(int)BlockColor.Yellow][(int)DecoPosition.Island]).boards.Count);
+    }
+
+    [Fact]
     public void AutoSkinGivesEachCellTheSkinForItsPlace()
     {
         var skins = ThemeOf(Locale.HothA).GetAutoSkinsForSide(Project.Side.Light);

@@ -265,12 +265,13 @@ namespace GarvaRio {
 					} else if (b == 5) {
 						GridLocation l = new GridLocation (col, row);
 						Enemy e = null;
-						// Enemy cells are assumed to have a deco entry; a cell with byte 5 but no
-						// deco throws.
-						if (enemyMapping.TryGetValue (deco [l].id, out e)) {
+						Project p = null;
+						// An enemy cell without a deco entry (its id missing at load) is left
+						// without one.
+						if (deco.TryGetValue (l, out p) && enemyMapping.TryGetValue (p.id, out e)) {
 							deco [l] = e;
 						} else {
-							Debug.LogError ("Enemy mapping failed for id: " + deco [l].id);
+							Debug.LogError ("Enemy mapping failed for id: " + p?.id);
 						}
 					}
 				}

@@ -276,11 +276,12 @@ namespace GarvaRio
                         SpriteSize size = slice.frame.sourceSize;
                         boards.Add(new Board(data,(byte)size.w, (byte)size.h, pivot.x, pivot.y));
 
-                        // The loop consumes frames while the same animGroup continues. The step
+                        // The loop consumes frames while the same animGroup continues. Each step
                         // back below leaves i on the group's last frame, so the outer i++ lands on
                         // the first slice that did not match.
                         i+=1;
                         if(i==_autoSkins.Count){
+                            i -= 1;
                             break;
                         }
 
