@@ -52,12 +52,12 @@ public class GridLines : MonoBehaviour {
 		rt.anchorMax = Vector2.zero;
 		var lr = gridLineObj.GetComponent<LineRenderer>();
 		lr.positionCount = 6;
-		lr.SetPosition(0, bottomLeft + new Vector3(0f, width * 0.45f, 0f));
+		lr.SetPosition(0, bottomLeft + new Vector3(0f, height * 0.45f, 0f));
 		lr.SetPosition(1, bottomLeft + new Vector3(0f,height,0f));
 		lr.SetPosition(2, bottomLeft + new Vector3(width, height,0f));
 		lr.SetPosition(3, bottomLeft + new Vector3(width,0f,0f));
 		lr.SetPosition(4, bottomLeft);
-		lr.SetPosition(5, bottomLeft + new Vector3(0f, width * 0.55f,0f)); 
+		lr.SetPosition(5, bottomLeft + new Vector3(0f, height * 0.55f,0f)); 
 	}
 
 	private void CreateLine(Vector3 startPos, Vector3 endPos) {

@@ -143,6 +143,11 @@ public class BuilderTests : PlayTest
         var backgrounds = Object.FindObjectOfType<RoomBackground>();
         Assert.True(Pointer.Click(Program.Find("BackgroundOption#2")));
         Assert.Equal(ThemeOf(Locale.HothA).roomBackgrounds[0].id, SavedRoom(game).levelBackground?.id);
+        // Opened again, the list scrolls to that background, the second cell of the grid.
+        Click("DecorateTab");
+        Click("BackgroundTab");
+        var grid = backgrounds.scrollRect.content.GetComponent<GridLayoutGroup>();
+        Assert.Equal((grid.cellSize.x + grid.spacing.x + grid.padding.left) / backgrounds.scrollRect.content.sizeDelta.x, backgrounds.scrollRect.horizontalNormalizedPosition, 3);
 
         // Play-test starts at the hero's start; quitting from the pause menu comes back to the map.
         Click("TestButton");

@@ -184,6 +184,9 @@ namespace GameBuilder {
 				return;
 			}
 			CancelInvoke("activateLongPress");
+			// The single press is over, so the next press is a first finger again.
+			_touchCount = 0;
+			_currentFirstFinger = -1;
 			var loc = GetPositionFromTouch(eventData.pressPosition);
 			if(OnCellUp != null){OnCellUp(loc);}
 		}

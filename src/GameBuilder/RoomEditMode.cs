@@ -115,12 +115,11 @@ namespace GameBuilder
 
         public void ScrollToIndex(int index)
         {
-            // Example: index 2, cell width 100, spacing 10, left padding 5 gives 2*100*10+5 =
-            // 2005.
-            float pos = index * grid.cellSize.x * grid.spacing.x + grid.padding.left;
+            // Example: index 2, cell width 100, spacing 10, left padding 5 gives 2*(100+10)+5 =
+            // 225.
+            float pos = index * (grid.cellSize.x + grid.spacing.x) + grid.padding.left;
 
-            // The value is a fraction of the content width; 2005 over a width of 4000 gives about
-            // 0.5.
+            // The value is a fraction of the content width; 225 over a width of 450 gives 0.5.
             float percentage = pos / scrollRect.content.sizeDelta.x;
             scrollRect.horizontalNormalizedPosition = percentage;
         }

@@ -5,9 +5,9 @@ namespace GarvaRio
 {
     public class Lerpable {
         /// <summary>
-        /// Coroutine that moves rect from its current anchored position toward end over time
-        /// seconds, then calls onComplete. If time is zero or less the loop never runs, nothing
-        /// moves and onComplete is called at once.
+        /// Coroutine that moves rect from its current anchored position to end over time
+        /// seconds, then calls onComplete. If time is zero or less the loop never runs, the rect
+        /// is set to end and onComplete is called at once.
         /// </summary>
         public IEnumerator Lerp(RectTransform rect, Vector2 end, float time, System.Action onComplete=null) {
             float elapsedTime = 0f;
@@ -20,6 +20,7 @@ namespace GarvaRio
                 elapsedTime += Time.deltaTime;
                 yield return null;
             }
+            rect.anchoredPosition = end;
             if (onComplete != null) { onComplete(); }
         }
     }
