@@ -111,7 +111,7 @@ public class AutoType : MonoBehaviour
 
 			// Once the label reaches maxWidth, the width stays fixed and only the height follows,
 			// so the text wraps.
-			if( _uiText.rectTransform.sizeDelta.x >= maxWidth )
+			if( size.x >= maxWidth )
 			{
 				_uiText.rectTransform.sizeDelta = new Vector2( maxWidth, size.y );
 			}

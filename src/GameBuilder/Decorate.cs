@@ -202,12 +202,12 @@ namespace GameBuilder
 				// An id missing from blockInfos leaves info as Invalid, so the option gets a null
 				// config and a null name.
 				BlockInfo info = BlockInfo.Invalid;
-				blockInfos.TryGetValue(project.projectIdxID, out info);
+				if (!blockInfos.TryGetValue(project.projectIdxID, out info)) info = BlockInfo.Invalid;
 				option.InitPowerup(project, info);
 			}else if (blockColor == BlockColor.Orange)
 			{
 				BlockInfo info = BlockInfo.Invalid;
-				blockInfos.TryGetValue(project.projectIdxID, out info);
+				if (!blockInfos.TryGetValue(project.projectIdxID, out info)) info = BlockInfo.Invalid;
 				option.InitActionblock(project, info);
 			} else if(blockColor == BlockColor.Yellow) {
 				option.Init(project);

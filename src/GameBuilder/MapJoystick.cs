@@ -86,9 +86,10 @@ namespace GameBuilder {
 
 		public void OnEndDrag(PointerEventData eventData){
 			joystick.anchoredPosition = _joyStickInitialPosition;
-			// Clears the pause but does not stop a running resetRoutine, which will clear it again
-			// later.
+			// Clears the pause and stops a running resetRoutine, so it can't end the next drag's pause
+			// early.
 			_shouldStop = false;
+			StopCoroutine(_resetRoutine);
 		}
 	}
 }

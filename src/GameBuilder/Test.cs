@@ -52,7 +52,7 @@ public override void Init()
             SoundManager.Instance.PlayMusic(manager.game.locale);
             GameDepsController.Instance.gameplayController.SetTimeScale(ActiveState.ON);
             // Builder views and their input are disabled only when shouldHideStuff is set; Exit
-            // restores them under the same flag.
+            // restores them under the same flag, and the builder's music in any case.
             if (shouldHideStuff) {
                 foreach (Camera c in cameras) {
                     c.enabled = false;
@@ -88,9 +88,9 @@ public override void Init()
                 foreach (GraphicRaycaster r in _raycasters) {
                     r.enabled = true;
                 }
-			    SoundManager.Instance.StopAll (false);
-			    SoundManager.Instance.PlayBuilderMusic ();
             }
+			SoundManager.Instance.StopAll (false);
+			SoundManager.Instance.PlayBuilderMusic ();
 		}
 		private void handlePlayerDeath()
 		{
