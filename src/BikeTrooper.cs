@@ -194,9 +194,9 @@ public class BikeTrooper : EnemyController {
     // correction between 0.9 and 1.1.
     float correctionHeightMax = desiredFloatHeight + (desiredFloatHeight * hoverDelta);
     float correctionHeightMin = desiredFloatHeight - (desiredFloatHeight * hoverDelta);
-    // Speed grows with the height error: at height 0.5 it is 0.5 + (0.5 − 1) = 0; at 3 it is 2.5
-    // downward.
-    float upCorrectionForceWithDelta = upCorrectionForce + (currentFloatHeight - desiredFloatHeight);
+    // Speed grows with the height error: at height 0.5 it is 0.5 + |0.5 − 1| = 1 upward; at 3 it
+    // is 2.5 downward.
+    float upCorrectionForceWithDelta = upCorrectionForce + Mathf.Abs(currentFloatHeight - desiredFloatHeight);
     Vector3 upCorrection = Vector3.zero;
     if (currentFloatHeight < correctionHeightMin) {
       upCorrection += Vector3.up * upCorrectionForceWithDelta;

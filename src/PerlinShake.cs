@@ -42,6 +42,8 @@ public class PerlinShake : MonoBehaviour
         float playerScale = 1f;
         // random start so each shake samples a different stretch of noise
         float randomStart = Random.Range(-1000.0f, 1000.0f);
+        // the offset applied last frame, taken back before the next one and at the end
+        Vector3 offset = Vector3.zero;
 
         while (  elapsedTime < duration )
         {
@@ -66,11 +68,13 @@ public class PerlinShake : MonoBehaviour
             x *= magnitude * playerScale * damper;
             y *= magnitude * playerScale * damper;
 
-            transform.position += new Vector3(x, y, 0f);
+            transform.position += new Vector3(x, y, 0f) - offset;
+            offset = new Vector3(x, y, 0f);
             
             yield return null;
 
         }
+        transform.position -= offset;
         // cleared so the next PlayShake can start a new coroutine
         _shakeRoutine = null;
     }

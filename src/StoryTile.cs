@@ -39,9 +39,8 @@ public sealed class StoryTile : Tile
         CancelInvoke("updateParticles");
         CancelInvoke("checkForPlayer");
         killCheckpointMessageAnimation();
-        // Clears the whole shared list, not just this tile, so every tile's in-range entry is
-        // dropped.
-        StoryTilesInRange.Clear();
+        // Drops only this tile's in-range entry; the others stay while the player is near them.
+        StoryTilesInRange.Remove(this);
         GameplayPool.Instance.DespawnCheckpointEffect(_particleEffect);
         TilePool.Instance.Despawn<StoryTile>(this, TilePool.StoryPool);
     }

@@ -156,7 +156,7 @@ public class ThermalDetonator : PoolableComponent, IHandleAirJet
 	{
 		Vector2 dir = new Vector2(0f, 0f);
 		
-		int zAngle = (int)airJetTileTransform.localEulerAngles.z;
+		int zAngle = Mathf.RoundToInt(airJetTileTransform.localEulerAngles.z);
 		
 		switch (zAngle)
 		{

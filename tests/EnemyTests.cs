@@ -125,6 +125,17 @@ public class EnemyTests : PlayTest
     }
 
     [Fact]
+    public void TreetopVillagesBikeTrooperRisesToItsHoverHeightAsItComes()
+    {
+        PlayStory(1502490989);
+        WalkTo(88f);
+        EnemyTileT1 bike = Nearest(96f);
+        Player.Run(1f);
+        // One unit over the floor's top (79.5), give or take its bob.
+        Assert.InRange(bike.transform.localPosition.y, 80.4f, 80.7f);
+    }
+
+    [Fact]
     public void TheDetentionBlocksEnemiesCanKillTheHero()
     {
         PlayStory(1495126540);

@@ -129,6 +129,62 @@ public class LevelTests : PlayTest
         Assert.Equal(start + 3f, At.x, 0);
     }
 
+    // A built game of rooms side by side from Level.DefaultLocation, each with its blocks' configs, played with a pad.
+    static void PlayRooms(params (byte[] blocks, ConfigData[] configs)[] rooms)
+    {
+        BootHome();
+        Keyboard.Joystick("Microsoft Xbox One Wired Controller");
+        var game = new Game(false);
+        game.SetLocale(Locale.TatooineA, false);
+        game.SetTitle("Built", false);
+        for (int i = 0; i < rooms.Length; i++)
+        {
+            var room = new Level(new GridLocation(Level.DefaultLocation.c + i, Level.DefaultLocation.r), rooms[i].blocks);
+            foreach (ConfigData config in rooms[i].configs) room.configData[config.location] = config;
+            game.SetLevelAtLocation(room.location, room, false);
+        }
+        PersistController.Instance.SetGame(game);
+        Open("Gameplay");
+    }
+
+    [Fact]
+    public void AStoryBlockStaysInTalkRangeWhenOneBehindTheHeroStreamsOut()
+    {
+        PlayRooms((Room("..W..........", "GGGGGGGGGGGGG"), new ConfigData[] { new WhiteData(new GridLocation(2, 1), StoryBehavior.None, "Behind") }),
+            (Room("........W....", "GGGGGGGGGGGGG"), new ConfigData[] { new WhiteData(new GridLocation(8, 1), StoryBehavior.None, "Ahead") }));
+        WalkTo(99f);
+        Player.Run(1f);
+        Assert.DoesNotContain(Object.FindObjectsOfType<StoryTile>(), t => t.spawned && t.transform.localPosition.x == 80f);
+        Assert.Equal(new[] { 99f }, StoryTile.StoryTilesInRange.Select(t => t.transform.localPosition.x));
+    }
+
+    [Fact]
+    public void ALeftAirJetBlowsAThrownDetonatorBack()
+    {
+        PlayRooms((Room(".......O.....", ".............", ".............", "GGGGGGGGGGGGG"),
+            new ConfigData[] { new OrangeData(new GridLocation(7, 3), ActionBlock.AirJet, new AirJet(Direction.Left)) }));
+        Hero.inventory.AddBombs(1);
+        Press(KeyCode.Z);
+        ThermalDetonator bomb = Object.FindObjectsOfType<ThermalDetonator>().Single(b => b.spawned);
+        Assert.True(Player.RunUntil(() => bomb.transform.localPosition.x < At.x, 1), "the bomb at " + bomb.transform.localPosition);
+    }
+
+    [Fact]
+    public void ABombsShakeMovesTheCameraNoFurtherThanItsMagnitudeFromTheHero()
+    {
+        PlayStory(1495125859);
+        Hero.inventory.AddBombs(1);
+        Press(KeyCode.Z);
+        Transform camera = GameplayController.Instance.gameplayCamera.transform;
+        float furthest = 0f;
+        Player.RunUntil(() =>
+        {
+            furthest = Mathf.Max(furthest, (camera.position - Hero.transform.position + GameDepsController.Instance.smoothFollow.cameraOffset).magnitude);
+            return false;
+        }, 4);
+        Assert.InRange(furthest, 0f, camera.GetComponent<PerlinShake>().magnitude);
+    }
+
     // Runs right until x, lets go, and gives how far the hero goes on in a second, and whether it was on ice.
     static (float slid, bool onIce) SlideAfterRunningTo(float x)
     {
