@@ -753,16 +753,14 @@ public abstract class CharacterMovementController2D : MonoBehaviour, ITakeDamage
     public void HandleHealthPowerup(int healthAmount)
     {
         health += healthAmount;
-        // At full health the value is clamped and no event fires; the event gets a negative
-        // amount, as healing is reported as negative damage.
+        // Past full health the value is clamped; the event gets the amount actually healed,
+        // negative, as healing is reported as negative damage.
         if (health > attributes.health)
         {
+            healthAmount -= health - attributes.health;
             health = attributes.health;
         }
-        else
-        {
-            onPlayerHealthChanged?.Invoke(-1 * healthAmount);
-        }
+        onPlayerHealthChanged?.Invoke(-1 * healthAmount);
     }
 
     public void HandleHit(int damageAmount)
@@ -849,7 +847,7 @@ public abstract class CharacterMovementController2D : MonoBehaviour, ITakeDamage
         HandleHit(1);
 
         // dead handler - the hit can modify this so we need to relook at it
-        if (health == 0)
+        if (!enabled)
         {
             // On death the component was reset and disabled, so no knockback is queued.
             return;

@@ -63,9 +63,12 @@ public sealed class EnemyRenderer : BaseTileRenderer
             return;
         _currentAnimationOption = nextState;
 
-        // Only logs; the next line still throws when the state is missing.
+        // A missing state is logged and the current animation kept.
         if (!_enemyProject.states.ContainsKey(nextState))
+        {
             Debug.LogError("Could not find: " + nextState + " for enemy: " + _enemyProject.enemyType);
+            return;
+        }
 
         _animation = _enemyProject.states[nextState];
         SetFrame(0);

@@ -122,8 +122,7 @@ public class GameplayStreaming : MonoBehaviour
 		}
 		Array.Sort(BackgroundPositions, (WorldPos2D s1, WorldPos2D s2) => s1.CompareDistanceToOrigin(s2));
 		unloadBkgdMaxDistX = (float)backgroundPositionsWidth / 2f;
-		// Uses the width for both axes, so background height plays no part in unloading.
-		unloadBkgdMaxDistY = unloadBkgdMaxDistX;
+		unloadBkgdMaxDistY = (float)backgroundPositionsHeight / 2f;
 		_backgroundsToLoad = new List<WorldPos2D>(bkgdLoadBufferSize);
 		backgroundsToDespawn = new WorldPos2D[_unloadBufferSize];
 		base.enabled = true;
@@ -603,7 +602,7 @@ public class GameplayStreaming : MonoBehaviour
 		{
 			LevelBackground value = background.Value;
 			WorldPos2D key = background.Key;
-			if (Mathf.Abs(key.x - Mathf.FloorToInt(vector.x / 13f)) > unloadBkgdMaxDistX || Mathf.Abs(key.y - Mathf.FloorToInt(vector.y / 13f)) > unloadBkgdMaxDistY)
+			if (num < backgroundsToDespawn.Length && (Mathf.Abs(key.x - Mathf.FloorToInt(vector.x / 13f)) > unloadBkgdMaxDistX || Mathf.Abs(key.y - Mathf.FloorToInt(vector.y / 13f)) > unloadBkgdMaxDistY))
 			{
 				backgroundsToDespawn[num++] = key;
 				value.Despawn();

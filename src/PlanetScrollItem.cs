@@ -48,8 +48,8 @@ public class PlanetScrollItem : CarouselScrollItem {
     }
 
     /// <summary>
-    /// The flags are checked in a fixed order and the first true one wins. isDetentionBlock and
-    /// isEndorForest have no branch here and end in the error log.
+    /// The flags are checked in a fixed order and the first true one wins. isDetentionBlock plays
+    /// the Death Star's missions; isEndorForest has no branch here and ends in the error log.
     /// </summary>
     public void EstablishLightAndDarkSideGames(){
         if (isMosEisley){
@@ -72,7 +72,7 @@ public class PlanetScrollItem : CarouselScrollItem {
             lightSideHero = GarvaRio.CharacterOption.Chewie;
             darkSideHero = GarvaRio.CharacterOption.Vader;
         }
-        else if (isDeathStarHangar) {
+        else if (isDeathStarHangar || isDetentionBlock) {
             locale = GarvaRio.Locale.DeathStarA;
             lightSideHero = GarvaRio.CharacterOption.Leia;
             darkSideHero = GarvaRio.CharacterOption.Emperor;

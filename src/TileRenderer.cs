@@ -77,6 +77,7 @@ public class TileRenderer : BaseTileRenderer
             _boardMeshes.Add(null);
             // A single Board is one frame; 4.5 fps only sets how often its mesh is checked.
             SetUpAnimationProperties(1, 4.5f);
+            _currentFrameIndex = 0;
 
             // Backdated by a frame so the first Update draws at once.
             _timeOfLastFrameChange = Time.time - _frameDuration;
@@ -155,6 +156,8 @@ public class TileRenderer : BaseTileRenderer
         _collider.pathCount = 0;
         _collider.enabled = _colliderIsActive = false;
         _colliderExpirationTime = 0f;
+        // The paths are gone, so the next activation sets them again.
+        _currentColliderID = -1;
 
         if (enableTrigger)
             _colliderBuildTrigger.EnableTriggerCollider();
