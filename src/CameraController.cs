@@ -35,8 +35,8 @@ public class CameraController
     public void SetCameraAttributes(CameraAttributes attributes)
     {
         _attributes = attributes;
-        // applied at once with no tween; a running FOV tween is not killed and keeps writing
-        // fieldOfView
+        // applied at once with no tween; a running FOV tween is killed so it can't overwrite it
+        tween.Kill();
         SetFieldOfView(attributes.FOV);
         SetOffsetX(attributes.offsetX);
         SetOffsetY(attributes.offsetY);

@@ -135,6 +135,7 @@ public class GameplayInput : MonoBehaviour {
 		JumpHeld = false;
 		AttackPressedThisFrame = false;
 		AttackReleasedThisFrame = false;
+		AttackDragReleasedThisFrame = false;
         TalkPressedThisFrame = false;
         TalkReleasedThisFrame = false;
 		
