@@ -48,8 +48,8 @@ public class PlanetScrollItem : CarouselScrollItem {
     }
 
     /// <summary>
-    /// The flags are checked in a fixed order and the first true one wins. isDetentionBlock plays
-    /// the Death Star's missions; isEndorForest has no branch here and ends in the error log.
+    /// The flags are checked in a fixed order and the first true one wins. As in StoryModeController,
+    /// isDetentionBlock plays the Death Star's missions and isEndorForest Endor's.
     /// </summary>
     public void EstablishLightAndDarkSideGames(){
         if (isMosEisley){
@@ -67,7 +67,7 @@ public class PlanetScrollItem : CarouselScrollItem {
             lightSideHero = GarvaRio.CharacterOption.Leia;
             darkSideHero = GarvaRio.CharacterOption.Boba;
         }
-        else if (isBrightTreeVillage) {
+        else if (isBrightTreeVillage || isEndorForest) {
             locale = GarvaRio.Locale.EndorA;
             lightSideHero = GarvaRio.CharacterOption.Chewie;
             darkSideHero = GarvaRio.CharacterOption.Vader;
