@@ -86,6 +86,29 @@ public class BootTests : GameDataTest
     }
 
     [Fact]
+    public void ASheetFetchThatTimesOutAnswersOnlyWithTheTimeout()
+    {
+        // A sheet service that takes the connection and never answers.
+        var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        silent.Start();
+        System.Environment.SetEnvironmentVariable("GAME_SHEET_URL", "http://" + silent.LocalEndpoint + "/");
+        var responses = new System.Collections.Generic.List<string>();
+        System.Action<string> add = responses.Add;
+        CloudConnectorCore.OnResponse += add;
+        try
+        {
+            GoogleSheetsConnector.Instance.GetCharacterAttributes();
+            Player.Run(31f);
+            Assert.Equal(new[] { "TIME_OUT" }, responses);
+        }
+        finally
+        {
+            CloudConnectorCore.OnResponse -= add;
+            silent.Stop();
+        }
+    }
+
+    [Fact]
     public void BadWordFilterMatchesWholeWordsInAnyCase()
     {
         Crosstales.BWF.BWFManager.Load(Crosstales.BWF.Model.ManagerMask.All);
