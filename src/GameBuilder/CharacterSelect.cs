@@ -32,6 +32,7 @@ namespace GameBuilder {
 
         private Color _lockedColor = new Color(0.3f, 0.3f, 0.3f);
         private IUnlocks _unlocks;
+        private bool _choiceMade;
 
 		public override void Init ()
 		{
@@ -46,6 +47,7 @@ namespace GameBuilder {
             // Unlocks are reloaded on every entry so progress made elsewhere is picked up.
             _unlocks = new Unlocks();
             _unlocks.Load(PrefsManager.Instance.unlocks);
+            _choiceMade = false;
             autoType.Run();
 			clashEnter ();
 			for (int i = 0; i < characterButtons.Count; i++) {
@@ -132,6 +134,9 @@ namespace GameBuilder {
 				Debug.Log ("Locked choice");
 				return;
 			}
+			// Only the first tap counts while the clash panels slide away.
+			if (_choiceMade) return;
+			_choiceMade = true;
 			manager.SetCharacter (choice);
             // Switching waits until the clash panels have slid away.
             clashExit().OnComplete(()=> {

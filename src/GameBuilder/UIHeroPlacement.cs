@@ -76,6 +76,10 @@ namespace GameBuilder {
                 carets[2].anchoredPosition.y  - caretExpandedOffset), caretAnimationDuration).SetEase(caretAnimationEase).SetAutoKill(false);
             caretTweens[3] = carets[3].DOAnchorPos(new Vector2(carets[3].anchoredPosition.x - caretExpandedOffset, 
                 carets[3].anchoredPosition.y), caretAnimationDuration).SetEase(caretAnimationEase).SetAutoKill(false);
+            // Created paused, so the carets expand only on a press.
+            foreach (var t in caretTweens) {
+                t.Pause();
+            }
 		}
 
 		public void OnDestroy()

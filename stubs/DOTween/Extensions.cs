@@ -52,6 +52,12 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null && t.active) t.playing = false;
+            return t;
+        }
+
         public static void PlayForward(this Tween t)
         {
             if (t == null || !t.active) return;
