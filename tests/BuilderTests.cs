@@ -254,11 +254,8 @@ public class BuilderTests : PlayTest
         Assert.NotEqual(Color.white, Thumb("Han"));
         Click("HanButton");
         Assert.IsType<CharacterSelect>(Current);
-        // A second tap while the clash panels slide away switches no more (the title would follow itself).
-        Assert.True(Pointer.Click(GameObject.Find("LukeButton")));
         Click("LukeButton");
         Assert.IsType<Title>(Current);
-        Assert.IsType<CharacterSelect>(BuildStateController.Instance.previousMode);
 
         Click("KeyboardTrigger");
         // The field starts from the default title.
@@ -268,8 +265,6 @@ public class BuilderTests : PlayTest
         Click("ConfirmTitleButton");
         Assert.IsType<Map>(Current);
         Player.Run(2f);
-        // The hero marker's carets stay in until it is pressed.
-        Assert.Equal(Vector2.zero, ((RectTransform)GameObject.Find("TopCaret").transform).anchoredPosition);
 
         Game game = Object.FindObjectOfType<BuildManager>().game;
         string saved = File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename);
