@@ -187,11 +187,11 @@ namespace GarvaRio {
 			}
 			Dictionary<int, Project> lookup = Accessor.GetProjectLookup (locale, side);
 			for (int i = 0; i != Math.Min (projectKeys.Count, projectValues.Count); i++) {
-				Project obj1 = null;
+				Project project = null;
 				// Ids missing from the lookup are logged and skipped, so that cell falls back to
 				// the board default.
-				if (lookup.TryGetValue (projectValues [i], out obj1)) {
-					deco.Add (projectKeys [i], obj1);
+				if (lookup.TryGetValue (projectValues [i], out project)) {
+					deco.Add (projectKeys [i], project);
 				} else {
 					Debug.LogError ("Missing Deco Project " + projectValues [i] + " for Locale " + locale + ", key = " + projectKeys [i] + ", locInWorld = " + location + ", side = " + side);
 				}
@@ -203,13 +203,13 @@ namespace GarvaRio {
 			foreach (OrangeData config in orangeValues) {
 				// Keys come from each config's own location; two configs sharing a location throw
 				// on Add.
-				configData.Add (config.location, config as ConfigData);
+				configData.Add (config.location, config);
 			}
 			foreach (PinkData config in pinkValues) {
-				configData.Add (config.location, config as ConfigData);
+				configData.Add (config.location, config);
 			}
 			foreach (WhiteData config in whiteValues) {
-				configData.Add (config.location, config as ConfigData);
+				configData.Add (config.location, config);
 			}
 		}
 		
@@ -251,18 +251,18 @@ namespace GarvaRio {
 		/// <param name="themeSkins">The right set of autoskins (light/dark skins)</param>
 		/// <param name="enemyMapping">Mapping from old enemy to new enemy in case this is a SmashBlock/KeyBlock/Coin level decoration</param>
 		public void ApplySideChange ( Project[][] themeSkins, Dictionary<int, Enemy> enemyMapping ) {
-			// Coin skin is fixed at index [2][1] of the theme skin table.
-			var copy = themeSkins [2] [1];
+			// Coin skin is fixed at the Island slot of Yellow in the theme skin table.
+			var copy = themeSkins [(int)BlockColor.Yellow] [(int)DecoPosition.Island];
 			// Walks row by row so idx matches the flat wireframe index; the wireframe must hold at
 			// least 169 bytes.
 			for (int row = 0, idx = 0; row < 13; row++) {
 				for (int col = 0; col < 13; col++, idx++) {
 					// walk the board in order - Coin = 2, Enemy = 5
 					var b = wireframe [idx];
-					if (b == 2) {
+					if (b == (byte)BlockColor.Yellow) {
 						GridLocation l = new GridLocation (col, row);
 						deco [l] = copy;
-					} else if (b == 5) {
+					} else if (b == (byte)BlockColor.Purple) {
 						GridLocation l = new GridLocation (col, row);
 						Enemy e = null;
 						Project p = null;
@@ -349,8 +349,7 @@ namespace GarvaRio {
 		public Level RemoveBlockAtLocation (GridLocation loc) {
 			deco.Remove (loc);
 			RemoveConfigAtLocation (loc);
-			// 8 marks an empty cell in the wireframe.
-			wireframe [Utils.GetFlatIndexFromGridLocation (loc)] = 8; // empty
+			wireframe [Utils.GetFlatIndexFromGridLocation (loc)] = (byte)BlockColor.Blank;
 			return this;
 		}
 		
@@ -388,7 +387,7 @@ namespace GarvaRio {
 		/// <param name="loc">The location to check for the block</param>
 		public bool BlockExistsAtLocation (GridLocation loc) {
 			var b = wireframe [Utils.GetFlatIndexFromGridLocation (loc)];
-			return b != 8;
+			return b != (byte)BlockColor.Blank;
 		}
 
 		/// <summary>
