@@ -43,7 +43,6 @@ namespace GarvaRio
 
         static TextureUtils()
         {
-            var copySupport = SystemInfo.copyTextureSupport;
             CopySupported = false;
             InitPaletteColorsLookup();
             InitLevelBuffers();
@@ -202,7 +201,7 @@ namespace GarvaRio
                     {
                         if (lvl != null)
                         {
-                            _BoardColorBuffer[i] = _PaletteColors[(int)lvl.wireframe[i]];
+                            _BoardColorBuffer[i] = _PaletteColors[lvl.wireframe[i]];
                         }
                         else
                         {
@@ -340,9 +339,7 @@ namespace GarvaRio
                     }
                 }
 
-                // The literal 169 must match the board pixel count; it is also the length of
-                // _BoardColorBuffer and _BoardByteBuffer.
-                for (int p_bRow = 0; p_bRow < 169; p_bRow++)
+                for (int p_bRow = 0; p_bRow < Consts.PIXELS_PER_BOARD; p_bRow++)
                 {
                     var c = bytes[p_bRow];
                     if (c != (byte)BlockColor.Blank)
@@ -357,7 +354,7 @@ namespace GarvaRio
             }
             else
             {
-                for (int i = 0; i < 169; i++)
+                for (int i = 0; i < Consts.PIXELS_PER_BOARD; i++)
                 {
                     _BoardColorBuffer[i] = _PaletteColors[bytes[i]];
                 }
@@ -405,7 +402,7 @@ namespace GarvaRio
                     }
                 }
 
-                for (int p_bRow = 0; p_bRow < 169; p_bRow++)
+                for (int p_bRow = 0; p_bRow < Consts.PIXELS_PER_BOARD; p_bRow++)
                 {
                     var c = bytes[p_bRow];
                     if (c != (byte)BlockColor.Blank)
@@ -420,7 +417,7 @@ namespace GarvaRio
             }
             else
             {
-                for (int i = 0; i < 169; i++)
+                for (int i = 0; i < Consts.PIXELS_PER_BOARD; i++)
                 {
                     _BoardColorBuffer[i] = _PaletteColors[bytes[i]];
                 }
@@ -485,7 +482,7 @@ namespace GarvaRio
                 // overwrite it.
                 if (hover != null)
                 {
-                    for (int p_bRow = 0; p_bRow < 169; p_bRow++)
+                    for (int p_bRow = 0; p_bRow < Consts.PIXELS_PER_BOARD; p_bRow++)
                     {
                         var c = bytes[p_bRow];
                         if (c != (byte)BlockColor.Blank)
@@ -551,7 +548,7 @@ namespace GarvaRio
 
                 if (bytes != null)
                 {
-                    for (int p_bRow = 0; p_bRow < 169; p_bRow++)
+                    for (int p_bRow = 0; p_bRow < Consts.PIXELS_PER_BOARD; p_bRow++)
                     {
                         var c = bytes[p_bRow];
                         if (c != (byte)BlockColor.Blank)
@@ -644,13 +641,13 @@ namespace GarvaRio
                         var anim = p as Animation;
                         if (anim.boards.Count > 0)
                         {
-                            bytes = ((Animation)p).boards[0].colors;
+                            bytes = anim.boards[0].colors;
                         }
                         else
                         {
-                            // An animation with no boards draws as 169 zero bytes. This avoids
+                            // An animation with no boards draws as a board of zero bytes. This avoids
                             // indexing boards[0] on an empty list.
-                            bytes = new byte[169];
+                            bytes = new byte[Consts.PIXELS_PER_BOARD];
                         }
                     }
                     break;

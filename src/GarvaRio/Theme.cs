@@ -112,7 +112,6 @@ namespace GarvaRio
 
         public void GenerateBackgrounds(List<Slice> slices, ref Background[] array) {
             array = new Background[slices.Count];
-            List<Background> list = new List<Background>();
             
             for(int i=0;i<array.Length;i++){
                 Slice slice = slices[i];
@@ -200,9 +199,9 @@ namespace GarvaRio
                     int thisEnemyID = slice.enemyID;
                     int nextEnemyID = slice.enemyID;
 
-                    // Enemy 1000002 ignores the side written in its slice. It is light-side in
+                    // The Jawa ignores the side written in its slice. It is light-side in
                     // Tatooine B and neutral, so on both sides, everywhere else.
-                    if(thisEnemyID == 1000002){
+                    if(thisEnemyID == (int)EnemyOption.Jawa){
                         if(locale == Locale.TatooineB){
                             enemySide = Project.Side.Light;
                         } else {
@@ -385,8 +384,7 @@ namespace GarvaRio
                             j+=1;
                             if (j == _decalSlices.Count) break;
 
-                            Slice next = _decalSlices[j];
-                            slice = next;
+                            slice = _decalSlices[j];
                         }
 
                         Animation anim = new Animation(boards);
@@ -450,14 +448,12 @@ namespace GarvaRio
                     SpritePivot pivot = slice.frame.pivot;
                     SpriteSize size = slice.frame.sourceSize;
                     Board board = new Board(data,(byte)size.w, (byte)size.h, pivot.x, pivot.y);
-                    List<Board> bs = anim.boards;
-                    bs.Add(board);
+                    anim.boards.Add(board);
                 }
                 
                 foreach (KeyValuePair<AnimationOption, Animation> animKVP in dict)
                 {
-                    Animation animToAdd = animKVP.Value;
-                    animToAdd.boards.TrimExcess();
+                    animKVP.Value.boards.TrimExcess();
                 }
 
                 Enemy enemy = new Enemy(enemyID, enemySide, dict);
