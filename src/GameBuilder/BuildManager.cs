@@ -181,8 +181,8 @@ public class BuildManager : MonoBehaviour {
     }
 
     public void SetLayout (BlockColor[,] layout) {
-        // 169 bytes is one 13x13 room, matching the factor of 13 used for world positions below.
-        byte[] byteArray = new byte [169];
+        // One 13x13 room, matching the factor of 13 used for world positions below.
+        byte[] byteArray = new byte [Consts.PIXELS_PER_BOARD];
         Utils.SetBoardArrayFromMatrix (layout, byteArray);
 
 

@@ -116,13 +116,13 @@ namespace GameBuilder
             switch (zoom)
             {
                 // Zoom levels 0 and 1 hide the enemies; only level 2 calls Activate.
-                case 0:
+                case MapVisualizer.ZOOM_NONE:
                     DeActivate();
                     break;
-                case 1:
+                case MapVisualizer.ZOOM_DEFAULT:
                     DeActivate();
                     break;
-                case 2:
+                case MapVisualizer.ZOOM_ACTIVE:
                     Activate();
                     break;
             }

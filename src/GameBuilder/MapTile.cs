@@ -37,16 +37,16 @@ namespace GameBuilder {
 
       this.rect = transform as RectTransform;
       this.uiBoard = this.GetComponentInChildren<UIBoard>();
-      this.blockColors = new byte[169];
+      this.blockColors = new byte[Consts.PIXELS_PER_BOARD];
     }
 
     public void Reset(bool applyTextureChanges) {
       this.ResetDetailSprite(applyTextureChanges);
 
-      // Every block colour goes back to 8, so the loop must cover the same 169 entries Awake
+      // Every block colour goes back to Blank, so the loop must cover the same entries Awake
       // allocated. Fewer leaves stale colours and more throws.
-      for (int i = 0; i < 169; i++) {
-        this.blockColors[i] = 8;
+      for (int i = 0; i < Consts.PIXELS_PER_BOARD; i++) {
+        this.blockColors[i] = (byte)BlockColor.Blank;
       }
       DeActivate();
       isBlank = true;
@@ -133,12 +133,12 @@ namespace GameBuilder {
 
       // The shine only follows the tile at the first zoom level, and enemies are only built at the
       // third.
-      if (this.controller.currentZoom == this.controller.zoomLevels[0]) {
+      if (this.controller.currentZoom == this.controller.zoomLevels[MapVisualizer.ZOOM_NONE]) {
         this.shine.Move(this);
         this.shine.shouldAnimate = true;
       }
 
-      if (this.controller.currentZoom == this.controller.zoomLevels[2]) {
+      if (this.controller.currentZoom == this.controller.zoomLevels[MapVisualizer.ZOOM_ACTIVE]) {
         this.SetupEnemies();
       }
     }
@@ -200,17 +200,17 @@ namespace GameBuilder {
       // Zoom changes affect only the selected tile, because the shine and enemies belong to it.
       if (!this.isActive) { return; }
       switch (zoom) {
-        case 0:
+        case MapVisualizer.ZOOM_NONE:
           // Enemies are cleared before the shine comes back at the closest-out zoom.
           this.DumpEnemies();
           this.shine.Move(this);
           this.shine.shouldAnimate = true;
 
           break;
-        case 1:
+        case MapVisualizer.ZOOM_DEFAULT:
           this.shine.shouldAnimate = false;
           break;
-        case 2:
+        case MapVisualizer.ZOOM_ACTIVE:
           this.SetupEnemies();
           this.shine.shouldAnimate = false;
           break;

@@ -147,7 +147,7 @@ namespace GameBuilder
 
 			// Arrow keys shift rooms only when zoomed into a room; on the whole-map view they do
 			// nothing.
-			if (currentZoom == zoomLevels[0])
+			if (currentZoom == zoomLevels[ZOOM_NONE])
 				return;
 
 			// handle location shifting
@@ -222,7 +222,7 @@ namespace GameBuilder
 			}
 			// Zoom state is compared by exact float equality against zoomLevels everywhere, so
 			// currentZoom must only ever be assigned from this array.
-			currentZoom = zoomLevels[0];
+			currentZoom = zoomLevels[ZOOM_NONE];
 			uiSliderZoom.transform.localScale = Vector3.one;
 		}
 
@@ -332,8 +332,8 @@ namespace GameBuilder
 			else
 			{
 				// Existing games open zoomed into the start room (zoom index 2).
-				uiSliderZoom.value = 2;
-				handleZoomLevel(2f);
+				uiSliderZoom.value = ZOOM_ACTIVE;
+				handleZoomLevel(ZOOM_ACTIVE);
 			}
 		}
 
@@ -378,8 +378,8 @@ namespace GameBuilder
 		public void StartNewGame()
 		{
 			buildManager.SetLayout(GarvaRio.AssetUtilities.DefaultLayout);
-			uiSliderZoom.value = 2;
-			handleZoomLevel(2f);
+			uiSliderZoom.value = ZOOM_ACTIVE;
+			handleZoomLevel(ZOOM_ACTIVE);
 		}
 
 		public void SetTileTexture(GarvaRio.GridLocation loc, byte[] colors)
@@ -413,9 +413,9 @@ namespace GameBuilder
 
 			// if the 'zoomOffsets' index changes (becomes higher), make sure to update the below check
 			// this corrects the camera if the room you are moving between has different zoom values
-			if (currentZoom == zoomLevels[1] || currentZoom == zoomLevels[2])
+			if (currentZoom == zoomLevels[ZOOM_DEFAULT] || currentZoom == zoomLevels[ZOOM_ACTIVE])
 			{
-				var zoomValueIndex = (currentZoom == zoomLevels[1]) ? 1 : 2;
+				var zoomValueIndex = (currentZoom == zoomLevels[ZOOM_DEFAULT]) ? ZOOM_DEFAULT : ZOOM_ACTIVE;
 				Vector3 pos = currentActiveTile.transform.position - zoomOffsets[zoomValueIndex];
 				canSwitchRooms = false;
 				worldSpaceCamera.transform.DOMove(pos, 0.5f).SetEase(Ease.InQuad).Play().OnComplete(() =>
@@ -505,11 +505,11 @@ namespace GameBuilder
 			var heroLocation = buildManager.game.heroStartPosition;
 			// On the whole map a press selects a room; in room view it moves the hero start inside
 			// the current hero room; at zoom index 1 it does nothing.
-			if (currentZoom == zoomLevels[0])
+			if (currentZoom == zoomLevels[ZOOM_NONE])
 			{ 
 				SwitchMapTile(loc);
 			}
-			else if (currentZoom == zoomLevels[2])
+			else if (currentZoom == zoomLevels[ZOOM_ACTIVE])
 			{
 				var location = new GarvaRio.WorldLocation(heroLocation.levelLocationInWorld, loc);
 				buildManager.SetHeroLocation(location);
@@ -538,7 +538,7 @@ namespace GameBuilder
 
 		private void handleDrag(GarvaRio.GridLocation loc, Vector2 direction)
 		{
-			if (currentZoom != zoomLevels[1])
+			if (currentZoom != zoomLevels[ZOOM_DEFAULT])
 				return;
 
 			// The swipe is inverted so dragging content left moves to the room on the right, and
@@ -553,7 +553,7 @@ namespace GameBuilder
 			// Pinch start only changes the room from the whole-map view; a currentZoom not in
 			// zoomLevels gives -1, which also passes.
 			var idx = Array.IndexOf(zoomLevels, currentZoom);
-			if (idx > 0)
+			if (idx > ZOOM_NONE)
 				return;
 
 			SwitchMapTile(loc);
@@ -572,7 +572,7 @@ namespace GameBuilder
 
 			// One step per pinch; _canZoom stays false until HandlePinchEnd so a single gesture
 			// changes zoom by at most one level.
-			idx = Mathf.Clamp(idx, 0, 2);
+			idx = Mathf.Clamp(idx, ZOOM_NONE, ZOOM_ACTIVE);
 			uiSliderZoom.value = idx;
 			_canZoom = false;
 		}
@@ -584,16 +584,16 @@ namespace GameBuilder
 
 		public void HandleZoomTogglePressed()
 		{
-			if (currentZoom == zoomLevels[0])
+			if (currentZoom == zoomLevels[ZOOM_NONE])
 			{
-				handleZoomLevel(2f);
+				handleZoomLevel(ZOOM_ACTIVE);
 				// Re-assigns the value handleZoomLevel already set.
-				currentZoom = zoomLevels[2];
+				currentZoom = zoomLevels[ZOOM_ACTIVE];
 			}
 			else
 			{
-				handleZoomLevel(0f);
-				currentZoom = zoomLevels[0];
+				handleZoomLevel(ZOOM_NONE);
+				currentZoom = zoomLevels[ZOOM_NONE];
 			}
 		}
 
@@ -668,22 +668,22 @@ namespace GameBuilder
 			// val must be 0, 1 or 2; it indexes zoomLevels and zoomOffsets directly.
 			var pos = currentActiveTile.transform.position - zoomOffsets[(int) val];
 
-			if ((int) val == 0) // full board
+			if ((int) val == ZOOM_NONE) // full board
 			{
 				startColor = Black;
 				rawTargetScale = Vector3.one;
 				// The whole-map view centres on the middle tile (6, 6) of the 13x13 grid.
-				pos = _tiles[6, 6].transform.position - zoomOffsets[0];
+				pos = _tiles[6, 6].transform.position - zoomOffsets[ZOOM_NONE];
 				uiHero.ShowAtLocation(currentActiveTile.gridLocation);
 				zoomIconVerticalStem.transform.localScale = Vector3.one;
 				mapArrows.transform.localScale = Vector3.zero;
 			}
-			else if ((int) val == 1)
+			else if ((int) val == ZOOM_DEFAULT)
 			{
 				startColor = GrayLight;
 				uiHero.Hide();
 			}
-			else if ((int) val == 2) // nearly invisible with arrows visible
+			else if ((int) val == ZOOM_ACTIVE) // nearly invisible with arrows visible
 			{
 				startColor = GrayTransparent;
 				uiHero.ShowAtLocation(buildManager.game.heroStartPosition.locationInBoard);
@@ -694,7 +694,7 @@ namespace GameBuilder
 			worldSpaceCamera.DOOrthoSize(currentZoom, 0.3f).Play();
 			worldSpaceCamera.transform.DOMove(pos, 0.3f).Play();
 			// The grid overlay is hidden only at the middle zoom level.
-			gridRect.gameObject.SetActive((int) val != 1);
+			gridRect.gameObject.SetActive((int) val != ZOOM_DEFAULT);
 			uiImageTray.DOColor(startColor, 0.2f).Play();
 			ScaleTiles(rawTargetScale);
 			// The hero is hidden instantly, then grows back after 0.3 s, matching the camera tween

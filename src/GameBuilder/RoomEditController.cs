@@ -91,7 +91,7 @@ namespace GameBuilder
         {
             // Decorate options are rebuilt only when zoom reaches level 2 while decorate mode is
             // current.
-            if (val == 2 && currentMode == decorateMode)
+            if (val == MapVisualizer.ZOOM_ACTIVE && currentMode == decorateMode)
             {
                 decorateMode.PopulateOptions();
             }

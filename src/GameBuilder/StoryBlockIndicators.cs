@@ -147,13 +147,13 @@ namespace GameBuilder
         {
             switch (zoom)
             {
-                case 0:
+                case MapVisualizer.ZOOM_NONE:
                     DeActivate();
                     break;
-                case 1:
+                case MapVisualizer.ZOOM_DEFAULT:
                     DeActivate();
                     break;
-                case 2:
+                case MapVisualizer.ZOOM_ACTIVE:
                     Activate();
                     break;
             }
