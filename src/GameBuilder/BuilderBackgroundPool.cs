@@ -63,7 +63,7 @@ namespace GameBuilder
 
 		private void AddItemToPool()
 		{
-			GameObject go = GameObject.Instantiate(prefab) as GameObject;
+			GameObject go = GameObject.Instantiate(prefab);
 			go.name = prefab.name;
 			var component = go.GetComponent<BuilderBackground>();
 			component.EarlyAwake();

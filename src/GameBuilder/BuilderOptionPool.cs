@@ -62,7 +62,7 @@ namespace GameBuilder
 
 		private void AddItemToPool()
 		{
-			GameObject go = GameObject.Instantiate(prefab) as GameObject;
+			GameObject go = GameObject.Instantiate(prefab);
 			go.name = prefab.name;
 			var component = go.GetComponent<BuilderOption>();
 			component.EarlyAwake();

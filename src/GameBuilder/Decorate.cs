@@ -243,12 +243,12 @@ namespace GameBuilder
 			{
 				if (_option != currentOption)
 				{
-					(_option as UIDecoOption).DeActivate();
+					_option.DeActivate();
 				}
 			}
 			if (currentOption == null)
 				return;
-			(currentOption as UIDecoOption).Activate();
+			currentOption.Activate();
 		}
 
 		/// <summary>
@@ -324,12 +324,12 @@ namespace GameBuilder
             {
                 foreach (var option in options)
                 {
-                    (option as UIDecoOption).DeActivate();
+                    option.DeActivate();
                 }
             }
             else if (currentOption != null)
             {
-                (currentOption as UIDecoOption).Activate();
+                currentOption.Activate();
             }
         }
 

@@ -62,7 +62,7 @@ public class GameLibraryItem : MonoBehaviour
 		if (gameData != null) {
 			// Unsubscribe before subscribing, so a reused cell never handles one click twice.
 			unsubscribeGameEvents();
-			gameMeta = gameData as GameMeta;
+			gameMeta = gameData;
 			subscribeGameEvents();
 		
 			UpdateVisual();

@@ -41,7 +41,6 @@ public override void Init()
             base.Enter();
             GameDepsController.Instance.gameBackground.Activate();
 
-            WorldLocation winLoc = manager.game.heroStartPosition;
             // ToggleGameplay returns the player, whose death event is subscribed below and must be
             // unsubscribed in Exit.
             player = GameDepsController.Instance.gameplayController.ToggleGameplay(GameplayController.ToggleState.On);

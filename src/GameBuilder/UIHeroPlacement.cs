@@ -145,7 +145,6 @@ namespace GameBuilder {
             currentPointerLocation = loc;
             Move(currentPointerLocation);
             sound.Play();
-			Vector2 posDelta = eventData.position - lastPointerPosition;
 			lastPointerPosition = eventData.position;
 		}
 
