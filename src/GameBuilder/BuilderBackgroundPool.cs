@@ -52,7 +52,7 @@ namespace GameBuilder
 			AllocateObjectsForPool<BuilderBackground>(pool, prefab, poolSize);
 		}
 
-		private void AllocateObjectsForPool<BuilderBackground>(Stack<BuilderBackground> pool, GameObject prefab, int capacity)
+		private void AllocateObjectsForPool<T>(Stack<T> pool, GameObject prefab, int capacity)
 		{
 
 			for (int i = 0; i < capacity; i++)

@@ -51,7 +51,7 @@ namespace GameBuilder
 			AllocateObjectsForPool<BuilderOption>(pool, prefab, poolSize);
 		}
 
-		private void AllocateObjectsForPool<BuilderOption>(Stack<BuilderOption> pool, GameObject prefab, int capacity)
+		private void AllocateObjectsForPool<T>(Stack<T> pool, GameObject prefab, int capacity)
 		{
 
 			for (int i = 0; i < capacity; i++)

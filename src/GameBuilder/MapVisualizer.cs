@@ -323,7 +323,7 @@ namespace GameBuilder
 			}
 
 			currentActiveTile = _tiles[startLocation.c, startLocation.r];
-			activateCurrentTitle();
+			activateCurrentTile();
 			if (usedDefaultLocation)
 			{
 				// this is the default, so process it!
@@ -365,7 +365,7 @@ namespace GameBuilder
 					go.transform.localPosition = Vector3.one;
 					var tile = go.GetComponent<MapTile>();
 					_tiles[c, r] = tile;
-					tile.rect.anchoredPosition = new Vector2((float)c * total + 6.5f, (float)r * total + 6.5f);
+					tile.rect.anchoredPosition = new Vector2(c * total + 6.5f, r * total + 6.5f);
 					// Tile order r-outer, c-inner means tile (c, r) takes sprite r * 13 + c.
 					tile.Init(new GarvaRio.GridLocation(c, r), _mapTileSprites[spriteIdx], this);
 					spriteIdx++;
@@ -420,15 +420,15 @@ namespace GameBuilder
 				canSwitchRooms = false;
 				worldSpaceCamera.transform.DOMove(pos, 0.5f).SetEase(Ease.InQuad).Play().OnComplete(() =>
 				{
-					activateCurrentTitle();
+					activateCurrentTile();
 					canSwitchRooms = true;
 				});
 			}
 			else
-				activateCurrentTitle();
+				activateCurrentTile();
 		}
 
-		private void activateCurrentTitle()
+		private void activateCurrentTile()
 		{
 			// Listeners receive the new room together with the hero's start cell inside its board.
 			OnTileSelect?.Invoke(new GarvaRio.WorldLocation(currentActiveTile.gridLocation, buildManager.game.heroStartPosition.locationInBoard));
