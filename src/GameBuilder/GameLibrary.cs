@@ -76,8 +76,8 @@ public class GameLibrary : Library
 		// Find Index
 		int gameDataIndex = -1;
 		for (int i = 0; i < _data.Count; i++) {
-			GameMeta test = _data[i];
-			if (test.id == game.id) {
+			GameMeta meta = _data[i];
+			if (meta.id == game.id) {
 				gameDataIndex = i;
 				break;
 			}

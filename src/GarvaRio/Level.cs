@@ -252,7 +252,7 @@ namespace GarvaRio {
 		/// <param name="enemyMapping">Mapping from old enemy to new enemy in case this is a SmashBlock/KeyBlock/Coin level decoration</param>
 		public void ApplySideChange ( Project[][] themeSkins, Dictionary<int, Enemy> enemyMapping ) {
 			// Coin skin is fixed at the Island slot of Yellow in the theme skin table.
-			var copy = themeSkins [(int)BlockColor.Yellow] [(int)DecoPosition.Island];
+			var coinSkin = themeSkins [(int)BlockColor.Yellow] [(int)DecoPosition.Island];
 			// Walks row by row so idx matches the flat wireframe index; the wireframe must hold at
 			// least 169 bytes.
 			for (int row = 0, idx = 0; row < 13; row++) {
@@ -261,7 +261,7 @@ namespace GarvaRio {
 					var b = wireframe [idx];
 					if (b == (byte)BlockColor.Yellow) {
 						GridLocation l = new GridLocation (col, row);
-						deco [l] = copy;
+						deco [l] = coinSkin;
 					} else if (b == (byte)BlockColor.Purple) {
 						GridLocation l = new GridLocation (col, row);
 						Enemy e = null;
