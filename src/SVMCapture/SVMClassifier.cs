@@ -1,6 +1,5 @@
 using LibUnitySVM;
 using OpenCVForUnity;
-using System;
 
 namespace SVMCapture
 {
@@ -111,8 +110,8 @@ namespace SVMCapture
             // for the square to be non-empty.
             int innerSquareSize = submatSize - (2 * inset);
 
-            // Type 0 is single-channel 8-bit; 255 marks pixels that count toward the mean.
-            mask = Mat.zeros(submatSize, submatSize, 0);
+            // 255 marks pixels that count toward the mean.
+            mask = Mat.zeros(submatSize, submatSize, CvType.CV_8UC1);
             Mat innerSubMat = mask.submat(inset, inset + innerSquareSize, inset, inset + innerSquareSize);
             innerSubMat.setTo(new Scalar(255));
         }
@@ -156,7 +155,7 @@ namespace SVMCapture
                     for (int meanIndex = 0; meanIndex < _MeanBuffer.Length - 1; meanIndex++)
                     {
                         SVMNode node = new SVMNode();
-                        node.Index = Convert.ToInt32(meanIndex + 1);
+                        node.Index = meanIndex + 1;
                         node.Value = _MeanBuffer[meanIndex];
                         predictionInput[meanIndex] = node;
                     }
@@ -182,7 +181,7 @@ namespace SVMCapture
                     for (int meanIndex = 0; meanIndex < _MeanBuffer.Length - 1; meanIndex++)
                     {
                         SVMNode node = new SVMNode();
-                        node.Index = Convert.ToInt32(meanIndex + 1);
+                        node.Index = meanIndex + 1;
                         node.Value = _MeanBuffer[meanIndex];
                         predictionInput[meanIndex] = node;
                     }
@@ -218,7 +217,7 @@ namespace SVMCapture
                         for (int meanIndex = 0; meanIndex < _MeanBuffer.Length; meanIndex++)
                         {
                             SVMNode node = new SVMNode();
-                            node.Index = Convert.ToInt32(meanIndex + 1);
+                            node.Index = meanIndex + 1;
                             node.Value = _MeanBuffer[meanIndex];
                             predictionInput[meanIndex] = node;
                         }

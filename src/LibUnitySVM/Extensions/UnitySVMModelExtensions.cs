@@ -33,8 +33,8 @@ namespace LibUnitySVM.Extensions
             {
                 savebuffer = savebuffer + "coef0 " + param.Coef0 + "\n";
             }
-            int nr_class = (int)model.ClassCount;
-            int l = (int)model.TotalSVCount;
+            int nr_class = model.ClassCount;
+            int l = model.TotalSVCount;
             savebuffer = savebuffer + "nr_class " + nr_class + "\n";
             savebuffer = savebuffer + "total_sv " + l + "\n";
 
