@@ -1,4 +1,5 @@
 using CallaZa;
+using GarvaRio;
 using OpenCVForUnity;
 using UnityEngine;
 
@@ -36,7 +37,7 @@ public class CaptureController : MonoBehaviour, ICaptureInterface
     [SerializeField] private float _logoTimeout = 5f;
 
     private readonly ColorClassifier _classifier = new ColorClassifier();
-    private readonly byte[,] _classifiedColors = new byte[13, 13];
+    private readonly byte[,] _classifiedColors = new byte[Consts.PIXELS_WIDE_PER_BOARD, Consts.PIXELS_WIDE_PER_BOARD];
     private bool _ready, _tracking, _boardFound, _logoVerified;
     private float _logoSearchStart;
 
@@ -79,7 +80,7 @@ public class CaptureController : MonoBehaviour, ICaptureInterface
     public void CopyLatestColors(byte[] colorBuffer)
     {
         for (int i = 0; i < colorBuffer.Length; i++)
-            colorBuffer[i] = _classifiedColors[i % 13, i / 13];
+            colorBuffer[i] = _classifiedColors[i % Consts.PIXELS_WIDE_PER_BOARD, i / Consts.PIXELS_WIDE_PER_BOARD];
     }
 
     public bool IsCaptureReady()

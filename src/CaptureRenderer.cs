@@ -34,7 +34,7 @@ public class CaptureRenderer : MonoBehaviour
     {
         if (gridMat == null)
         {
-            gridMat = new Mat(13 * _cellSize, 13 * _cellSize, CvType.CV_8UC3);
+            gridMat = new Mat(GarvaRio.Consts.PIXELS_WIDE_PER_BOARD * _cellSize, GarvaRio.Consts.PIXELS_WIDE_PER_BOARD * _cellSize, CvType.CV_8UC3);
             stripMat = Mat.zeros(8 * _registerSize, 8 * _registerSize, CvType.CV_8UC3);
             blankMat = new Mat(_blankSize, _blankSize, CvType.CV_8UC3);
             logoMat = new Mat(_logoHeight, _logoWidth, CvType.CV_8UC4);

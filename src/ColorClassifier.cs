@@ -31,7 +31,7 @@ public class ColorClassifier
     private        CaptureController   _controller;
     
 
-    private byte[,][] _classifiedColorBuffer = new byte[13,13][];
+    private byte[,][] _classifiedColorBuffer = new byte[GRID_DIVISIONS_PER_AXIS,GRID_DIVISIONS_PER_AXIS][];
     public  int       bufferSize             { get; private set; }
     public  float     fps                    { get; private set; }
 
@@ -43,7 +43,7 @@ public class ColorClassifier
         this._blank = blankColor;
         
         this.InitBuffer();
-        this.UpdateBufferSize(35);
+        this.UpdateBufferSize(BUFFER_MAX);
         this.InitColorRegisters(colorRegisterStripMat, maskInset: 2);
         this.InitGrid(gridMat, maskInset: 3);
         this.InitBlank(blankMat);
@@ -73,7 +73,7 @@ public class ColorClassifier
     {
         // The size is clamped to 10..35 because the per-cell arrays hold BUFFER_MAX slots.
         if (_bufferSize < 10)       { _bufferSize = 10;  }
-        else if (_bufferSize > 35)  { _bufferSize = 35;  }
+        else if (_bufferSize > BUFFER_MAX)  { _bufferSize = BUFFER_MAX;  }
 
         bufferSize = _bufferSize;
     }
