@@ -46,7 +46,7 @@ public class ClassifierDebugDisplay : MonoBehaviour
         _captureController.CopyLatestColors(_byteColors);
         for (int i = 0; i < _byteColors.Length; i++)
         {
-            _displayColors[i] = _colorLookup[(int)_byteColors[i]];
+            _displayColors[i] = _colorLookup[_byteColors[i]];
         }
         _displayTexture.SetPixels32(_displayColors);
         _displayTexture.Apply();

@@ -89,7 +89,7 @@ public sealed class CornerLocator : MonoBehaviour
         {
             // The corner is written through a ref so the array is updated in place each frame.
             ref Vector2 corner = ref corners[i];
-            corner = GetCornerUVLocation((CornerID)(byte)i);
+            corner = GetCornerUVLocation((CornerID)i);
         }
     }
 
