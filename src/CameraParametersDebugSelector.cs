@@ -39,15 +39,15 @@ public class CameraParametersDebugSelector : MonoBehaviour
     private void OnEnable()
     {
         // Paired with OnDisable, so a disabled selector never copies files.
-        _dropdown.onValueChanged.AddListener(SaveSelectedFileToResources);
+        _dropdown.onValueChanged.AddListener(SaveSelectedFileToPersistentData);
     }
 
     private void OnDisable()
     {
-        _dropdown.onValueChanged.RemoveListener(SaveSelectedFileToResources);
+        _dropdown.onValueChanged.RemoveListener(SaveSelectedFileToPersistentData);
     }
 
-    private void SaveSelectedFileToResources(int index)
+    private void SaveSelectedFileToPersistentData(int index)
     {
         string filename = _options[index];
         DeviceHandler.SaveFileFromResourcesToPersistentData(filename);

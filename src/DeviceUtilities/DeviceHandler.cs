@@ -99,7 +99,7 @@ namespace DeviceUtilities
 		public static string[] iPhone6Names = new string[] {
 			"iPhone7,2"};
 		
-		public static string[] KindleFireUltimatePoopNames = new string[] {"Amazon KFFOWI"}; ////THESE ARE NOT POOP
+		public static string[] KindleFire5Names = new string[] {"Amazon KFFOWI"};
 		public static string[] KindleFireHD8Names = new string[] {"Amazon KFMEWI"};
 		public static string[] KindleFireHD89Names = new string[] {"Amazon KFSAWI"};
 		
@@ -138,7 +138,7 @@ namespace DeviceUtilities
 			{Device.iPhone6Plus, iPhone6PlusNames},
 			{Device.iPhone6, iPhone6Names},
 
-			{Device.KindleFire5, KindleFireUltimatePoopNames},
+			{Device.KindleFire5, KindleFire5Names},
 			{Device.KindleFireHD8, KindleFireHD8Names},
 			{Device.KindleFireHD89, KindleFireHD89Names},
 
