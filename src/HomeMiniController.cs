@@ -49,7 +49,7 @@ public class HomeMiniController : MonoBehaviour {
 
     // Work on a copy so fading the transparency never changes the shared material asset; OnDestroy
     // destroys this copy.
-    _gameBgMaterial = Instantiate(gameBackgroundMaterial) as Material;
+    _gameBgMaterial = Instantiate(gameBackgroundMaterial);
     // Start fully transparent; Update raises it to 1 once TransitionToGame sets the fade start
     // time.
     _gameBgMaterial.SetFloat("_Transparency", 0f);
@@ -79,12 +79,12 @@ public class HomeMiniController : MonoBehaviour {
       // Gameplay time is stopped while the intro plays; TransitionToGame switches it back on.
       GameDepsController.Instance.gameplayController.SetTimeScale(GarvaRio.ActiveState.OFF);
 
-      _introAnimationInstance = Instantiate(introAnimationPrefab) as GameObject;
+      _introAnimationInstance = Instantiate(introAnimationPrefab);
       _introAnimationInstance.transform.localPosition = Vector3.zero;
       _introAnimationInstance.transform.localScale = new Vector3(5f, 5f, 1f);
 
-      IntroAnimationController itsSkipTime = _introAnimationInstance.GetComponentInChildren<IntroAnimationController>();
-      itsSkipTime.sceneController = this;
+      IntroAnimationController introAnimationController = _introAnimationInstance.GetComponentInChildren<IntroAnimationController>();
+      introAnimationController.sceneController = this;
     }
 
     // Read after LoadGame so the player of the freshly loaded home game is used.
@@ -174,15 +174,15 @@ public class HomeMiniController : MonoBehaviour {
 
   void LoadGame(GarvaRio.Game game) {
     GameDepsController gameDepsController = GameDepsController.Instance;
-    GameplayController gcs = GameplayController.Instance;
+    GameplayController gameplayController = GameplayController.Instance;
 
     // Setup deps
     gameDepsController.SetUICamera(uiCamera);
     gameDepsController.SetBackgroundForGame(game, _gameBgMaterial);
 
     // Handle yo gameplay shit
-    gcs.LoadGame(game);
-    gcs.ToggleGameplay(GameplayController.ToggleState.On);
+    gameplayController.LoadGame(game);
+    gameplayController.ToggleGameplay(GameplayController.ToggleState.On);
 
     // Stop following
     gameDepsController.ToggleSmoothFollow(GarvaRio.ActiveState.OFF);
@@ -204,14 +204,14 @@ public class HomeMiniController : MonoBehaviour {
   public void IntroComplete() {
     GameDepsController.Instance.EnableVirtualControls();
 
-    GameObject menuInstance = OverlayController.Instance.InstantiatePrefab(menuPrefab) as GameObject;
+    GameObject menuInstance = OverlayController.Instance.InstantiatePrefab(menuPrefab);
     menuInstance.transform.SetAsFirstSibling();
     menu = menuInstance.GetComponent<UIHomeMenu>();
     menu.controller = this;
 
     zoomEase = Ease.OutCubic;
 
-    GameObject menuColliderInstance = Instantiate(homeMenuCollider) as GameObject;
+    GameObject menuColliderInstance = Instantiate(homeMenuCollider);
     menuColliderInstance.transform.SetParent(GameplayController.Instance.worldWrapperTransform);
     menuCollider = menuColliderInstance.GetComponent<HomeMenuCollider>();
     menuCollider.Init(this);
