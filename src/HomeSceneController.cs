@@ -61,9 +61,9 @@ public class HomeSceneController : MonoBehaviour {
 /// </summary>
 IEnumerator ShowNoInternetMessage()
   {
-      TextMeshProUGUI TMPBuildButtonText = iWallButton.GetComponentInChildren<TextMeshProUGUI>();
-      TMPBuildButtonText.text = "No WiFi";
+      TextMeshProUGUI TMPArcadeButtonText = iWallButton.GetComponentInChildren<TextMeshProUGUI>();
+      TMPArcadeButtonText.text = "No WiFi";
       yield return new WaitForSeconds(2);
-      TMPBuildButtonText.text = "Arcade";
+      TMPArcadeButtonText.text = "Arcade";
   }
 }

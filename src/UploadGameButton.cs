@@ -7,10 +7,10 @@ public class UploadGameButton : UIButton {
   void Start()
   {
     // Clicking always makes a new popup, so repeated taps stack copies under PopupMaster.
-    OnClick += HandleNavButtonPressed;
+    OnClick += HandleUploadGameButtonPressed;
   }
 
-  void HandleNavButtonPressed()
+  void HandleUploadGameButtonPressed()
   {
     // The copy is positioned at zero scale under PopupMaster and grown in, as UIPopupMenu.SetUp
     // does.
