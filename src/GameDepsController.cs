@@ -22,7 +22,7 @@ public class GameDepsController : MonoBehaviour {
 			if (_Instance == null) {
                 GameObject go = Instantiate(Resources.Load("Gameplay")) as GameObject;
 				go.name = "Gameplay";
-				_Instance = go.GetComponent<GameDepsController>() as GameDepsController;
+				_Instance = go.GetComponent<GameDepsController>();
 			}
 			return _Instance;
 		}

@@ -19,9 +19,9 @@ public class UIBuilderOption : MonoBehaviour, IPointerClickHandler, IEventSystem
 
   public virtual void Awake()
   {
-    this.uiImage = ((Component) this).GetComponent<Image>();
-    this.uiOutline = ((Component) this).GetComponent<Outline>();
-    ((Behaviour) this.uiOutline).enabled = false;
+    this.uiImage = this.GetComponent<Image>();
+    this.uiOutline = this.GetComponent<Outline>();
+    this.uiOutline.enabled = false;
     this.interactable = true;
   }
 
@@ -31,12 +31,12 @@ public class UIBuilderOption : MonoBehaviour, IPointerClickHandler, IEventSystem
 
   public virtual void Activate()
   {
-    ((Behaviour) this.uiOutline).enabled = true;
+    this.uiOutline.enabled = true;
   }
 
   public virtual void DeActivate()
   {
-    ((Behaviour) this.uiOutline).enabled = false;
+    this.uiOutline.enabled = false;
   }
 
   /// <summary>
