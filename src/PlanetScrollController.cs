@@ -196,7 +196,7 @@ public class PlanetScrollController : MonoBehaviour {
             InventoryModel inventory = PrefsManager.GetGameInventory(game.GetHashCode());
             int yellowBlockTotal = game.TotalBlocksByColor(BlockColor.Yellow);
             if (inventory != null){
-                percent = ((float)inventory.Coins / (float)yellowBlockTotal) * 100f;
+                percent = ((float)inventory.Coins / yellowBlockTotal) * 100f;
             }
         }
         return percent;

@@ -1379,12 +1379,9 @@ public class Profanity : MonoBehaviour
         // whitelist is matched in any case, as the filter reports words as typed.
         badWords = badWords.Except(whiteList, StringComparer.OrdinalIgnoreCase).ToList();
 
-        string safeString = string.Empty;
         // Only words from the filtered list are replaced, so whitelisted matches pass through
         // unchanged.
-        safeString = BWFManager.Replace(input, badWords);
-
-        return safeString;
+        return BWFManager.Replace(input, badWords);
     }
 
     public void Awake()

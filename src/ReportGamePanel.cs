@@ -43,8 +43,7 @@ public class ReportGamePanel : UIMenuPanel
 	/// </summary>
 	private bool validate()
 	{
-		bool flag = !string.IsNullOrEmpty(this.reportGameComments.text);
-		return flag;
+		return !string.IsNullOrEmpty(this.reportGameComments.text);
 	}
 
 	private void HandleReportGameButtonPressed()
@@ -56,15 +55,15 @@ public class ReportGamePanel : UIMenuPanel
 		else
 		{
 			this.uiTextErrorMessage.rectTransform.localScale = Vector3.zero;
-			string text = "Unknown";
+			string reason = "Unknown";
 			// Broken wins when both toggles are on. Neither on gives "Unknown".
 			if (this.brokenToggle.isOn)
 			{
-				text = "Broken";
+				reason = "Broken";
 			}
 			else if (this.offensiveToggle.isOn)
 			{
-				text = "Offensive";
+				reason = "Offensive";
 			}
 			// For example, id abc, Broken and "lag & more" give report/abc?reason=Broken&comments=lag%20%26%20more.
 			ServerInterface.GetUrl(string.Concat(new string[]
@@ -72,7 +71,7 @@ public class ReportGamePanel : UIMenuPanel
 				"report/",
 				this._currentGame._id,
 				"?reason=",
-				text,
+				reason,
 				"&comments=",
 				System.Uri.EscapeDataString(this.reportGameComments.text)
 			}), true, delegate(bool didGet, string output)

@@ -75,8 +75,8 @@ public class SendParentEmailPanel : UIAccountPanel
 
 	public void CheckEmailFormat(TMP_InputField email)
 	{
-		bool flag = Regex.IsMatch(email.text, "\\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\\Z", RegexOptions.IgnoreCase);
-		if (!flag)
+		bool isValid = Regex.IsMatch(email.text, "\\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\\Z", RegexOptions.IgnoreCase);
+		if (!isValid)
 		{
 			this.HideNextButton();
 			// An empty field keeps the button disabled but shows no error.
