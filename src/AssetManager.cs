@@ -45,7 +45,7 @@ public class AssetManager : MonoBehaviour, ISaveDelete, IProjectAccessor
 	public Dictionary<CharacterOption, CharacterSpriteSet> characterSprites;
 	public Dictionary<Locale, Sprite> localeSprites;
 
-	GoogleSheetsConnector.GameplayParameters _gameplaySpreadhseetParameters;
+	GoogleSheetsConnector.GameplayParameters _gameplaySpreadsheetParameters;
 	
 	/// <summary>
 	/// A duplicate instance is destroyed. The static InitComplete flag stops loading from running
@@ -144,7 +144,7 @@ public class AssetManager : MonoBehaviour, ISaveDelete, IProjectAccessor
 	void initCharacterMovementParams(string text, string persistentDataPath)
 	{
 		var parameters = GoogleSheetsConnector.Instance.LoadFromSavedSheet(text);
-		_gameplaySpreadhseetParameters = parameters;
+		_gameplaySpreadsheetParameters = parameters;
 		
 		// The arrays are sized to every character, but only the first
 		// parameters.movementAttributes.Length entries are filled. If the sheet has more rows than
@@ -171,7 +171,7 @@ public class AssetManager : MonoBehaviour, ISaveDelete, IProjectAccessor
 	/// </summary>
 	public void SetCharacterMovementParams(CharacterSwapController swapController)
 	{
-		var data = _gameplaySpreadhseetParameters;
+		var data = _gameplaySpreadsheetParameters;
 		var characterControllers = swapController.characterControllers;
 		for (int i = 0; i < data.movementAttributes.Length; i++)
 		{
