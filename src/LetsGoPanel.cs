@@ -21,7 +21,7 @@ public class LetsGoPanel : UIAccountPanel
 	private void Start()
 	{
 		this.nextButton.OnClick += this.HandleNextButtonPressed;
-		this.termsAndConditions.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.DetermineIfReadyToProceed));
+		this.termsAndConditions.onValueChanged.AddListener(this.DetermineIfReadyToProceed);
 		this.step = "Step 5...";
 		this.panelTitle = "Lift Off...";
 	}
@@ -29,7 +29,7 @@ public class LetsGoPanel : UIAccountPanel
 	private void OnDestroy()
 	{
 		this.nextButton.OnClick -= this.HandleNextButtonPressed;
-		this.termsAndConditions.onValueChanged.RemoveListener(new UnityEngine.Events.UnityAction<bool>(this.DetermineIfReadyToProceed));
+		this.termsAndConditions.onValueChanged.RemoveListener(this.DetermineIfReadyToProceed);
 	}
 
 	private void HandleNextButtonPressed()
@@ -49,13 +49,13 @@ public class LetsGoPanel : UIAccountPanel
 				PrefsManager.Instance.isLoggedIn = true;
 				UserBadge.Instance.DisplayUserAvatar();
 				UserBadge.Instance.DisplayCurrentUserName();
-				global::UnityEngine.Debug.Log("Saved" + output);
+				Debug.Log("Saved" + output);
 				this.controller.Dismiss();
 				BackButton.Instance.uiMovable.Hide_Animated(null);
 			}
 			else
 			{
-				global::UnityEngine.Debug.LogError("Did not PUT. Output: " + output);
+				Debug.LogError("Did not PUT. Output: " + output);
 				this.controller.Dismiss();
 				BackButton.Instance.uiMovable.Hide_Animated(null);
 			}
