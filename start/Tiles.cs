@@ -65,7 +65,6 @@ public static partial class Prefabs
         return root;
     }
 
-    // A tile the hero passes through: its precise collider and a unit box on the root are triggers.
     // An enemy: its own character controller and movement on the root, the voxel renderer, and the animator with the
     // receiver of its animation events.
     static GameObject EnemyTilePrefab()
@@ -89,6 +88,7 @@ public static partial class Prefabs
         return root;
     }
 
+    // A tile the hero passes through: its precise collider and a unit box on the root are triggers.
     static GameObject PickupPrefab<T>(string name) where T : Tile
     {
         GameObject root = TilePrefab<T>(name, 0, false);
