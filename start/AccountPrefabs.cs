@@ -101,10 +101,10 @@ public static partial class Prefabs
         (finish.nextButton, finish.buttonOverlay) = Gated("FinishNextButton", finish.transform, true);
         finish.nextButtonImage = finish.nextButton.GetComponent<Image>();
 
-        var go = Panel("LetsGoPanel", root.transform, account, true, typeof(LetsGoPanel)).GetComponent<LetsGoPanel>();
-        go.termsAndConditions = Scenes.Image("TermsToggle", go.transform, 1f).AddComponent<Toggle>();
-        (go.nextButton, go.buttonOverlay) = Gated("LetsGoButton", go.transform, true);
-        go.nextButtonImage = go.nextButton.GetComponent<Image>();
+        var letsGo = Panel("LetsGoPanel", root.transform, account, true, typeof(LetsGoPanel)).GetComponent<LetsGoPanel>();
+        letsGo.termsAndConditions = Scenes.Image("TermsToggle", letsGo.transform, 1f).AddComponent<Toggle>();
+        (letsGo.nextButton, letsGo.buttonOverlay) = Gated("LetsGoButton", letsGo.transform, true);
+        letsGo.nextButtonImage = letsGo.nextButton.GetComponent<Image>();
         return root;
     }
 
