@@ -185,8 +185,8 @@ public static class BuilderScene
         (joystick.mapVisualizer, joystick.boundingContainer) = (visual, (RectTransform)stick.transform);
         joystick.joystick = (RectTransform)Prefabs.Box("JoystickKnob", stick.transform, 0f, 0f, 40f, 40f, typeof(Image)).transform;
         // Resources' "ReusableSprites/": 169 blank detail sprites of a room's 169 pixels a side, one atlas each.
-        Texture2D[] atlases = Enumerable.Range(0, 169).Select(i => new Texture2D(169, 169) { name = "ReusableSprite" + i }).ToArray();
-        Prefabs.Set(visual, "_mapTileSprites", atlases.Select(t => Sprite.Create(t, new Rect(0f, 0f, 169f, 169f), new Vector2(0.5f, 0.5f))).ToArray());
+        Texture2D[] atlases = Enumerable.Range(0, 169).Select(i => new Texture2D(Consts.PIXELS_WIDE_PER_LEVEL, Consts.PIXELS_WIDE_PER_LEVEL) { name = "ReusableSprite" + i }).ToArray();
+        Prefabs.Set(visual, "_mapTileSprites", atlases.Select(t => Sprite.Create(t, new Rect(0f, 0f, Consts.PIXELS_WIDE_PER_LEVEL, Consts.PIXELS_WIDE_PER_LEVEL), new Vector2(0.5f, 0.5f))).ToArray());
         Prefabs.Set(visual, "_mapTileAtlases", atlases);
 
         // The hero's marker in a square on the screen: the zoomed-into room's 13 cells, or the whole map's 13 rooms, a side.
@@ -288,7 +288,7 @@ public static class BuilderScene
 
     static CarouselScrollItem Planet(CarouselScroller scroller, string name, string planetName, string levelName, System.Action<PlanetScrollItem> flag)
     {
-        GameObject go = Prefabs.Box(name, scroller.scrollPanel, scroller.scrollPanel.childCount * 360f, 0f, 300f, 300f, typeof(Image), typeof(UIButton), typeof(PlanetScrollItem));
+        GameObject go = Prefabs.Box(name, scroller.scrollPanel, scroller.scrollPanel.childCount * StoryScene.Spacing, 0f, 300f, 300f, typeof(Image), typeof(UIButton), typeof(PlanetScrollItem));
         var item = go.GetComponent<PlanetScrollItem>();
         (item.planetName, item.levelName) = (planetName, levelName);
         flag(item);

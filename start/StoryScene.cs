@@ -10,7 +10,7 @@ public static class StoryScene
 {
     public const string Name = "Story";
     // Canvas units between planets: 5 world units under the UI camera (an orthographic size of 5 over 720 units).
-    const float Spacing = 360f;
+    public const float Spacing = 360f;
 
     public static void Build()
     {
