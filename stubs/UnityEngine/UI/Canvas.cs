@@ -79,7 +79,7 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? worldPoint : cam.WorldToScreenPoint(worldPoint);
 
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
@@ -118,7 +118,7 @@ namespace UnityEngine
             if (!(t is RectTransform rt))
             {
                 Camera main = Camera.main;
-                return main != null ? (Vector2)main.WorldToScreenPoint(t.position) : (Vector2)t.position;
+                return main != null ? main.WorldToScreenPoint(t.position) : t.position;
             }
             Rect r = rt.rect;
             return WorldToScreenPoint(CanvasCamera(t), rt.TransformPoint(new Vector3(r.x + r.width * at.x, r.y + r.height * at.y, 0f)));
