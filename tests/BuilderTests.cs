@@ -267,10 +267,8 @@ public class BuilderTests : PlayTest
         Player.Run(2f);
 
         Game game = Object.FindObjectOfType<BuildManager>().game;
-        string saved = File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename);
-        Game back = new Game(saved);
-        (string title, Locale locale, CharacterOption hero) = (back.title, back.locale, back.heroChoice);
-        Assert.Equal(("HOTH", Locale.TatooineB, CharacterOption.Luke), (title, locale, hero));
+        Game back = new Game(File.ReadAllText(Game.MyProjectPath() + "/" + game.id + "/" + Game.Filename));
+        Assert.Equal(("HOTH", Locale.TatooineB, CharacterOption.Luke), (back.title, back.locale, back.heroChoice));
         Assert.True(back.levels.ContainsKey(Level.DefaultLocation));
 
         // Back in the library, the new game is listed first.
