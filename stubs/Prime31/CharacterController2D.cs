@@ -13,7 +13,7 @@ public class CharacterController2D : MonoBehaviour
 
         public bool hasCollision() => below || right || left || above;
 
-        public void Reset() => right = left = above = below = becameGroundedThisFrame = false;
+        public void reset() => right = left = above = below = becameGroundedThisFrame = false;
     }
 
     public event Action<RaycastHit2D> onControllerCollidedEvent;
@@ -75,7 +75,7 @@ public class CharacterController2D : MonoBehaviour
     public void move(Vector3 deltaMovement)
     {
         collisionState.wasGroundedLastFrame = collisionState.below;
-        collisionState.Reset();
+        collisionState.reset();
         hits.Clear();
         Bounds b = boxCollider.bounds;
         Vector2 min = (Vector2)b.min + new Vector2(_skinWidth, _skinWidth), max = (Vector2)b.max - new Vector2(_skinWidth, _skinWidth);
