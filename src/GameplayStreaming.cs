@@ -94,19 +94,19 @@ public class GameplayStreaming : MonoBehaviour
 		mapState = new MapState();
 		_tileDataToLoad = new TileData[_loadBufferSize];
 		_tilesToUnload = new Tile[_unloadBufferSize];
-		_unloadTileHalfSpanX = (float)_unloadTileSpanX * 0.5f;
-		_unloadTileHalfSpanY = (float)_unloadTileSpanY * 0.5f;
+		_unloadTileHalfSpanX = _unloadTileSpanX * 0.5f;
+		_unloadTileHalfSpanY = _unloadTileSpanY * 0.5f;
 		_tileSearchOffsets = new WorldPos2D[_tileSpanX * _tileSpanY];
-		int num = 0;
-		int num2 = 0;
-		while (num < _tileSpanY)
+		int row = 0;
+		int index = 0;
+		while (row < _tileSpanY)
 		{
 			for (int i = 0; i < _tileSpanX; i++)
 			{
-				_tileSearchOffsets[num2] = new WorldPos2D(i - Mathf.FloorToInt((float)_tileSpanX * 0.5f) + _tileSearchOffsetX, num - Mathf.FloorToInt((float)_tileSpanY * 0.5f) + _tileSearchOffsetY);
-				num2++;
+				_tileSearchOffsets[index] = new WorldPos2D(i - Mathf.FloorToInt(_tileSpanX * 0.5f) + _tileSearchOffsetX, row - Mathf.FloorToInt(_tileSpanY * 0.5f) + _tileSearchOffsetY);
+				index++;
 			}
-			num++;
+			row++;
 		}
 		// Sorting by distance to the origin makes tile loading work outward from the camera. When
 		// the load buffer fills, the nearest missing tiles are the ones taken.
@@ -117,12 +117,12 @@ public class GameplayStreaming : MonoBehaviour
 		{
 			for (int k = 0; k < backgroundPositionsWidth; k++)
 			{
-				BackgroundPositions[j * backgroundPositionsWidth + k] = new WorldPos2D(k - Mathf.FloorToInt((float)backgroundPositionsWidth / 2f), j - Mathf.FloorToInt((float)backgroundPositionsHeight / 2f));
+				BackgroundPositions[j * backgroundPositionsWidth + k] = new WorldPos2D(k - Mathf.FloorToInt(backgroundPositionsWidth / 2f), j - Mathf.FloorToInt(backgroundPositionsHeight / 2f));
 			}
 		}
 		Array.Sort(BackgroundPositions, (WorldPos2D s1, WorldPos2D s2) => s1.CompareDistanceToOrigin(s2));
-		unloadBkgdMaxDistX = (float)backgroundPositionsWidth / 2f;
-		unloadBkgdMaxDistY = (float)backgroundPositionsHeight / 2f;
+		unloadBkgdMaxDistX = backgroundPositionsWidth / 2f;
+		unloadBkgdMaxDistY = backgroundPositionsHeight / 2f;
 		_backgroundsToLoad = new List<WorldPos2D>(bkgdLoadBufferSize);
 		backgroundsToDespawn = new WorldPos2D[_unloadBufferSize];
 		base.enabled = true;
@@ -137,37 +137,37 @@ public class GameplayStreaming : MonoBehaviour
 		_game = game;
 		ClearTileData();
 		Reset();
-		foreach (KeyValuePair<GridLocation, Level> level in _game.levels)
+		foreach (KeyValuePair<GridLocation, Level> pair in _game.levels)
 		{
-			GridLocation key = level.Key;
-			Level value = level.Value;
+			GridLocation key = pair.Key;
+			Level level = pair.Value;
 			// Level column and row map to a 13x13 block of world tiles. Level (2,1) covers x
 			// 26..38 and y 13..25.
-			int num = key.c * 13;
-			int num2 = key.r * 13;
-			int num3 = 0;
-			int num4 = num2;
-			int num5 = 0;
-			while (num3 < 13)
+			int firstX = key.c * 13;
+			int firstY = key.r * 13;
+			int row = 0;
+			int y = firstY;
+			int index = 0;
+			while (row < 13)
 			{
-				int num6 = 0;
-				int num7 = num;
-				while (num6 < 13)
+				int column = 0;
+				int x = firstX;
+				while (column < 13)
 				{
-					byte b = value.wireframe[num5];
+					byte b = level.wireframe[index];
 					// Wireframe value 8 leaves the cell empty. Other values become tiles, with
 					// per-cell config data taking precedence over the default mapping.
-					if (b == 8)
+					if ((BlockColor)b == BlockColor.Blank)
 					{
-						worldTileData[num7, num4] = null;
+						worldTileData[x, y] = null;
 					}
 					else
 					{
 						ConfigData dataForTile = null;
 						TileType tileType = TileType.Empty;
 						Project project = null;
-						int num8 = 0;
-						if (value.configData.TryGetValue(new GridLocation(num6, num3), out dataForTile))
+						int zRotation = 0;
+						if (level.configData.TryGetValue(new GridLocation(column, row), out dataForTile))
 						{
 							tileType = ConfigData.GetTileTypeForConfigData(dataForTile, (BlockColor)b, game.locale);
 						}
@@ -183,30 +183,30 @@ public class GameplayStreaming : MonoBehaviour
 						}
 						else
 						{
-							project = value.GetProjectAtLocation(new GridLocation(num6, num3));
+							project = level.GetProjectAtLocation(new GridLocation(column, row));
 						}
 						// Air jets get a fixed z rotation from their direction. Every other type
 						// keeps 0.
 						switch (tileType)
 						{
 						case TileType.AirJetLeft:
-							num8 = 90;
+							zRotation = 90;
 							break;
 						case TileType.AirJetDown:
-							num8 = 180;
+							zRotation = 180;
 							break;
 						case TileType.AirJetRight:
-							num8 = 270;
+							zRotation = 270;
 							break;
 						}
-						worldTileData[num7, num4] = new TileData(tileType, project, num7, num4, num8, dataForTile);
+						worldTileData[x, y] = new TileData(tileType, project, x, y, zRotation, dataForTile);
 					}
-					num6++;
-					num7++;
-					num5++;
+					column++;
+					x++;
+					index++;
 				}
-				num3++;
-				num4++;
+				row++;
+				y++;
 			}
 		}
 	}
@@ -218,33 +218,33 @@ public class GameplayStreaming : MonoBehaviour
 	public void SetNewLevelTileData(Level level)
 	{
 		Reset();
-		int num = level.location.c * 13;
-		int num2 = level.location.r * 13;
-		int num3 = 0;
-		int num4 = num2;
-		int num5 = 0;
-		while (num3 < 13)
+		int firstX = level.location.c * 13;
+		int firstY = level.location.r * 13;
+		int row = 0;
+		int y = firstY;
+		int index = 0;
+		while (row < 13)
 		{
-			int num6 = 0;
-			int num7 = num;
-			while (num6 < 13)
+			int column = 0;
+			int x = firstX;
+			while (column < 13)
 			{
-				byte b = level.wireframe[num5];
-				if (b == 8)
+				byte b = level.wireframe[index];
+				if ((BlockColor)b == BlockColor.Blank)
 				{
-					worldTileData[num7, num4] = null;
+					worldTileData[x, y] = null;
 				}
 				else
 				{
-					Project projectAtLocation = level.GetProjectAtLocation(new GridLocation(num6, num3));
-					worldTileData[num7, num4] = new TileData(GetDefaultTileType(b), projectAtLocation, num7, num4, 0, null);
+					Project projectAtLocation = level.GetProjectAtLocation(new GridLocation(column, row));
+					worldTileData[x, y] = new TileData(GetDefaultTileType(b), projectAtLocation, x, y, 0, null);
 				}
-				num6++;
-				num7++;
-				num5++;
+				column++;
+				x++;
+				index++;
 			}
-			num3++;
-			num4++;
+			row++;
+			y++;
 		}
 	}
 
@@ -295,17 +295,17 @@ public class GameplayStreaming : MonoBehaviour
 	public void Reset()
 	{
 		mapState.Clear();
-		foreach (KeyValuePair<WorldPos2D, Tile> tile in _tiles)
+		foreach (KeyValuePair<WorldPos2D, Tile> pair in _tiles)
 		{
-			Tile value = tile.Value;
-			value.data.shouldRespawn = true;
-			value.data.isLoaded = false;
-			value.Despawn();
+			Tile tile = pair.Value;
+			tile.data.shouldRespawn = true;
+			tile.data.isLoaded = false;
+			tile.Despawn();
 		}
 		_tiles.Clear();
-		foreach (LevelBackground value2 in backgrounds.Values)
+		foreach (LevelBackground background in backgrounds.Values)
 		{
-			value2.Despawn();
+			background.Despawn();
 		}
 		_backgroundsToLoad.Clear();
 		backgrounds.Clear();
@@ -314,11 +314,11 @@ public class GameplayStreaming : MonoBehaviour
 		_tileUnloadFrameCounter = 0;
 		Array.Clear(_tileDataToLoad, 0, _tileDataToLoad.Length);
 		_numTilesToLoad = 0;
-		int length = worldTileData.GetLength(0);
-		int length2 = worldTileData.GetLength(1);
-		for (int i = 0; i < length2; i++)
+		int width = worldTileData.GetLength(0);
+		int height = worldTileData.GetLength(1);
+		for (int i = 0; i < height; i++)
 		{
-			for (int j = 0; j < length; j++)
+			for (int j = 0; j < width; j++)
 			{
 				TileData tileData = worldTileData[j, i];
 				if (tileData != null)
@@ -358,11 +358,11 @@ public class GameplayStreaming : MonoBehaviour
 
 	public void UpdateTileProjectAtLocationRuntime(WorldPos2D location, Project p)
 	{
-		Tile value;
-		if (_tiles.TryGetValue(location, out value))
+		Tile tile;
+		if (_tiles.TryGetValue(location, out tile))
 		{
 			worldTileData[location.x, location.y].project = p;
-			((TileRenderer)value.renderer).SetProject(p);
+			((TileRenderer)tile.renderer).SetProject(p);
 		}
 		else
 		{
@@ -399,12 +399,12 @@ public class GameplayStreaming : MonoBehaviour
 
 	public void ForcePreciseCollisionEnable(Vector2 position)
 	{
-		Tile value;
-		if (!_tiles.TryGetValue(new WorldPos2D((int)position.x, (int)position.y), out value))
+		Tile tile;
+		if (!_tiles.TryGetValue(new WorldPos2D((int)position.x, (int)position.y), out tile))
 		{
 			return;
 		}
-		TileRenderer tileRenderer = value.renderer as TileRenderer;
+		TileRenderer tileRenderer = tile.renderer as TileRenderer;
 		if (!(tileRenderer == null))
 		{
 			tileRenderer.Refresh();
@@ -414,19 +414,19 @@ public class GameplayStreaming : MonoBehaviour
 
 	private void FindTilesToLoad()
 	{
-		Vector3 vector = _worldWrapper.InverseTransformPoint(_streamingCamera.position);
-		WorldPos2D worldPos2D = new WorldPos2D((int)vector.x, (int)vector.y);
-		Vector2 vector2 = new Vector2(worldPos2D.x, worldPos2D.y);
+		Vector3 cameraPosition = _worldWrapper.InverseTransformPoint(_streamingCamera.position);
+		WorldPos2D cameraTile = new WorldPos2D((int)cameraPosition.x, (int)cameraPosition.y);
+		Vector2 cameraPoint = new Vector2(cameraTile.x, cameraTile.y);
 		// Stops once the load buffer is full. Remaining tiles are picked up on later frames.
 		for (int i = 0; i < _tileSearchOffsets.Length && _numTilesToLoad < _loadBufferSize; i++)
 		{
-			WorldPos2D worldPos2D2 = _tileSearchOffsets[i];
-			WorldPos2D worldPos2D3 = new WorldPos2D(worldPos2D2.x + worldPos2D.x, worldPos2D2.y + worldPos2D.y);
-			if (worldPos2D3.x < 0 || worldPos2D3.x > 168 || worldPos2D3.y < 0 || worldPos2D3.y > 168)
+			WorldPos2D offset = _tileSearchOffsets[i];
+			WorldPos2D tilePosition = new WorldPos2D(offset.x + cameraTile.x, offset.y + cameraTile.y);
+			if (tilePosition.x < 0 || tilePosition.x > 168 || tilePosition.y < 0 || tilePosition.y > 168)
 			{
 				continue;
 			}
-			TileData tileData = worldTileData[worldPos2D3.x, worldPos2D3.y];
+			TileData tileData = worldTileData[tilePosition.x, tilePosition.y];
 			// Tiles that are loaded, empty, or marked not to respawn are never queued.
 			if (tileData == null || tileData.isLoaded || !tileData.shouldRespawn)
 			{
@@ -436,8 +436,8 @@ public class GameplayStreaming : MonoBehaviour
 			// is 13 squared). This keeps it from reappearing in view.
 			if (tileData.type == TileType.EnemyT1)
 			{
-				Vector2 rhs = new Vector2(worldPos2D3.x, worldPos2D3.y);
-				if ((vector2 - rhs).sqrMagnitude < 169f && tileData.hasBeenLoadedOnce)
+				Vector2 tilePoint = new Vector2(tilePosition.x, tilePosition.y);
+				if ((cameraPoint - tilePoint).sqrMagnitude < 169f && tileData.hasBeenLoadedOnce)
 				{
 					continue;
 				}
@@ -486,17 +486,17 @@ public class GameplayStreaming : MonoBehaviour
 			return false;
 		}
 		_tileUnloadFrameCounter = 0;
-		Vector3 vector = _worldWrapper.InverseTransformPoint(_streamingCamera.position);
+		Vector3 cameraPosition = _worldWrapper.InverseTransformPoint(_streamingCamera.position);
 		Dictionary<WorldPos2D, Tile>.Enumerator enumerator = _tiles.GetEnumerator();
 		// Scans at most _unloadBufferSize tiles per pass. The enumerator stays untouched here
 		// because removal happens later in UnloadTiles.
 		while (enumerator.MoveNext() && _numTilesToUnload < _unloadBufferSize)
 		{
-			Tile value = enumerator.Current.Value;
-			Vector3 localPosition = value.transform.localPosition;
-			if (Mathf.Abs(localPosition.x - vector.x) >= _unloadTileHalfSpanX || Mathf.Abs(localPosition.y - vector.y) >= _unloadTileHalfSpanY)
+			Tile tile = enumerator.Current.Value;
+			Vector3 localPosition = tile.transform.localPosition;
+			if (Mathf.Abs(localPosition.x - cameraPosition.x) >= _unloadTileHalfSpanX || Mathf.Abs(localPosition.y - cameraPosition.y) >= _unloadTileHalfSpanY)
 			{
-				_tilesToUnload[_numTilesToUnload++] = value;
+				_tilesToUnload[_numTilesToUnload++] = tile;
 			}
 		}
 		return _numTilesToUnload > 0;
@@ -545,21 +545,21 @@ public class GameplayStreaming : MonoBehaviour
 
 	private void findBackgroundsToLoad()
 	{
-		Vector3 vector = _worldWrapper.InverseTransformPoint(_streamingCamera.position);
+		Vector3 cameraPosition = _worldWrapper.InverseTransformPoint(_streamingCamera.position);
 		// Converts camera coordinates to level-grid coordinates, 13 tiles per level.
-		WorldPos2D worldPos2D = new WorldPos2D(Mathf.FloorToInt(vector.x / 13f), Mathf.FloorToInt(vector.y / 13f));
+		WorldPos2D cameraLevel = new WorldPos2D(Mathf.FloorToInt(cameraPosition.x / 13f), Mathf.FloorToInt(cameraPosition.y / 13f));
 		for (int i = 0; i < BackgroundPositions.Length; i++)
 		{
 			// Clamps to levels 0..12. An offset past the edge falls back onto an edge level, and
 			// the Contains checks below stop it being queued twice.
-			WorldPos2D worldPos2D2 = new WorldPos2D(Mathf.Clamp(BackgroundPositions[i].x + worldPos2D.x, 0, 12), Mathf.Clamp(BackgroundPositions[i].y + worldPos2D.y, 0, 12));
-			Level value = null;
-			_game.levels.TryGetValue(new GridLocation(worldPos2D2.x, worldPos2D2.y), out value);
-			if (value == null || value.levelBackground == null || _backgroundsToLoad.Contains(worldPos2D2) || backgrounds.ContainsKey(worldPos2D2))
+			WorldPos2D levelLocation = new WorldPos2D(Mathf.Clamp(BackgroundPositions[i].x + cameraLevel.x, 0, 12), Mathf.Clamp(BackgroundPositions[i].y + cameraLevel.y, 0, 12));
+			Level level = null;
+			_game.levels.TryGetValue(new GridLocation(levelLocation.x, levelLocation.y), out level);
+			if (level == null || level.levelBackground == null || _backgroundsToLoad.Contains(levelLocation) || backgrounds.ContainsKey(levelLocation))
 			{
 				continue;
 			}
-			_backgroundsToLoad.Add(worldPos2D2);
+			_backgroundsToLoad.Add(levelLocation);
 			if (_backgroundsToLoad.Count >= bkgdLoadBufferSize)
 			{
 				break;
@@ -585,7 +585,7 @@ public class GameplayStreaming : MonoBehaviour
 		levelBackground.transform.SetAsFirstSibling();
 		// Centres the background on its 13x13 block. Tiles sit at integer positions, hence the
 		// -0.5. z 0.5 places it behind the tiles.
-		levelBackground.transform.localPosition = new Vector3(((float)levelLocation.x + 0.5f) * 13f - 0.5f, ((float)levelLocation.y + 0.5f) * 13f - 0.5f, 0.5f);
+		levelBackground.transform.localPosition = new Vector3((levelLocation.x + 0.5f) * 13f - 0.5f, (levelLocation.y + 0.5f) * 13f - 0.5f, 0.5f);
 		backgrounds[levelLocation] = levelBackground;
 	}
 
@@ -596,23 +596,23 @@ public class GameplayStreaming : MonoBehaviour
 	/// </summary>
 	private bool unloadBackgrounds()
 	{
-		Vector3 vector = _worldWrapper.InverseTransformPoint(_streamingCamera.position);
-		int num = 0;
+		Vector3 cameraPosition = _worldWrapper.InverseTransformPoint(_streamingCamera.position);
+		int count = 0;
 		foreach (KeyValuePair<WorldPos2D, LevelBackground> background in backgrounds)
 		{
 			LevelBackground value = background.Value;
 			WorldPos2D key = background.Key;
-			if (num < backgroundsToDespawn.Length && (Mathf.Abs(key.x - Mathf.FloorToInt(vector.x / 13f)) > unloadBkgdMaxDistX || Mathf.Abs(key.y - Mathf.FloorToInt(vector.y / 13f)) > unloadBkgdMaxDistY))
+			if (count < backgroundsToDespawn.Length && (Mathf.Abs(key.x - Mathf.FloorToInt(cameraPosition.x / 13f)) > unloadBkgdMaxDistX || Mathf.Abs(key.y - Mathf.FloorToInt(cameraPosition.y / 13f)) > unloadBkgdMaxDistY))
 			{
-				backgroundsToDespawn[num++] = key;
+				backgroundsToDespawn[count++] = key;
 				value.Despawn();
 			}
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			backgrounds.Remove(backgroundsToDespawn[i]);
 		}
-		return num > 0;
+		return count > 0;
 	}
 
 	public bool GetTile(WorldPos2D key, out Tile tile)
