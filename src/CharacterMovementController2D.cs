@@ -157,7 +157,6 @@ public abstract class CharacterMovementController2D : MonoBehaviour, ITakeDamage
     // Sets animation controller parameters
     public virtual void InitAnimationControllerParameters()
     {
-        AnimatorControllerParameter[] parameters = _animator.parameters;
         foreach (AnimatorControllerParameter parameter in _animator.parameters)
         {
             string paramName = parameter.name;
@@ -800,7 +799,7 @@ public abstract class CharacterMovementController2D : MonoBehaviour, ITakeDamage
     {
         // With no hit yet, _lastHitTime is 0, so the hero is invincible only for the first 0.3
         // seconds of play time.
-        return (_lastHitTime + 0.3f) > Time.time;
+        return (_lastHitTime + CharacterAttrubites.HandleHitDelay) > Time.time;
     }
 
     private void HandleDeath()
