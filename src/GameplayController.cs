@@ -288,7 +288,7 @@ public class GameplayController : MonoBehaviour {
 			return 1f;
 		}
 			
-		return (float)GetCollectedCoinsAmount() / (float)GetTotalCoinsAmount();
+		return (float)GetCollectedCoinsAmount() / GetTotalCoinsAmount();
 	}
 
 	public void SetTimeScale (GarvaRio.ActiveState state) {
@@ -356,7 +356,7 @@ public class GameplayController : MonoBehaviour {
 		}
         startPos.y = y;
 
-		player = ((GameObject)Instantiate(_playerPrefab, worldWrapperTransform)).GetComponent<PlayerController>();
+		player = Instantiate(_playerPrefab, worldWrapperTransform).GetComponent<PlayerController>();
 		player.gameObject.name = "Player";
 		player.transform.localPosition = new Vector3(startPos.x, startPos.y, player.zOffset);
 
@@ -408,7 +408,7 @@ public class GameplayController : MonoBehaviour {
 
 		DestroyPlayer();
 
-		player = ((GameObject)Instantiate(_playerPrefab, worldWrapperTransform)).GetComponent<PlayerController>();
+		player = Instantiate(_playerPrefab, worldWrapperTransform).GetComponent<PlayerController>();
 		player.gameObject.name = "Player";
 
 		player.transform.localPosition = new Vector3(xPos, yPos, player.zOffset);

@@ -55,7 +55,7 @@ public class JuiceDisplay : MonoBehaviour {
 
 	private void InitializeAllBlocks() {
 		// Colour index 8 needs a material at that index in _materialLookup.
-		byte initialColor = (byte) 8;
+		byte initialColor = (byte)GarvaRio.BlockColor.Blank;
 		Material mat = _materialLookup[initialColor];
 		foreach(Block block in _displayBlocks) {
 			block.Initialize(initialColor, mat);

@@ -28,7 +28,7 @@ public class TileData
 		streamingIndex = new WorldPos2D(tileIndexX, tileIndexY);
 		// World position equals the grid index, one unit per tile, so index (3, 5) sits at (3, 5,
 		// 0).
-		position = new Vector3( (float)tileIndexX, (float)tileIndexY, 0.0f);
+		position = new Vector3( tileIndexX, tileIndexY, 0.0f);
 		// zRotation must be 0, 90, 180 or 270; 90 maps to index 1, and a value of 360 or more, or
 		// a negative one, throws out of range.
 		rotation = _RotationLookup[zRotation/90];

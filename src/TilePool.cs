@@ -188,7 +188,7 @@ public class TilePool : MonoBehaviour
         for (int i = 0; i < capacity; i++)
         {
             // Instantiate the loaded asset
-            GameObject go = Instantiate(loadedAssetPrefab) as GameObject;
+            GameObject go = Instantiate(loadedAssetPrefab);
             go.name = loadedAssetPrefab.name;
             // Cache the instance's entity component
             T instancedComponent = go.GetComponent<T>();
@@ -286,7 +286,7 @@ public class TilePool : MonoBehaviour
             for (int i = 0; i < poolExpansionSize; i++)
             {
                 // Instantiate the loaded asset
-                GameObject go = Instantiate(loadedAssetPrefab) as GameObject;
+                GameObject go = Instantiate(loadedAssetPrefab);
                 go.name = loadedAssetPrefab.name;
                 // Cache the instance's entity component
                 T instancedComponent = go.GetComponent<T>();

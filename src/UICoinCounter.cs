@@ -45,7 +45,7 @@ public class UICoinCounter : MonoBehaviour
 		inventory.onCoinsChanged += UpdateCoinDisplay;
 		
         // The total is the number of yellow blocks on the map.
-        total = (int)game.TotalBlocksByColor(BlockColor.Yellow);
+        total = game.TotalBlocksByColor(BlockColor.Yellow);
         
 		UpdateCoinDisplay(inventory.Items.Coins);
 	}
