@@ -51,7 +51,7 @@ public class SpeechBubblePool : MonoBehaviour
     }
  
     // Helper method to allocate new pool objects
-    private void AllocateObjectsForPool<SpeakBubble>(Stack<SpeakBubble> pool, GameObject prefab, int capacity)
+    private void AllocateObjectsForPool<T>(Stack<T> pool, GameObject prefab, int capacity)
     {
         for (int i = 0; i < capacity; i++)
         {
@@ -75,14 +75,14 @@ public class SpeechBubblePool : MonoBehaviour
             }
         }
 
-        SpeechBubble p = pool.Pop();
-        p.PrepareSpawn();
-        return p;
+        SpeechBubble bubble = pool.Pop();
+        bubble.PrepareSpawn();
+        return bubble;
     }
 
     private void AddSpeakBubbleToPool()
     {
-        GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(prefab);
         go.name = prefab.name;
         SpeechBubble instancedComponent = go.GetComponent<SpeechBubble>();
         // EarlyAwake runs before SetActive(false) so the cached transform and child references

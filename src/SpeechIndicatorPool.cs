@@ -50,7 +50,7 @@ public class SpeechIndicatorPool : MonoBehaviour
     }
  
     // Helper method to allocate new pool objects
-    private void AllocateObjectsForPool<SpeechIndicator>(Stack<SpeechIndicator> pool, GameObject prefab, int capacity)
+    private void AllocateObjectsForPool<T>(Stack<T> pool, GameObject prefab, int capacity)
     {
         for (int i = 0; i < capacity; i++)
         {
@@ -63,7 +63,7 @@ public class SpeechIndicatorPool : MonoBehaviour
 
     private void AddItemToPool()
     {
-        GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(prefab);
         go.name = prefab.name;
         SpeechIndicator instancedComponent = go.GetComponent<SpeechIndicator>();
         // EarlyAwake records showScale from the prefab while the object still has its prefab
@@ -90,9 +90,9 @@ public class SpeechIndicatorPool : MonoBehaviour
             }
         }
 
-        SpeechIndicator p = pool.Pop();
-        p.PrepareSpawn();
-        return p;
+        SpeechIndicator indicator = pool.Pop();
+        indicator.PrepareSpawn();
+        return indicator;
     }
 
     public void Despawn(SpeechIndicator component)
