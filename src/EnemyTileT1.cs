@@ -28,8 +28,8 @@ public sealed class EnemyTileT1 : Tile, ITakeDamage, IHaveState
     {
         transform = gameObject.transform;
         renderer.transform.localScale = new Vector3(_TileScale, _TileScale, _TileScale);
-        var l = AssetManager.Instance.lookupEnemyAnimationControllers;
-       ((EnemyRenderer)this.renderer).SetControllerLookup(ref l);
+        var lookup = AssetManager.Instance.lookupEnemyAnimationControllers;
+       ((EnemyRenderer)this.renderer).SetControllerLookup(ref lookup);
         spawned = false;
     }
 
@@ -95,8 +95,8 @@ public sealed class EnemyTileT1 : Tile, ITakeDamage, IHaveState
     public void HandleHit(int damageAmount)
     {
         // Hit feedback and the hit time are recorded before damage is applied.
-        var l = GameplayPool.Instance.SpawnLightningHit();
-        l.Init(this.transform.position);
+        var hit = GameplayPool.Instance.SpawnLightningHit();
+        hit.Init(this.transform.position);
         this.timeOfLastHit = Time.time;
 
         this.sound.Play(false);

@@ -31,8 +31,8 @@ public class ThermalDetonatorController : MonoBehaviour
         // Nothing is thrown when no bomb could be used.
         if (GameplayController.Instance.player.inventory.UseBombs(1))
         {
-            ThermalDetonator main = GameplayPool.Instance.SpawnDetonator();
-            main.Throw(GameplayController.Instance.player.transform);
+            ThermalDetonator detonator = GameplayPool.Instance.SpawnDetonator();
+            detonator.Throw(GameplayController.Instance.player.transform);
         }
     }
 }

@@ -117,9 +117,9 @@ public class UIPlayerHealth : MonoBehaviour
 
         for (int i = 0; i < heartRects.Length; i++)
         {
-            var p = heartRects[i];
-            _hearts[i] = p.GetComponentInChildren<HeartFill>(true);
-            p.gameObject.SetActive(false);
+            var heartRect = heartRects[i];
+            _hearts[i] = heartRect.GetComponentInChildren<HeartFill>(true);
+            heartRect.gameObject.SetActive(false);
         }
     }
 }
