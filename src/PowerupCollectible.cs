@@ -63,25 +63,19 @@ public class PowerupCollectible : PoolableComponent
 			switch (powerupType)
 			{
 				case GarvaRio.PowerUp.HealthBoost:
-					var movement = player.swapController.playerMovement;
-					
-					movement.HandleHealthPowerup(healthAmount);
+					player.swapController.playerMovement.HandleHealthPowerup(healthAmount);
 					
 					break;
 				case GarvaRio.PowerUp.Bombs:
-					var bombsInventory = player.inventory;
-					
-					bombsInventory.AddBombs(bombAmount);
+					player.inventory.AddBombs(bombAmount);
 					
 					break;
 				case GarvaRio.PowerUp.Key:
-					var keyInventory = player.inventory;
-					
 					// The key's map state is set before the key is added, keyed by
 					// powerupStateIdentifier.
 					GameplayController.Instance.SetMapState(powerupStateIdentifier, (byte)GameplayController.KeyStates.On);
 					
-					keyInventory.AddKeys(keyAmount);
+					player.inventory.AddKeys(keyAmount);
 					
 					break;
 			}
