@@ -75,8 +75,8 @@ public sealed class Wampa : EnemyController {
         // Edge probes reach as far as the attack distance. Ground and Destructible count as
         // footing, while Hazard, Liquid and Enemy count as things to avoid.
         _edgeBrain.Init(this, enemyTile.controller, HorizontalAttackDistance, 0.75f,
-            LayerMask.GetMask("Ground", "Destructible"),
-            LayerMask.GetMask("Hazard", "Liquid", "Enemy"),
+            LayerMask.GetMask(LayerManager.GroundLayerName, LayerManager.DestructibleLayerName),
+            LayerMask.GetMask(LayerManager.HazardLayerName, LayerManager.LiquidLayerName, LayerManager.EnemyLayerName),
             VerticalAttackDistance);
     }
     

@@ -32,8 +32,8 @@ public sealed class WompRat : EnemyController {
         _edgeFlip.animator = _animator;
         _edgeFlip.horizontalInputParamId = _horizontalInputParamId;
         _edgeFlip.avoidDropsFurtherThan = 3f; 
-        _edgeFlip.avoidLayers = LayerMask.GetMask("Hazard", "Liquid");
-        _edgeFlip.safeLayers = LayerMask.GetMask("Ground");
+        _edgeFlip.avoidLayers = LayerMask.GetMask(LayerManager.HazardLayerName, LayerManager.LiquidLayerName);
+        _edgeFlip.safeLayers = LayerMask.GetMask(LayerManager.GroundLayerName);
 
         _intervalFlip.enemyController = this;
         _intervalFlip.characterController = enemyTile.controller;
