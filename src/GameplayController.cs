@@ -201,11 +201,11 @@ public class GameplayController : MonoBehaviour {
 	public void SaveGame (Texture2D destinationTex) {
 
 		Color32 backColor = new Color32(0,0,0,255);
-		Color32[] playerTestData = new Color32[169 * 169];
+		Color32[] playerTestData = new Color32[Consts.PIXELS_PER_LEVEL];
 		int dataIndex = 0;
 
-		for (int r = 0; r < 169; r++) {
-			for (int c = 0; c < 169; c++) {
+		for (int r = 0; r < Consts.PIXELS_WIDE_PER_LEVEL; r++) {
+			for (int c = 0; c < Consts.PIXELS_WIDE_PER_LEVEL; c++) {
 				TileData _tileData = _streamingController.worldTileData[c, r];
 				// A tile type with no picture colour (the blocks' own types) is drawn as an empty cell.
 				if (_tileData == null || _tileData.type == TileType.Empty || !_reverseColorMappings.TryGetValue(_tileData.type, out playerTestData[dataIndex])) {

@@ -11,7 +11,7 @@ public class Minimap : MonoBehaviour
     public void SetupForGame(Game game)
     {
         if (_texture == null)
-            _texture = new Texture2D(169, 169, TextureFormat.Alpha8, false) { filterMode = FilterMode.Point };
+            _texture = new Texture2D(Consts.PIXELS_WIDE_PER_LEVEL, Consts.PIXELS_WIDE_PER_LEVEL, TextureFormat.Alpha8, false) { filterMode = FilterMode.Point };
         TextureUtils.SetWireframeForGameplayMap(game, _texture);
         GetComponent<RawImage>().texture = _texture;
     }

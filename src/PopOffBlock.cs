@@ -24,7 +24,7 @@ public class PopOffBlock : MonoBehaviour {
     /// <summary>
     /// Shared by all instances and overwritten on each Init; sized for a 13 by 13 board.
     /// </summary>
-    public static byte [] SolidColorBytes = new byte[169];
+    public static byte [] SolidColorBytes = new byte[Consts.PIXELS_PER_BOARD];
 
     private void Awake()
     {

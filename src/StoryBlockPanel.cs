@@ -32,7 +32,7 @@ public class StoryBlockPanel : MonoBehaviour
         uiMovable = GetComponent<UIMovable>();
         // A 13x13 one-byte-per-pixel texture; LoadRawTextureData needs exactly 169 bytes. Point
         // filtering keeps the pixels sharp.
-        _texture = new Texture2D(13, 13, TextureFormat.Alpha8, false);
+        _texture = new Texture2D(Consts.PIXELS_WIDE_PER_BOARD, Consts.PIXELS_WIDE_PER_BOARD, TextureFormat.Alpha8, false);
         _texture.filterMode = FilterMode.Point;
         _texture.wrapMode = TextureWrapMode.Clamp;
     }
