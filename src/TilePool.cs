@@ -326,49 +326,49 @@ public class TilePool : MonoBehaviour
     /// subclass falls through to null.
     /// </summary>
     public GameObject GetTilePrefab<T>() where T : Tile {
-        System.Type typeName = typeof(T);
+        System.Type type = typeof(T);
 
-        if (typeName == typeof(HazardTile)) {
+        if (type == typeof(HazardTile)) {
             return hazardPrefab;
-        } else if (typeName == typeof(DestructibleTile)) {
+        } else if (type == typeof(DestructibleTile)) {
             return destructiblePrefab;
-        } else if (typeName == typeof(ExplosiveTile)) {
+        } else if (type == typeof(ExplosiveTile)) {
             return explosivePrefab;
-        } else if (typeName == typeof(AirJetTile)) {
+        } else if (type == typeof(AirJetTile)) {
             return airJetPrefab;
-        } else if (typeName == typeof(KeyedDoorTile)) {
+        } else if (type == typeof(KeyedDoorTile)) {
             return keyedDoorPrefab;
-        } else if (typeName == typeof(CoinTile)) {
+        } else if (type == typeof(CoinTile)) {
             return coinPrefab;
-        } else if (typeName == typeof(TerrainTile)) {
+        } else if (type == typeof(TerrainTile)) {
             return terrainPrefab;
-        } else if (typeName == typeof(WaterTile)) {
+        } else if (type == typeof(WaterTile)) {
             return waterPrefab;
-        } else if (typeName == typeof(IceTile)) {
+        } else if (type == typeof(IceTile)) {
             return icePrefab;
-        } else if (typeName == typeof(QuicksandTile)) {
+        } else if (type == typeof(QuicksandTile)) {
             return quicksandPrefab;
-        } else if (typeName == typeof(SludgeTile)) {
+        } else if (type == typeof(SludgeTile)) {
             return sludgePrefab;
-        } else if (typeName == typeof(EnemyTileT1)) {
+        } else if (type == typeof(EnemyTileT1)) {
             return enemyPrefabT1;
-        } else if (typeName == typeof(EnemyTileT2)) {
+        } else if (type == typeof(EnemyTileT2)) {
             return enemyPrefabT2;
-        } else if (typeName == typeof(EnemyTileT3)) {
+        } else if (type == typeof(EnemyTileT3)) {
             return enemyPrefabT3;
-        } else if (typeName == typeof(PowerupHealthTile)) {
+        } else if (type == typeof(PowerupHealthTile)) {
             return powerupHealthPrefab;
-        } else if (typeName == typeof(PowerupKeyTile)) {
+        } else if (type == typeof(PowerupKeyTile)) {
             return powerupKeyPrefab;
-        } else if (typeName == typeof(PowerupDetonatorTile)) {
+        } else if (type == typeof(PowerupDetonatorTile)) {
             return powerupDetonatorPrefab;
-        } else if (typeName == typeof(PowerupInvincibilityTile)) {
+        } else if (type == typeof(PowerupInvincibilityTile)) {
             return powerupInvincibilityPrefab;
-        } else if (typeName == typeof(PlayerStartTile)) {
+        } else if (type == typeof(PlayerStartTile)) {
             return playerStartPrefab;
-        } else if (typeName == typeof(StoryTile)) {
+        } else if (type == typeof(StoryTile)) {
             return storyPrefab;
-        } else if (typeName == typeof(PlayerEndTile)) {
+        } else if (type == typeof(PlayerEndTile)) {
             return playerEndPrefab;
         } else {
             return null;
